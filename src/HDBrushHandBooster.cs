@@ -1,0 +1,12 @@
+using strange.extensions.injector;
+
+/// <summary>
+/// Brush hand booster, bound to the BRUSH command.
+/// </summary>
+public sealed class HDBrushHandBooster : HandBoosterAbstract
+{
+    [Inject((object)BoosterType.BRUSH)]
+    public override BoosterCommand booster { get; set; }
+
+    public HDBrushHandBooster() : base(BoosterType.BRUSH) { }
+}

@@ -1,0 +1,68 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System;
+using System.Collections;
+using DG.Tweening;
+using TMPro;
+
+public class SpecialOfferOneView : PopupView
+{
+    [SerializeField]
+    TextMeshProUGUI timer_hh;
+
+    [SerializeField]
+    TextMeshProUGUI timer_mm;
+
+    [SerializeField]
+    TextMeshProUGUI timer_ss;
+
+    protected override void Awake()
+    {
+        base.Awake();
+
+        // Reads the stored expiry for this offer. .Value throws if none is stored.
+        DateTime? expired = TimerUtils.GetTimerExpired("sp-one-expired");
+
+        StartCoroutine(CoroutineTicking(expired.Value));
+    }
+
+    public override void OnCancel(TweenCallback callback)
+    {
+        base.OnCancel(callback);
+    }
+
+
+    /// <summary>
+    /// Buying only closes the pop-up, with no callback.
+    /// </summary>
+    public void OnBuy()
+    {
+        base.OnCancel(null);
+    }
+
+    IEnumerator CoroutineTicking(DateTime expired)
+    {
+        int ss = 1;
+
+        while (ss > 0)
+        {
+            // The +1 rounds the remaining time up. With 59.4 s left, ss is 60 and the timer shows
+            // 00h 01m 59s. The loop also runs at ss 0 and ends once ss goes negative.
+            ss = ( int ) ( expired - DateTime.Now ).TotalSeconds + 1; // for ceil
+            if (ss > 0 || ss == 0)
+            {
+                int mm = ( ss + 59 ) / 60;
+                timer_hh?.SetText(string.Format("{0:D2}h", (mm/60) ));
+                timer_mm?.SetText(string.Format("{0:D2}m", (mm%60) ));
+                timer_ss?.SetText(string.Format("{0:D2}s", (ss-1)%60 ));
+
+                yield return new WaitForSeconds(1);
+            }
+        }
+
+        // Once the time has run out, the timer texts are cleared.
+        timer_hh?.SetText(string.Empty);
+        timer_mm?.SetText(string.Empty);
+        timer_ss?.SetText(string.Empty);
+    }
+}
