@@ -758,7 +758,7 @@ public class BoosterCommand : MatchGameCommand
                 continue;
             }
 
-            ElementDescriptor descriptor = levelGoal.ElementDescriptor;
+            GoalDescriptor descriptor = levelGoal.ElementDescriptor;
 
             for (int i = topElements.Count; --i >= 0 && targetCounter < maxTargets;)
             {

@@ -10,7 +10,8 @@ public enum EState
     HITTING,
 	RESISTING,
 	SWAPPING,
-	BOOSTING
+	BOOSTING,
+	DISABLED
 }
 
 /// <summary>
@@ -161,7 +162,7 @@ public abstract class ElementAbstract : IElement
         // reset.
         if (SetState(EState.CLEARING))
         {
-            if(Layer != ElementLayer.BG)
+            if(Layer != ElementLayer.SUBSTATE)
             {
                 if(RC.IsValid())
                 {

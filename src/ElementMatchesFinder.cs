@@ -290,7 +290,7 @@ public sealed class ElementMatchesFinder : ElementVisitorInterface
                             || !(rc.row == vRC.row || rc.row + vCount - 1 == vRC.row))
                             && ((rc.row == vRC.row || rc.row + vCount -1 == vRC.row)
                                 || !(vRC.column == rc.column || vRC.column + hLength -1 == rc.column))) ?
-                        MatchShape.SQUARE  :  MatchShape.CROSSED  : MatchShape.VERTICAL;
+                        MatchShape.SQUARE  :  MatchShape.TEE_SHAPE  : MatchShape.VERTICAL;
                     break;
                 }
                 vRC.column++;

@@ -36,7 +36,7 @@ public class FacebookFriendAppRequestView : MonoBehaviour
 		this.fbid = fbid;
 		this.actionType = actionType;
 
-        if(actionType == ActionType.REQUEST_LIFE)
+        if(actionType == ActionType.ASK_FOR_LIFE)
 		{
             gIconLife.SetActive(false);
             gIconLetter.SetActive(true);

@@ -46,11 +46,6 @@ public enum ConstantEnumeration {
   PERFOMANCE_INDICATOR_FORMAT = 1,
 }
 
-public enum EState {
-  NONE = 0,
-  CLEARING = 1,
-}
-
 public enum ElementColor {
   NONE = 0,
   RED = 1,

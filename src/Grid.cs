@@ -1019,7 +1019,7 @@ public sealed class Grid {
         }
     }
 
-    public void HitActiveElements(IEnumerable<IElement> elementList, object sender)
+    public void HitActiveElements(IEnumerable<IElement> elementList, object sender = null)
     {
         if(elementList != null && elementList.Count() > 0)
         {

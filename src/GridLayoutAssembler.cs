@@ -325,7 +325,7 @@ public sealed class GridLayoutAssembler : ElementVisitorInterface
 		if (elementColorFlower != null)
 		{
 			empty = "f";
-			ElementColor[] colorPetals = elementColorFlower.ColorPetals;
+			List<ElementColor> colorPetals = elementColorFlower.ColorPetals;
 			foreach (ElementColor color in colorPetals)
 			{
 				empty += formatColor(color);

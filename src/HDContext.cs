@@ -1,4 +1,3 @@
-using SWS;
 using UnityEngine;
 using DG.Tweening;
 using DG.Tweening.Core;
@@ -129,13 +128,15 @@ public class HDContext: MVCSContext    {
 	}
 
 	/// <summary>
-	/// Binds each element type by name under IElement so it can be resolved by ElementType. The
-	/// boosterType argument is never read here, and the binding is made only in the first context.
+	/// Binds each element type by name under IElement so it can be resolved by ElementType, and a
+	/// booster also by its BoosterType. The binding is made only in the first context.
 	/// </summary>
 	protected virtual void bindElement<ET>(ElementType elementType, BoosterType? boosterType = null) where ET : IElement{
 
 		if (Context.firstContext == this) {
 			injectionBinder.Bind<IElement> ().To<ET> ().ToName (elementType).CrossContext ();
+			if (boosterType.HasValue)
+				injectionBinder.Bind<IElement> ().To<ET> ().ToName (boosterType.Value).CrossContext ();
 		}
 	}
 

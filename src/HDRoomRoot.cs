@@ -1101,8 +1101,8 @@ public sealed partial class HDRoomRoot : ContextView, ObserverInterface {
 			currentMode = Mode.STUFF_BROWSER;
 			progressStarFlight.Play(
 				starStuffView.GetSelectorPosition(),
-				onHiddenProgressBar: () => { progressBar.SetStarPosition(0); },
-				onHiddenStuffView: () => { starStuffView.SetPurchaseEnabled(true); });
+				onStart: () => { progressBar.SetStarPosition(0); },
+				onComplete: () => { starStuffView.SetPurchaseEnabled(true); });
 			starIsInProgress = false;
 		}
 	}
@@ -1431,7 +1431,7 @@ public sealed partial class HDRoomRoot : ContextView, ObserverInterface {
 				ActivateInfiniteLife(expired);
 
 				player.Lives = 5;
-				player.RefreshLife(force : true);
+				player.RefreshLife(tickTimer : true);
 
 				// Show popup
 				OnInfiniteLifeClick();

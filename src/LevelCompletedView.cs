@@ -2,7 +2,6 @@ using System.Collections;
 using DG.Tweening;
 using TMPro;
 using UnityEngine;
-using Your.Scripts;
 
 public sealed class LevelCompletedView : PopupView
 {

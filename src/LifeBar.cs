@@ -6,11 +6,9 @@ using UnityEngine.UI;
 using DG.Tweening;
 using DG.Tweening.Core;
 using TMPro;
-using SWS;
 using strange.extensions.signal.api;
 using strange.extensions.context.api;
 using strange.extensions.context.impl;
-using AC;
 
 /// <summary>
 /// Shop entry for a booster pack: how many boosters it gives and its price in gems. The defaults

@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using strange.extensions.command.api;
 using TMPro;
-using ValviLor.HamsterPuzzle;
-using ValviLor.HamsterPuzzle.Command;
 using Facebook.Unity;
 
 /// <summary>

@@ -27,7 +27,7 @@ public sealed class MechanicGeyser : MechanicSpreadableAbstract
             int rate = UnityEngine.Random.Range(0, 100);
             BoosterType boosterType = rate < 30
                 ? elementCreator.randomStripeBoosterType()
-                : rate < 60 ? BoosterType.WRAPPED : BoosterType.SUPER_COLOR;
+                : rate < 60 ? BoosterType.SQUARE : BoosterType.SUPER_COLOR;
 
             element = elementCreator.createBooster(boosterType);
         }

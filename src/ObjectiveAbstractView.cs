@@ -60,7 +60,7 @@ public abstract class ObjectiveAbstractView : strange.extensions.mediation.impl.
     {
         // The first call fixes the place type for the life of this view; later calls with another
         // place type leave it untouched.
-        if(objectivePlaceType == ObjectivePlaceType.NONE)
+        if(objectivePlaceType == ObjectivePlaceType.NONPLACE)
             objectivePlaceType = objPlaceType;
 
         // A view bound to another place type reports true without changing its active state or its

@@ -5,7 +5,6 @@ using strange.extensions.command.api;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using ValviLor.HamsterPuzzle;
 
 /// <summary>
 /// Base for pop-ups. It slides or scales in and out according to alignType, scales itself to the

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using ValviLor.HamsterPuzzle;
-using ValviLor.HamsterPuzzle.Command;
 
 /// <summary>
 /// Shop pop-up for boosters chosen before a level starts.

@@ -1,0 +1,263 @@
+// Stand-in for the Unity engine (serialization): blank placeholders for the serialized references a scene or prefab would hold, and Instantiate's copy of a hierarchy.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+namespace UnityEngine
+{
+	internal static class Blank
+	{
+		const BindingFlags F = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+		static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
+		static readonly Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
+		static readonly Assembly Here = typeof(Blank).Assembly;
+
+		// ---- what Unity serializes ----
+		static bool EngineSide(Type t)
+		{
+			string ns = t.Namespace ?? "";
+			return ns.StartsWith("UnityEngine") || ns.StartsWith("TMPro") || ns.StartsWith("Spine");
+		}
+
+		internal static bool SerializableType(Type t, int depth = 0)
+		{
+			if (depth > 10) return false;
+			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal)) return true;
+			if (typeof(Object).IsAssignableFrom(t)) return true;
+			if (t.IsArray) return t.GetArrayRank() == 1 && SerializableType(t.GetElementType(), depth + 1);
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return SerializableType(t.GetGenericArguments()[0], depth + 1);
+			if (t.IsValueType) return !t.IsGenericType;
+			if (t.IsInterface || t.IsAbstract || typeof(Delegate).IsAssignableFrom(t)) return false;
+			return t.Assembly == Here && t.IsDefined(typeof(SerializableAttribute), false);
+		}
+
+		// Public or [SerializeField] instance fields of a serializable type, declared below Component
+		// (engine-side stand-ins also keep their auto-property values).
+		internal static FieldInfo[] Fields(Type type)
+		{
+			if (fieldCache.TryGetValue(type, out FieldInfo[] fs)) return fs;
+			var list = new List<FieldInfo>();
+			for (Type t = type; t != null && t != typeof(object) && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour) && t != typeof(Object); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(F))
+				{
+					if (f.IsLiteral || f.IsNotSerialized) continue;
+					bool ser = (f.IsPublic && !f.IsInitOnly) || f.IsDefined(typeof(SerializeField), false)
+						|| (EngineSide(t) && f.Name.EndsWith("k__BackingField"));
+					if (ser && SerializableType(f.FieldType)) list.Add(f);
+				}
+			return fieldCache[type] = list.ToArray();
+		}
+
+		internal static Type TypeByName(string name)
+		{
+			if (string.IsNullOrEmpty(name)) return null;
+			if (typeCache.TryGetValue(name, out Type hit)) return hit;
+			Type best = Here.GetType(name);
+			if (best == null)
+				foreach (Type t in Here.GetTypes())
+				{
+					if (t.Name != name || !typeof(Component).IsAssignableFrom(t)) continue;
+					int rank = t.Namespace == null ? 0 : t.Namespace == "UnityEngine.UI" ? 1 : t.Namespace == "UnityEngine" ? 2 : 3;
+					int bestRank = best == null ? 9 : best.Namespace == null ? 0 : best.Namespace == "UnityEngine.UI" ? 1 : best.Namespace == "UnityEngine" ? 2 : 3;
+					if (rank < bestRank) best = t;
+				}
+			return typeCache[name] = best;
+		}
+
+		// ---- filling ----
+		// Fills the null serialized references of each component; components made on the way are filled too.
+		internal static void Fill(List<Component> work)
+		{
+			for (int i = 0; i < work.Count; i++)
+			{
+				Component c = work[i];
+				if (c == null || c is Transform) continue;
+				FillFields(c, c, work, 0);
+			}
+		}
+
+		// The serialized plain fields of a ScriptableObject or other asset.
+		internal static void FillPlain(object o, int depth) { FillFields(o, null, null, depth); }
+
+		static void FillFields(object target, Component owner, List<Component> work, int depth)
+		{
+			foreach (FieldInfo f in Fields(target.GetType()))
+			{
+				if (f.GetValue(target) != null) continue;
+				object v = Make(f.FieldType, f.Name, owner, work, depth);
+				if (v != null) f.SetValue(target, v);
+			}
+		}
+
+		static object Make(Type t, string name, Component owner, List<Component> work, int depth)
+		{
+			if (t == typeof(string)) return "";
+			if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+			if (t.IsValueType) return null;
+			if (t.IsGenericType) return Activator.CreateInstance(t);
+			if (typeof(Object).IsAssignableFrom(t))
+			{
+				if (t == typeof(GameObject)) return owner != null ? Child(owner, name) : null;
+				if (typeof(Transform).IsAssignableFrom(t)) return owner != null ? Child(owner, name).tr : null;
+				if (typeof(Component).IsAssignableFrom(t))
+				{
+					if (owner == null) return null;
+					Component found = Find(owner, t);
+					if (found != null || t.IsAbstract) return found;
+					Component made = Child(owner, name).AddComponent(t);
+					work.Add(made);
+					return made;
+				}
+				return Asset(t, name);
+			}
+			if (depth >= 8) return null;
+			object o = New(t);
+			if (o != null) FillFields(o, owner, work, depth + 1);
+			return o;
+		}
+
+		static object New(Type t)
+		{
+			try { return Activator.CreateInstance(t, true); }
+			catch (MissingMethodException) { return RuntimeHelpers.GetUninitializedObject(t); }
+		}
+
+		// A blank asset (sprite, clip, material, font, data...) for a reference a scene or prefab would hold.
+		internal static Object Asset(Type t, string name)
+		{
+			if (t.IsAbstract && t != typeof(Texture)) return null;
+			Object o;
+			if (typeof(Texture).IsAssignableFrom(t) && t.IsAssignableFrom(typeof(Texture2D))) o = new Texture2D(1, 1);
+			else if (t == typeof(Sprite)) o = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
+			else
+			{
+				try { o = (Object)Activator.CreateInstance(t, true); }
+				catch (MissingMethodException) { return null; }
+				if (o is ScriptableObject) FillPlain(o, 1);
+			}
+			o.name = name;
+			return o;
+		}
+
+		static GameObject Child(Component owner, string name)
+		{
+			return GameObject.Create(name, owner.go.isAsset, true, owner.go.tr);
+		}
+
+		// A component of type t on the owner's object or below it, else elsewhere in its scene or prefab.
+		static Component Find(Component owner, Type t)
+		{
+			foreach (GameObject g in owner.go.tr.Walk(true))
+				foreach (Component c in g.comps) if (c != (object)owner && !c.destroyed && t.IsInstanceOfType(c)) return c;
+			GameObject root = owner.go.tr.root.go;
+			IEnumerable<GameObject> roots = root.isAsset ? new[] { root } : (IEnumerable<GameObject>)Scenes.Roots(root.sceneData);
+			foreach (GameObject r in roots)
+				foreach (GameObject g in r.tr.Walk(true))
+					foreach (Component c in g.comps) if (c != (object)owner && !c.destroyed && t.IsInstanceOfType(c)) return c;
+			return null;
+		}
+
+		// A blank object asked for a component it lacks: the missing prefab held it.
+		// (Not the IoC framework's own types: its views look for a ContextView up the hierarchy.)
+		internal static Component AddMissing(GameObject go, Type t)
+		{
+			if (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract || t.IsInterface || t.ContainsGenericParameters) return null;
+			if ((t.Namespace ?? "").StartsWith("strange")) return null;
+			Engine.BeginBatch();
+			Component c;
+			try
+			{
+				c = go.AddComponent(t);
+				Fill(new List<Component> { c });
+			}
+			finally { Engine.EndBatch(); }
+			return c;
+		}
+	}
+
+	internal static class Cloner
+	{
+		internal static Object Instantiate(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+		{
+			if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
+			var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
+			GameObject src = original as GameObject ?? (original as Component)?.go;
+			if (src == null)
+			{
+				var copy = (Object)Activator.CreateInstance(original.GetType(), true);
+				Copy(original, copy, map);
+				copy.name = original.name + "(Clone)";
+				return copy;
+			}
+			var pairs = new List<(Component, Component)>();
+			Engine.BeginBatch();
+			try
+			{
+				GameObject root = Tree(src, parent, map, pairs, true);
+				if (pos.HasValue) { root.tr.position = pos.Value; root.tr.rotation = rot ?? Quaternion.identity; }
+				else if (parent == null || worldStays) { root.tr.position = src.tr.position; root.tr.rotation = src.tr.rotation; }
+				foreach (var (s, d) in pairs) Copy(s, d, map);
+			}
+			finally { Engine.EndBatch(); }
+			return map[original];
+		}
+
+		static GameObject Tree(GameObject src, Transform parent, Dictionary<Object, Object> map, List<(Component, Component)> pairs, bool top)
+		{
+			GameObject dst = GameObject.Create(top ? src.name + "(Clone)" : src.name, false, src.blank, parent);
+			dst.tag = src.tag;
+			dst.layer = src.layer;
+			dst.selfActive = src.selfActive;
+			dst.tr.CopyFrom(src.tr);
+			map[src] = dst;
+			map[src.tr] = dst.tr;
+			foreach (Component c in src.comps.ToArray())
+			{
+				if (c is Transform || c.destroyed) continue;
+				Component d = dst.AddRaw(c.GetType(), false);
+				if (c is Behaviour b) ((Behaviour)d).enabledField = b.enabledField;
+				if (d is MonoBehaviour mb) Engine.Added(mb);
+				map[c] = d;
+				pairs.Add((c, d));
+			}
+			foreach (Transform ch in src.tr.children.ToArray()) if (!ch.go.destroyed) Tree(ch.go, dst.tr, map, pairs, false);
+			return dst;
+		}
+
+		static void Copy(object src, object dst, Dictionary<Object, Object> map, int depth = 0)
+		{
+			foreach (FieldInfo f in Blank.Fields(src.GetType())) f.SetValue(dst, Value(f.GetValue(src), map, depth));
+		}
+
+		static object Value(object v, Dictionary<Object, Object> map, int depth)
+		{
+			switch (v)
+			{
+				case null: return null;
+				case Object o: return map.TryGetValue(o, out Object m) ? m : o;
+				case string _: return v;
+				case Array a:
+					{
+						Array r = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
+						for (int i = 0; i < a.Length; i++) r.SetValue(Value(a.GetValue(i), map, depth), i);
+						return r;
+					}
+				case IList l when v.GetType().IsGenericType:
+					{
+						var r = (IList)Activator.CreateInstance(v.GetType());
+						foreach (object x in l) r.Add(Value(x, map, depth));
+						return r;
+					}
+			}
+			Type t = v.GetType();
+			if (t.IsValueType || depth >= 10) return t.IsValueType ? v : null;
+			object c;
+			try { c = Activator.CreateInstance(t, true); }
+			catch (MissingMethodException) { c = RuntimeHelpers.GetUninitializedObject(t); }
+			Copy(v, c, map, depth + 1);
+			return c;
+		}
+	}
+}

@@ -1,0 +1,237 @@
+// Stand-in for the Unity engine (UnityEngine.Resources, TextAsset, Sprite, Texture, Texture2D): assets read from the folder EngineHost.ResourcesPath.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+	public class TextAsset : Object
+	{
+		readonly byte[] data;
+		public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text ?? ""); }
+		internal TextAsset(byte[] bytes) { data = bytes; }
+		public string text
+		{
+			get
+			{
+				int skip = data.Length >= 3 && data[0] == 0xEF && data[1] == 0xBB && data[2] == 0xBF ? 3 : 0;
+				return Encoding.UTF8.GetString(data, skip, data.Length - skip);
+			}
+		}
+		public byte[] bytes { get { return data; } }
+		public override string ToString() { return text; }
+	}
+
+	public class Texture : Object
+	{
+		public virtual int width { get; set; }
+		public virtual int height { get; set; }
+	}
+
+	public class Texture2D : Texture
+	{
+		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height) { }
+		public void ReadPixels(Rect source, int destX, int destY) { }
+		public void Apply() { }
+	}
+
+	public class Sprite : Object
+	{
+		public Texture2D texture { get; internal set; }
+		public Rect rect { get; internal set; }
+		public Vector2 pivot { get; internal set; }
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+		{
+			return new Sprite { texture = texture, rect = rect, pivot = new Vector2(rect.width * pivot.x, rect.height * pivot.y) };
+		}
+	}
+
+	public static class Resources
+	{
+		static readonly string[] TextExt = { ".txt", ".json", ".csv", ".bytes", ".xml" };
+		static readonly string[] ImageExt = { ".png", ".jpg", ".jpeg" };
+		static readonly Dictionary<(string, Type), Object> cache = new Dictionary<(string, Type), Object>();
+
+		internal static void ClearCache() { cache.Clear(); }
+		internal static IEnumerable<GameObject> LoadedPrefabs()
+		{
+			foreach (Object o in cache.Values) if (o is GameObject g && !g.destroyed) yield return g;
+		}
+
+		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+		public static Object Load(string path, Type type)
+		{
+			string key = Norm(path).ToLowerInvariant();
+			if (cache.TryGetValue((key, type), out Object o) && !Object.IsNull(o)) return o;
+			o = LoadFresh(Norm(path), type);
+			if (o != null) cache[(key, type)] = o;
+			return o;
+		}
+
+		public static T[] LoadAll<T>(string path) where T : Object
+		{
+			var list = new List<T>();
+			foreach (Object o in LoadAll(path, typeof(T))) list.Add((T)o);
+			return list.ToArray();
+		}
+		public static Object[] LoadAll(string path, Type type)
+		{
+			var list = new List<Object>();
+			string dir = ResolveDir(Norm(path));
+			if (dir == null) { Object one = Load(path, type); if (one != null) list.Add(one); return list.ToArray(); }
+			var files = new List<string>(Directory.GetFiles(dir, "*", SearchOption.AllDirectories));
+			files.Sort(StringComparer.Ordinal);
+			var seen = new HashSet<string>();
+			foreach (string f in files)
+			{
+				string rel = Path.GetRelativePath(EngineHost.ResourcesPath, f).Replace('\\', '/');
+				rel = rel.Substring(0, rel.Length - Path.GetExtension(rel).Length);
+				if (!seen.Add(rel)) continue;
+				Object o = Load(rel, type);
+				if (o != null) list.Add(o);
+			}
+			return list.ToArray();
+		}
+
+		public static void UnloadAsset(Object assetToUnload)
+		{
+			foreach (var kv in new List<KeyValuePair<(string, Type), Object>>(cache)) if ((object)kv.Value == assetToUnload) cache.Remove(kv.Key);
+		}
+		public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Finish(); return op; }
+
+		public static T[] FindObjectsOfTypeAll<T>() where T : Object
+		{
+			var list = new List<T>();
+			foreach (Object o in Engine.FindAll(typeof(T), true)) list.Add((T)o);
+			return list.ToArray();
+		}
+
+		// ---- reading files ----
+		static string Norm(string path) { return (path ?? "").Replace('\\', '/').Trim('/'); }
+
+		static Object LoadFresh(string path, Type type)
+		{
+			string name = path.Substring(path.LastIndexOf('/') + 1);
+			bool any = type == typeof(Object);
+			string f;
+			if (any || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+			{
+				if ((f = ResolveFile(path, ".prefab")) != null)
+				{
+					GameObject g = Prefab(f, name);
+					return type == typeof(GameObject) || any ? g : (Object)g.GetComponent(type);
+				}
+				if (!any) return null;
+			}
+			if ((any || type == typeof(TextAsset)) && (f = ResolveFile(path, TextExt)) != null) return new TextAsset(File.ReadAllBytes(f)) { name = name };
+			if ((any || type == typeof(Sprite) || typeof(Texture).IsAssignableFrom(type)) && (f = ResolveFile(path, ImageExt)) != null)
+			{
+				var tex = new Texture2D(1, 1) { name = name };
+				ImageSize(f, tex);
+				if (type != typeof(Sprite)) return type.IsInstanceOfType(tex) ? tex : null;
+				return new Sprite { name = name, texture = tex, rect = new Rect(0, 0, tex.width, tex.height), pivot = new Vector2(tex.width / 2f, tex.height / 2f) };
+			}
+			if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract && (f = ResolveFile(path, ".asset")) != null)
+			{
+				var so = (ScriptableObject)Activator.CreateInstance(type, true);
+				string json = File.ReadAllText(f);
+				if (json.Trim().Length > 0) JsonUtility.FromJsonOverwrite(json, so);
+				Blank.FillPlain(so, 0);
+				so.name = name;
+				Engine.AwakeAsset(so);
+				return so;
+			}
+			if (!any && !type.IsAbstract && type != typeof(TextAsset) && type != typeof(Sprite) && !typeof(Texture).IsAssignableFrom(type)
+				&& !typeof(ScriptableObject).IsAssignableFrom(type) && ResolveFile(path, null) != null)
+			{
+				var o = (Object)Activator.CreateInstance(type, true);
+				o.name = name;
+				return o;
+			}
+			return null;
+		}
+
+		// PNG keeps its size at bytes 16..23; other images count as 1x1.
+		static void ImageSize(string file, Texture2D tex)
+		{
+			try
+			{
+				byte[] h = new byte[24];
+				using (FileStream s = File.OpenRead(file)) if (s.Read(h, 0, 24) < 24 || h[1] != 'P') return;
+				tex.width = (h[16] << 24) | (h[17] << 16) | (h[18] << 8) | h[19];
+				tex.height = (h[20] << 24) | (h[21] << 16) | (h[22] << 8) | h[23];
+			}
+			catch (IOException) { }
+		}
+
+		// A prefab file: empty is a blank placeholder; else {"name", "components": [type names], "children": [...]}.
+		static GameObject Prefab(string file, string name)
+		{
+			string text = File.ReadAllText(file).Trim();
+			var made = new List<Component>();
+			GameObject root;
+			if (text.Length == 0) root = GameObject.Create(name, true, true, null);
+			else
+			{
+				using (JsonDocument doc = JsonDocument.Parse(text)) root = Node(doc.RootElement, null, name, made);
+			}
+			Blank.Fill(made);
+			return root;
+		}
+
+		static GameObject Node(JsonElement e, Transform parent, string fallback, List<Component> made)
+		{
+			string n = e.TryGetProperty("name", out JsonElement ne) ? ne.GetString() : fallback;
+			GameObject go = GameObject.Create(n, true, true, parent);
+			if (e.TryGetProperty("components", out JsonElement cs))
+				foreach (JsonElement c in cs.EnumerateArray())
+				{
+					Type t = Blank.TypeByName(c.GetString());
+					if (t == null || !typeof(Component).IsAssignableFrom(t) || t.IsAbstract) Debug.LogWarning("Prefab " + fallback + ": no component type " + c.GetString());
+					else made.Add(go.AddComponent(t));
+				}
+			if (e.TryGetProperty("children", out JsonElement ch))
+				foreach (JsonElement c in ch.EnumerateArray()) Node(c, go.tr, "GameObject", made);
+			return go;
+		}
+
+		// Finds <path><ext> under ResourcesPath, matching names without regard to case.
+		static string ResolveFile(string path, params string[] exts)
+		{
+			int slash = path.LastIndexOf('/');
+			string dir = slash < 0 ? EngineHost.ResourcesPath : ResolveDir(path.Substring(0, slash));
+			if (dir == null || !Directory.Exists(dir)) return null;
+			string stem = path.Substring(slash + 1);
+			string best = null;
+			foreach (string f in Directory.GetFiles(dir))
+			{
+				string ext = Path.GetExtension(f).ToLowerInvariant();
+				if (ext == ".meta" || !string.Equals(Path.GetFileNameWithoutExtension(f), stem, StringComparison.OrdinalIgnoreCase)) continue;
+				if (exts != null && Array.IndexOf(exts, ext) < 0) continue;
+				if (best == null || Path.GetFileNameWithoutExtension(f) == stem) best = f;
+			}
+			return best;
+		}
+
+		static string ResolveDir(string path)
+		{
+			string dir = EngineHost.ResourcesPath;
+			if (!Directory.Exists(dir)) return null;
+			if (path.Length == 0) return dir;
+			foreach (string part in path.Split('/'))
+			{
+				string exact = Path.Combine(dir, part), hit = Directory.Exists(exact) ? exact : null;
+				if (hit == null)
+					foreach (string d in Directory.GetDirectories(dir))
+						if (string.Equals(Path.GetFileName(d), part, StringComparison.OrdinalIgnoreCase)) { hit = d; break; }
+				if (hit == null) return null;
+				dir = hit;
+			}
+			return dir;
+		}
+	}
+}

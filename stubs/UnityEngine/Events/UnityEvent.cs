@@ -1,0 +1,48 @@
+// Stand-in for the Unity engine (UnityEngine.Events): UnityAction delegates and UnityEvent listener lists.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+	public delegate void UnityAction<T0>(T0 arg0);
+
+	public abstract class UnityEventBase
+	{
+		private int persistentCount;
+
+		// Persistent listeners are the ones a scene wires in the inspector; only their count is asked for.
+		public int GetPersistentEventCount() { return persistentCount; }
+
+		// Host-facing: stands in for a listener that the scene would have wired in the inspector.
+		protected void CountPersistent() { persistentCount++; }
+	}
+
+	[Serializable]
+	public class UnityEvent : UnityEventBase
+	{
+		private readonly List<UnityAction> calls = new List<UnityAction>();
+
+		public void AddListener(UnityAction call) { calls.Add(call); }
+		public void AddPersistentListener(UnityAction call) { CountPersistent(); calls.Add(call); }
+
+		public void Invoke()
+		{
+			foreach (var call in calls.ToArray()) call();
+		}
+	}
+
+	[Serializable]
+	public class UnityEvent<T0> : UnityEventBase
+	{
+		private readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
+
+		public void AddListener(UnityAction<T0> call) { calls.Add(call); }
+		public void AddPersistentListener(UnityAction<T0> call) { CountPersistent(); calls.Add(call); }
+
+		public void Invoke(T0 arg0)
+		{
+			foreach (var call in calls.ToArray()) call(arg0);
+		}
+	}
+}
