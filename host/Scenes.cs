@@ -2,12 +2,15 @@
 // (the scenes themselves are not written). The first root of a scene is its ContextView.
 using UnityEngine;
 
-public static class Scenes
+public static partial class Scenes
 {
     public const string First = "loader";
 
     public static void Define()
     {
         EngineHost.DefineScene(First, new SceneRoot("SceneLoaderOBB", typeof(SceneLoaderOBB)));
+        DefineSplash();
+        DefineRoom();
+        DefineMatchGame();
     }
 }

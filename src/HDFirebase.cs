@@ -71,6 +71,8 @@ public sealed class HDFirebase : MonoBehaviour
     void Start()
     {
         Debug.LogError("#####HDFirebase Start######");
+        InitializeFirebaseComponents();
+        InitFacebook();
     }
 
     void OnDestroy()

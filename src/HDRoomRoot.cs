@@ -1571,7 +1571,7 @@ public sealed partial class HDRoomRoot : ContextView, ObserverInterface {
 
 
 
-		if (Input.GetKeyDown(KeyCode.Escape)) {
+		if (Input.GetKeyDown(KeyCode.Escape) && SceneManager.GetActiveScene().name == SCENE && FindObjectOfType<PopupView>() == null) {
 			UnityEngine.Debug.LogError("HDRoomRoot_exit");
 			Application.Quit();
 		}

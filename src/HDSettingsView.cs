@@ -70,6 +70,7 @@ public class HDSettingsView : PopupView {
      }
 
      public void OnFBConnectionPress() {
+          FBLogin.PromptForLogin(OnFacebookLoginComplete);
      }
 
 
@@ -83,6 +84,7 @@ public class HDSettingsView : PopupView {
      }
 
      private void OnFacebookLoginComplete() {
+          if (FB.IsLoggedIn) RequestGameStateSync();
      }
 
      private void RequestGameStateSync() {

@@ -79,6 +79,7 @@ public class Purchaser : MonoBehaviour, IStoreListener {
             player.Gems += 55;
             databaseManager.SaveSelfData();
         }
+        BuyProductID(productId);
     }
 
     public void BuyNonConsumable() {

@@ -1,4 +1,4 @@
-// Stand-in for the Firebase SDK (namespaces Firebase, Firebase.Auth, Firebase.Database, Firebase.RemoteConfig), sign-in and game server: sign-in with a credential signs in the local user; the database is an in-memory JSON tree; remote config answers its defaults. Every task is already complete.
+// Stand-in for the Firebase SDK (namespaces Firebase, Firebase.Auth, Firebase.Database, Firebase.RemoteConfig), sign-in and game server: sign-in with a credential signs in the local user; the database is an in-memory JSON tree; remote config answers its defaults. Every task is already complete, except sign-in, which answers on the next frame.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -16,6 +16,7 @@ namespace Firebase {
 	public static class FirebaseStandIn {
 		public static void Reset() {
 			Auth.FirebaseAuth.ResetLocal();
+			Auth.FirebaseHandler.Reset();
 			Database.FirebaseDatabase.ResetLocal();
 			RemoteConfig.FirebaseRemoteConfig.ResetLocal();
 		}
@@ -43,10 +44,35 @@ namespace Firebase.Auth {
 		public event EventHandler StateChanged;
 		public FirebaseUser CurrentUser { get; private set; }
 
+		// As a real sign-in, it answers later, not at once: on the next frame (the caller finishes its own setup first).
 		public Task<FirebaseUser> SignInWithCredentialAsync(Credential credential) {
-			CurrentUser = new FirebaseUser(LocalUserId);
-			StateChanged?.Invoke(this, EventArgs.Empty);
-			return Task.FromResult(CurrentUser);
+			var done = new TaskCompletionSource<FirebaseUser>();
+			FirebaseHandler.NextFrame(() => {
+				CurrentUser = new FirebaseUser(LocalUserId);
+				StateChanged?.Invoke(this, EventArgs.Empty);
+				done.SetResult(CurrentUser);
+			});
+			return done.Task;
+		}
+	}
+
+	// The hidden object that runs answers on the main thread, one frame after they were asked for.
+	sealed class FirebaseHandler : UnityEngine.MonoBehaviour {
+		static FirebaseHandler handler;
+		static readonly List<Action> due = new List<Action>();
+		internal static void Reset() { due.Clear(); }
+		internal static void NextFrame(Action action) {
+			if (handler == null) {
+				var go = new UnityEngine.GameObject("Firebase Services");
+				DontDestroyOnLoad(go);
+				handler = go.AddComponent<FirebaseHandler>();
+			}
+			due.Add(action);
+		}
+		void Update() {
+			var now = due.ToArray();
+			due.Clear();
+			foreach (var action in now) action();
 		}
 	}
 }

@@ -37,7 +37,8 @@ namespace strange.extensions.context.impl
 		public static IContext firstContext;
 
 		static readonly List<Context> liveContexts = new List<Context>();
-		// One cross-context binder for all contexts; a new one when the game starts over (no first context).
+		// One cross-context binder shared by all contexts; a fresh one only when there is no first context
+		// at all (the game starts, or a test has set Context.firstContext = null).
 		internal static InjectionBinder crossContextBinder = new InjectionBinder();
 
 		protected bool autoStartup;

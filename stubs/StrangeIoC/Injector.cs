@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using strange.extensions.injector.impl;
 
 namespace strange.extensions.injector.api
@@ -243,9 +244,13 @@ namespace strange.extensions.injector.impl
 			}
 		}
 
+		// Each object is injected once, even when it is bound again by value under other names.
+		static readonly ConditionalWeakTable<object, object> injectedObjects = new ConditionalWeakTable<object, object>();
+
 		public object Inject(object target)
 		{
-			if (target == null) return null;
+			if (target == null || injectedObjects.TryGetValue(target, out _)) return target;
+			injectedObjects.Add(target, injectedObjects);
 			var plan = PlanFor(target.GetType());
 			foreach (var (prop, name) in plan.props)
 			{

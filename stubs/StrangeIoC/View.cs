@@ -21,10 +21,9 @@ namespace strange.extensions.mediation.impl
 	{
 		public enum BubbleType { Add, Remove, Enable, Disable }
 
-		private bool requiresContextValue = true;
 		private IContext joinedContext;
 
-		public bool requiresContext { get => requiresContextValue; set => requiresContextValue = value; }
+		public bool requiresContext { get; set; } = true;
 		public bool registeredWithContext { get; set; }
 		public virtual bool autoRegisterWithContext => true;
 

@@ -85,7 +85,11 @@ namespace UnityEngine
 		{
 			foreach (FieldInfo f in Fields(target.GetType()))
 			{
-				if (f.GetValue(target) != null) continue;
+				object cur = f.GetValue(target);
+				// An array the scene sized (a field initializer) holds an object in each entry.
+				if (cur is Array a && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()))
+					for (int i = 0; i < a.Length; i++) if (a.GetValue(i) == null) a.SetValue(Make(f.FieldType.GetElementType(), f.Name + i, owner, work, depth), i);
+				if (cur != null) continue;
 				object v = Make(f.FieldType, f.Name, owner, work, depth);
 				if (v != null) f.SetValue(target, v);
 			}
@@ -160,11 +164,11 @@ namespace UnityEngine
 		}
 
 		// A blank object asked for a component it lacks: the missing prefab held it.
-		// (Not the IoC framework's own types: its views look for a ContextView up the hierarchy.)
+		// (Not the IoC framework's own types, nor a context's root view: views look for a ContextView up the hierarchy.)
 		internal static Component AddMissing(GameObject go, Type t)
 		{
 			if (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract || t.IsInterface || t.ContainsGenericParameters) return null;
-			if ((t.Namespace ?? "").StartsWith("strange")) return null;
+			if ((t.Namespace ?? "").StartsWith("strange") || typeof(strange.extensions.context.impl.ContextView).IsAssignableFrom(t)) return null;
 			Engine.BeginBatch();
 			Component c;
 			try
@@ -179,7 +183,7 @@ namespace UnityEngine
 
 	internal static class Cloner
 	{
-		internal static Object Instantiate(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+		internal static Object Instantiate(Object original, Transform parent)
 		{
 			if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
@@ -196,8 +200,7 @@ namespace UnityEngine
 			try
 			{
 				GameObject root = Tree(src, parent, map, pairs, true);
-				if (pos.HasValue) { root.tr.position = pos.Value; root.tr.rotation = rot ?? Quaternion.identity; }
-				else if (parent == null || worldStays) { root.tr.position = src.tr.position; root.tr.rotation = src.tr.rotation; }
+				if (parent == null) { root.tr.position = src.tr.position; root.tr.rotation = src.tr.rotation; }
 				foreach (var (s, d) in pairs) Copy(s, d, map);
 			}
 			finally { Engine.EndBatch(); }

@@ -37,34 +37,12 @@ namespace UnityEngine
 		public override bool keepWaiting { get { return predicate(); } }
 	}
 
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly double until;
-		public WaitForSecondsRealtime(float time) { until = Time.unscaledD + time; }
-		public override bool keepWaiting { get { return Time.unscaledD + 1e-6 < until; } }
-	}
-
 	public class AsyncOperation : YieldInstruction
 	{
 		bool done;
-		Action<AsyncOperation> onCompleted;
 		public bool isDone { get { return done; } }
-		public float progress { get { return done ? 1f : 0f; } }
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
-		public event Action<AsyncOperation> completed
-		{
-			add { if (done) value?.Invoke(this); else onCompleted += value; }
-			remove { onCompleted -= value; }
-		}
-		// Marks the operation finished and tells its listeners (called by the engine and by other stand-ins).
-		protected internal void Finish()
-		{
-			if (done) return;
-			done = true;
-			Action<AsyncOperation> c = onCompleted; onCompleted = null;
-			c?.Invoke(this);
-		}
+		// Marks the operation finished (called by the engine and by other stand-ins).
+		protected internal void Finish() { done = true; }
 	}
 
 	public sealed class Coroutine : YieldInstruction

@@ -29,7 +29,7 @@ namespace UnityEngine
 		public static string ResourcesPath { get { return resourcesPath ?? Path.Combine(AssemblyDir, "Resources"); } set { resourcesPath = value; Resources.ClearCache(); } }
 		public static string PersistentDataPath
 		{
-			get { return persistentDataPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "Match3Game"); }
+			get { return persistentDataPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Match3Game"); }
 			set { persistentDataPath = value; }
 		}
 		public static string BundlesPath { get { return bundlesPath ?? Path.Combine(AssemblyDir, "Bundles"); } set { bundlesPath = value; } }

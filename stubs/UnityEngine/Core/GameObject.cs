@@ -6,8 +6,6 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> comps = new List<Component>();
@@ -17,8 +15,6 @@ namespace UnityEngine
 		internal bool isAsset, blank;
 		string tagName = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
-		public GameObject(string name) : this(name, Type.EmptyTypes) { }
 		public GameObject(string name, params Type[] components)
 		{
 			Init(name, false);
@@ -98,28 +94,11 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public Component GetComponent(Type type)
+		internal Component GetComponent(Type type)
 		{
 			Component c = GetComponentRaw(type);
 			if (c == null && blank && !destroyed) c = Blank.AddMissing(this, type);
 			return c;
-		}
-		public T[] GetComponents<T>()
-		{
-			var list = new List<T>();
-			foreach (Component c in comps) if (!c.destroyed && c is T t) list.Add(t);
-			return list.ToArray();
-		}
-
-		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-		public T GetComponentInChildren<T>(bool includeInactive)
-		{
-			foreach (GameObject g in tr.Walk(includeInactive))
-			{
-				Component c = g.GetComponentRaw(typeof(T));
-				if (c != null) return (T)(object)c;
-			}
-			return blank && !destroyed ? (T)(object)Blank.AddMissing(this, typeof(T)) : default;
 		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -137,10 +116,8 @@ namespace UnityEngine
 		}
 
 		// ---- messages ----
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		public void SendMessage(string methodName) { SendMessage(methodName, null); }
+		public void SendMessage(string methodName, object value)
 		{
 			bool any = false;
 			foreach (Component c in comps.ToArray())
@@ -152,8 +129,7 @@ namespace UnityEngine
 				object[] args = m.GetParameters().Length == 0 ? null : new[] { value };
 				Engine.Call(mb, m, args);
 			}
-			if (!any && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+			if (!any) Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
 		// ---- find ----
@@ -170,17 +146,10 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
 			foreach (GameObject g in Engine.objects) if (!g.destroyed && g.tagName == tag && g.activeInHierarchy) return g;
 			return null;
-		}
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			var list = new List<GameObject>();
-			foreach (GameObject g in Engine.objects) if (!g.destroyed && g.tagName == tag && g.activeInHierarchy) list.Add(g);
-			return list.ToArray();
 		}
 	}
 }

@@ -17,8 +17,6 @@ namespace UnityEngine
 			set { if (this is Component c) { if (c.go != null) c.go.objName = value ?? ""; } else objName = value ?? ""; }
 		}
 
-		public int GetInstanceID() { return id; }
-
 		internal static bool IsNull(Object o) { return (object)o == null || o.destroyed; }
 
 		public static bool operator ==(Object a, Object b)
@@ -33,16 +31,8 @@ namespace UnityEngine
 		public override string ToString() { return destroyed ? "null" : name + " (" + GetType().FullName + ")"; }
 
 		// ---- Instantiate ----
-		public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null, false, null, null); }
-		public static Object Instantiate(Object original, Transform parent) { return Cloner.Instantiate(original, parent, false, null, null); }
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Cloner.Instantiate(original, parent, instantiateInWorldSpace, null, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Instantiate(original, null, false, position, rotation); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Cloner.Instantiate(original, parent, false, position, rotation); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null, false, null, null); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Instantiate(original, parent, false, null, null); }
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Cloner.Instantiate(original, parent, worldPositionStays, null, null); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Instantiate(original, null, false, position, rotation); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Cloner.Instantiate(original, parent, false, position, rotation); }
+		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null); }
+		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Instantiate(original, parent); }
 
 		// ---- Destroy ----
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
@@ -51,7 +41,6 @@ namespace UnityEngine
 			if (IsNull(obj)) return;
 			Engine.destroyQueue.Add((obj, Time.timeD + Math.Max(0f, t)));
 		}
-		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -62,10 +51,9 @@ namespace UnityEngine
 		}
 
 		// ---- Find ----
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static Object FindObjectOfType(Type type)
+		public static T FindObjectOfType<T>() where T : Object
 		{
-			foreach (Object o in Engine.FindAll(type, false)) return o;
+			foreach (Object o in Engine.FindAll(typeof(T), false)) return (T)o;
 			return null;
 		}
 		public static T[] FindObjectsOfType<T>() where T : Object
@@ -74,6 +62,5 @@ namespace UnityEngine
 			foreach (Object o in Engine.FindAll(typeof(T), false)) list.Add((T)o);
 			return list.ToArray();
 		}
-		public static Object[] FindObjectsOfType(Type type) { return new List<Object>(Engine.FindAll(type, false)).ToArray(); }
 	}
 }

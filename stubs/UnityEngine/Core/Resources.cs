@@ -10,7 +10,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		readonly byte[] data;
-		public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text ?? ""); }
 		internal TextAsset(byte[] bytes) { data = bytes; }
 		public string text
 		{
@@ -20,7 +19,6 @@ namespace UnityEngine
 				return Encoding.UTF8.GetString(data, skip, data.Length - skip);
 			}
 		}
-		public byte[] bytes { get { return data; } }
 		public override string ToString() { return text; }
 	}
 
@@ -32,7 +30,7 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		internal Texture2D(int width, int height) { this.width = width; this.height = height; }
 		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height) { }
 		public void ReadPixels(Rect source, int destX, int destY) { }
 		public void Apply() { }
@@ -62,8 +60,7 @@ namespace UnityEngine
 		}
 
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
-		public static Object Load(string path, Type type)
+		static Object Load(string path, Type type)
 		{
 			string key = Norm(path).ToLowerInvariant();
 			if (cache.TryGetValue((key, type), out Object o) && !Object.IsNull(o)) return o;
@@ -78,7 +75,7 @@ namespace UnityEngine
 			foreach (Object o in LoadAll(path, typeof(T))) list.Add((T)o);
 			return list.ToArray();
 		}
-		public static Object[] LoadAll(string path, Type type)
+		static Object[] LoadAll(string path, Type type)
 		{
 			var list = new List<Object>();
 			string dir = ResolveDir(Norm(path));
@@ -168,7 +165,7 @@ namespace UnityEngine
 			catch (IOException) { }
 		}
 
-		// A prefab file: empty is a blank placeholder; else {"name", "components": [type names], "children": [...]}.
+		// A prefab file: empty is a blank placeholder; else {"name", "components": [type names or {"type", fields}], "children": [...]}.
 		static GameObject Prefab(string file, string name)
 		{
 			string text = File.ReadAllText(file).Trim();
@@ -183,6 +180,23 @@ namespace UnityEngine
 			return root;
 		}
 
+		// A prefab inside an asset-bundle file written as a JSON object of prefab trees by asset name; null when not there.
+		internal static GameObject BundledPrefab(string file, string name)
+		{
+			if (file == null || !File.Exists(file)) return null;
+			string text = File.ReadAllText(file).Trim();
+			if (!text.StartsWith("{")) return null;
+			var made = new List<Component>();
+			GameObject root;
+			using (JsonDocument doc = JsonDocument.Parse(text))
+			{
+				if (!doc.RootElement.TryGetProperty(name, out JsonElement e)) return null;
+				root = Node(e, null, name, made);
+			}
+			Blank.Fill(made);
+			return root;
+		}
+
 		static GameObject Node(JsonElement e, Transform parent, string fallback, List<Component> made)
 		{
 			string n = e.TryGetProperty("name", out JsonElement ne) ? ne.GetString() : fallback;
@@ -190,9 +204,14 @@ namespace UnityEngine
 			if (e.TryGetProperty("components", out JsonElement cs))
 				foreach (JsonElement c in cs.EnumerateArray())
 				{
-					Type t = Blank.TypeByName(c.GetString());
-					if (t == null || !typeof(Component).IsAssignableFrom(t) || t.IsAbstract) Debug.LogWarning("Prefab " + fallback + ": no component type " + c.GetString());
-					else made.Add(go.AddComponent(t));
+					// A type name, or {"type": name, field: value...} for serialized values (JsonUtility).
+					bool values = c.ValueKind == JsonValueKind.Object;
+					string tn = values ? c.GetProperty("type").GetString() : c.GetString();
+					Type t = Blank.TypeByName(tn);
+					if (t == null || !typeof(Component).IsAssignableFrom(t) || t.IsAbstract) { Debug.LogWarning("Prefab " + fallback + ": no component type " + tn); continue; }
+					Component comp = go.AddComponent(t);
+					if (values) JsonUtility.FromJsonOverwrite(c.GetRawText(), comp);
+					made.Add(comp);
 				}
 			if (e.TryGetProperty("children", out JsonElement ch))
 				foreach (JsonElement c in ch.EnumerateArray()) Node(c, go.tr, "GameObject", made);

@@ -123,23 +123,17 @@ namespace UnityEngine.SceneManagement
 {
 	public enum LoadSceneMode { Single = 0, Additive = 1 }
 
-	public struct Scene : IEquatable<Scene>
+	public struct Scene
 	{
 		internal readonly SceneData d;
 		internal Scene(SceneData d) { this.d = d; }
 
 		public string name { get { return d?.name; } }
-		public int buildIndex { get { return d != null ? d.buildIndex : -1; } }
-		public bool isLoaded { get { return d != null && d.loaded; } }
-		public int handle { get { return d != null ? d.handle : 0; } }
-		public bool IsValid() { return d != null; }
-		public GameObject[] GetRootGameObjects() { return d == null ? new GameObject[0] : Scenes.Roots(d).ToArray(); }
 
 		public static bool operator ==(Scene a, Scene b) { return a.d == b.d; }
 		public static bool operator !=(Scene a, Scene b) { return a.d != b.d; }
-		public bool Equals(Scene o) { return d == o.d; }
 		public override bool Equals(object o) { return o is Scene s && s.d == d; }
-		public override int GetHashCode() { return handle; }
+		public override int GetHashCode() { return d != null ? d.handle : 0; }
 	}
 
 	public static class SceneManager
@@ -151,23 +145,17 @@ namespace UnityEngine.SceneManagement
 		internal static void RaiseUnloaded(Scene s) { Raise(() => sceneUnloaded?.Invoke(s)); }
 		static void Raise(Action a) { try { a(); } catch (Exception e) { Debug.LogException(e); } }
 
-		public static int sceneCount { get { return Scenes.loaded.Count; } }
 		public static Scene GetActiveScene() { return new Scene(Scenes.ActiveData); }
 		public static bool SetActiveScene(Scene scene)
 		{
-			if (!scene.isLoaded || scene.d == Scenes.DontDestroy) return false;
+			if (scene.d == null || !scene.d.loaded || scene.d == Scenes.DontDestroy) return false;
 			Scenes.active = scene.d;
 			return true;
 		}
-		public static Scene GetSceneByName(string name) { return new Scene(Scenes.loaded.Find(s => s.name == name)); }
-		public static Scene GetSceneAt(int index) { return new Scene(Scenes.loaded[index]); }
 
 		public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { Scenes.Load(sceneName, -1, mode); }
-		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { Scenes.Load(null, sceneBuildIndex, mode); }
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { return Scenes.Load(sceneName, -1, mode); }
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { return Scenes.Load(null, sceneBuildIndex, mode); }
 		public static AsyncOperation UnloadSceneAsync(Scene scene) { return Scenes.Unload(scene.d); }
 		public static AsyncOperation UnloadSceneAsync(string sceneName) { return Scenes.Unload(Scenes.loaded.Find(s => s.name == sceneName)); }
-		public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) { return Scenes.Unload(Scenes.loaded.Find(s => s.buildIndex == sceneBuildIndex)); }
 	}
 }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform parentT;
 		internal readonly List<Transform> children = new List<Transform>();
@@ -44,7 +44,7 @@ namespace UnityEngine
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index)
 		{
-			if (index < 0 || index >= children.Count) throw new UnityException("Transform child out of bounds");
+			if (index < 0 || index >= children.Count) throw new ArgumentOutOfRangeException(nameof(index), "Transform child out of bounds");
 			return children[index];
 		}
 		public Transform Find(string n)
@@ -59,8 +59,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
 
 		public int GetSiblingIndex() { return parentT != null ? parentT.children.IndexOf(this) : Engine.RootIndex(go); }
 		public void SetSiblingIndex(int index)
@@ -72,7 +70,6 @@ namespace UnityEngine
 		}
 		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null, true); }
 
 		// Depth-first walk over this object and its descendants (only self-active ones unless includeInactive).
 		internal IEnumerable<GameObject> Walk(bool includeInactive, bool rootAlways = false)
@@ -100,7 +97,7 @@ namespace UnityEngine
 			set { lr = parentT != null ? Quaternion.Inverse(parentT.rotation) * value : value; }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 lossyScale
+		internal Vector3 lossyScale
 		{
 			get
 			{
@@ -110,8 +107,6 @@ namespace UnityEngine
 			}
 		}
 		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -132,50 +127,25 @@ namespace UnityEngine
 		internal virtual void CopyFrom(Transform o) { lp = o.lp; lr = o.lr; ls = o.ls; }
 	}
 
+	// Anchors and pivot stay at the centre (nothing the game runs moves them), so anchoredPosition is the local x/y.
 	public sealed class RectTransform : Transform
 	{
-		Vector2 aMin = new Vector2(0.5f, 0.5f), aMax = new Vector2(0.5f, 0.5f), piv = new Vector2(0.5f, 0.5f), size = new Vector2(100f, 100f);
+		Vector2 size = new Vector2(100f, 100f);
 
-		public Vector2 anchorMin { get { return aMin; } set { Vector2 a = anchoredPosition; aMin = value; anchoredPosition = a; } }
-		public Vector2 anchorMax { get { return aMax; } set { Vector2 a = anchoredPosition; aMax = value; anchoredPosition = a; } }
-		public Vector2 pivot { get { return piv; } set { Vector2 a = anchoredPosition; piv = value; anchoredPosition = a; } }
-		public Vector2 sizeDelta { get { return size; } set { Vector2 a = anchoredPosition; size = value; anchoredPosition = a; } }
-
-		// The pivot sits at the anchor reference point plus anchoredPosition, in the parent's rect.
-		Vector2 AnchorRef()
-		{
-			if (!(parentT is RectTransform p)) return Vector2.zero;
-			Rect r = p.rect;
-			return new Vector2(r.x + r.width * (aMin.x + (aMax.x - aMin.x) * piv.x), r.y + r.height * (aMin.y + (aMax.y - aMin.y) * piv.y));
-		}
+		internal RectTransform() { }
+		public Vector2 pivot { get { return new Vector2(0.5f, 0.5f); } }
+		public Vector2 sizeDelta { get { return size; } set { size = value; } }
 		public Vector2 anchoredPosition
 		{
-			get { Vector3 l = localPosition; return new Vector2(l.x, l.y) - AnchorRef(); }
-			set { Vector2 r = AnchorRef(); localPosition = new Vector3(value.x + r.x, value.y + r.y, localPosition.z); }
+			get { Vector3 l = localPosition; return new Vector2(l.x, l.y); }
+			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
 		}
-		public Rect rect
-		{
-			get
-			{
-				Vector2 s = size;
-				if (parentT is RectTransform p && (aMin != aMax))
-				{
-					Rect pr = p.rect;
-					s = new Vector2(s.x + pr.width * (aMax.x - aMin.x), s.y + pr.height * (aMax.y - aMin.y));
-				}
-				return new Rect(-piv.x * s.x, -piv.y * s.y, s.x, s.y);
-			}
-		}
+		public Rect rect { get { return new Rect(-0.5f * size.x, -0.5f * size.y, size.x, size.y); } }
 
 		internal override void CopyFrom(Transform o)
 		{
 			base.CopyFrom(o);
-			if (o is RectTransform r) { aMin = r.aMin; aMax = r.aMax; piv = r.piv; size = r.size; }
+			if (o is RectTransform r) size = r.size;
 		}
-	}
-
-	public class UnityException : Exception
-	{
-		public UnityException(string message) : base(message) { }
 	}
 }

@@ -35,7 +35,7 @@ namespace UnityEngine.EventSystems
 	public class EventSystem : UIBehaviour
 	{
 		private static EventSystem s_current;
-		public static EventSystem current { get { return s_current ? s_current : null; } set { s_current = value; } }
+		public static EventSystem current { get { return s_current ? s_current : null; } }
 
 		protected virtual void OnEnable() { if (s_current == null) s_current = this; }
 		protected virtual void OnDisable() { if (s_current == this) s_current = null; }

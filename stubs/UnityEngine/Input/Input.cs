@@ -1,4 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.Input, Screen, SystemInfo): input reports what the host or a test sets; a change shows from the next frame on.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -41,6 +42,11 @@ namespace UnityEngine
 		{
 			int frame = Time.frameCount;
 			if (frame == seenFrame) return;
+			if (frame < seenFrame)   // the engine was reset (a new test): nothing is held or pending any more
+			{
+				Array.Clear(held); Array.Clear(pendingHeld);
+				pendingTaps.Clear(); tapping.Clear();
+			}
 			seenFrame = frame;
 			for (int i = 0; i < held.Length; i++)
 			{

@@ -42,9 +42,12 @@ namespace UnityEngine
 		private readonly Dictionary<string, string[]> dependencies;
 		private readonly List<Object> loaded = new List<Object>();
 
+		private readonly string source;      // the bundle file; a JSON object of prefab trees by asset name gives its GameObjects
+
 		// A bundle read from a file: its ".manifest" text beside it, when there, says which bundles a manifest names.
 		internal AssetBundle(string sourcePath)
 		{
+			source = sourcePath;
 			string text = sourcePath != null && File.Exists(sourcePath + ".manifest") ? File.ReadAllText(sourcePath + ".manifest") : null;
 			if (text != null && text.Contains("AssetBundleInfos:"))
 				ParseManifest(text, out listing, out dependencies);
@@ -79,6 +82,8 @@ namespace UnityEngine
 			Object asset;
 			if (typeof(T) == typeof(AssetBundleManifest))
 				asset = new AssetBundleManifest(listing, dependencies);
+			else if (typeof(T) == typeof(GameObject) && Resources.BundledPrefab(source, name) is GameObject prefab)
+				asset = prefab;
 			else
 				asset = Engine.BlankAsset(typeof(T), name);
 			if (asset != null)

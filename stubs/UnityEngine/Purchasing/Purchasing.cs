@@ -88,6 +88,7 @@ namespace UnityEngine.Purchasing
 	public static class TestStore
 	{
 		internal static int approved;
+		internal static readonly Dictionary<string, string> paidReceipts = new Dictionary<string, string>();   // receipt -> product id
 		public static void ApproveNextPurchase() { approved++; }
 	}
 
@@ -111,6 +112,7 @@ namespace UnityEngine.Purchasing
 				{
 					TestStore.approved--;
 					product.receipt = "{\"Store\":\"TestStore\",\"TransactionID\":\"" + Guid.NewGuid().ToString("N") + "\",\"Payload\":\"\"}";
+					TestStore.paidReceipts[product.receipt] = product.definition.id;
 					listener.ProcessPurchase(new PurchaseEventArgs(product));
 				}
 				else
@@ -164,11 +166,24 @@ namespace UnityEngine.Purchasing.Security
 		string transactionID { get; }
 	}
 
-	// Receipt validation refuses every receipt: the stand-in holds no store keys.
+	// Receipt validation refuses every receipt (the stand-in holds no store keys) but the one of a purchase
+	// a test approved (TestStore.ApproveNextPurchase), once.
 	public class CrossPlatformValidator
 	{
 		public CrossPlatformValidator(byte[] googlePublicKey, byte[] appleRootCert, string appBundleId) { }
-		public IPurchaseReceipt[] Validate(string unityIAPReceipt) { throw new IAPSecurityException("No store keys: the receipt cannot be validated."); }
+		public IPurchaseReceipt[] Validate(string unityIAPReceipt)
+		{
+			if (unityIAPReceipt == null || !TestStore.paidReceipts.Remove(unityIAPReceipt, out string productId))
+				throw new IAPSecurityException("No store keys: the receipt cannot be validated.");
+			return new IPurchaseReceipt[] { new Receipt { productID = productId, purchaseDate = DateTime.Now, transactionID = unityIAPReceipt } };
+		}
+
+		private sealed class Receipt : IPurchaseReceipt
+		{
+			public string productID { get; set; }
+			public DateTime purchaseDate { get; set; }
+			public string transactionID { get; set; }
+		}
 	}
 
 	// The key classes that the store generates; here they hold no data.

@@ -89,7 +89,7 @@ namespace UnityEngine.UI
 
 	public class Slider : Selectable
 	{
-		private float m_Value;
+		[SerializeField] private float m_Value;
 		public float value { get { return m_Value; } set { m_Value = Mathf.Clamp01(value); } }
 	}
 

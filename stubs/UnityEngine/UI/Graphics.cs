@@ -7,7 +7,7 @@ namespace UnityEngine.UI
 	{
 		[SerializeField] private Color m_Color = Color.white;
 		[SerializeField] private bool m_RaycastTarget = true;
-		private Material m_Material;
+		[SerializeField] private Material m_Material;
 
 		public virtual Color color { get { return m_Color; } set { m_Color = value; } }
 		public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }

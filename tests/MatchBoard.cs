@@ -1,0 +1,99 @@
+// Plays a level in the match scene as the room starts it: the level number in the player's state
+// (LevelLoadCommand), the level file loaded (HDRoomRoot.CoroutineLevelPlay), then "match-game" from the
+// host's scene list. A test may give its own layout: the level file is then written to a temp folder.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public sealed class MatchBoard
+{
+	public MatchGameContext Context;
+	public Grid Grid;
+	public Player Player;
+
+	public T Get<T>() { return Context.injectionBinder.GetInstance<T>(); }
+
+	// rows: top row first, cells separated by spaces (LevelCSVConfigService's codes); goals: "type,amount,...".
+	public static string Level(int moves, string goals, params string[] rows) { return Level(moves, goals, "1,2,3,4,5", rows); }
+	public static string Level(int moves, string goals, string colors, string[] rows)
+	{
+		string[][] cells = rows.Select(r => r.Split(' ', StringSplitOptions.RemoveEmptyEntries)).ToArray();
+		string[] g = ((goals == "" ? "ELEMENT_01,99" : goals) + ",,,,,,,").Split(',');  // no goal: won at once
+		string json = "{\"moves\":" + moves + ",\"colorsEnum\":\"" + colors + "\",\"dropDowns\":[]";
+		for (int i = 0; i < 4; i++) json += ",\"goalType" + (i + 1) + "\":\"" + g[2 * i] + "\",\"goalAmount" + (i + 1) + "\":" + (g[2 * i + 1] == "" ? "0" : g[2 * i + 1]);
+		return json + ",\"firstStar\":100,\"secondStar\":200,\"thirdStar\":300,\"gridRow\":" + cells.Length + ",\"gridColumn\":" + cells[0].Length
+			+ ",\"layout\":\"" + string.Join(",", cells.Reverse().SelectMany(r => r)) + "\"}";
+	}
+
+	// A fresh engine reading the game's own Resources.
+	public static string Start()
+	{
+		string dir = TestEngine.Start();
+		EngineHost.ResourcesPath = null;
+		return dir;
+	}
+
+	// Starts a fresh engine and plays level n (its own level file when json is given). Returns once the
+	// level is set up (its tutorial checked) and the board takes a swap.
+	public static MatchBoard Play(int n, string json = null, Action<Player> before = null)
+	{
+		string dir = Start();
+		if (json != null)
+		{
+			string res = Path.Combine(dir, "Resources");
+			Directory.CreateDirectory(Path.Combine(res, "Data", "Levels"));
+			File.WriteAllText(Path.Combine(res, "Data", "Levels", n + ".json"), json);
+			Directory.CreateSymbolicLink(Path.Combine(res, "prefab"), Path.Combine(AppContext.BaseDirectory, "Resources", "prefab"));
+			EngineHost.ResourcesPath = res;
+		}
+		UnityEngine.Random.InitState(n);
+		PlayerPrefs.SetInt("LastPlayedLevelNumber", n);
+		Assert.True(HDGlobal.LevelConfig.Load(n));
+		MatchGameRoot.LoadScene();
+		EngineHost.Frame();
+		var b = new MatchBoard { Context = (MatchGameContext)GameObject.FindObjectOfType<MatchGameRoot>().context };
+		b.Grid = b.Get<Grid>();
+		b.Player = b.Get<Player>();
+		before?.Invoke(b.Player);
+		for (int i = 0; i < 900 && !b.Player.IsTutorialViewed(n); i++) EngineHost.Frame();
+		b.Settle();
+		Assert.True(b.Grid.RowCount > 0 && b.Ready, "board not ready");
+		return b;
+	}
+
+	public bool Ready { get { return Grid.IsIdle() && Grid.IsEnabled(); } }
+
+	// Runs frames until the board is idle and takes input again (a few frames in a row), at most max.
+	public void Settle(int max = 900)
+	{
+		for (int i = 0, calm = 0; i < max && calm < 5; i++) { EngineHost.Frame(); calm = Ready ? calm + 1 : 0; }
+	}
+
+	public IElement this[int row, int column] { get { return Grid.getTopElement(new CellRC(row, column)); } }
+	public IElement At(int row, int column, ElementLayer layer) { return Grid.getElement(row, column, layer); }
+
+	// A swap as GridView asks for it; true when the board took it. Settles afterwards.
+	public bool Swap(int r1, int c1, int r2, int c2)
+	{
+		bool ok = Get<ElementSwapCommand>().Execute(new ElementSwapData(this[r1, c1].Token, this[r2, c2].Token));
+		Settle();
+		return ok;
+	}
+
+	// A tap (press and release over one piece) as GridView reports it.
+	public bool Tap(int r, int c)
+	{
+		var touch = Get<ElementTouchCommand>();
+		IElement e = this[r, c];
+		bool ok = touch.BeginTouch(e.Token, e.RC) && touch.EndTouch(e.Token, e.RC);
+		Settle();
+		return ok;
+	}
+
+	public int Count(Func<IElement, bool> which) { return Grid.ListElements().Count(e => Grid.ContainsElement(e) && which(e)); }
+
+	public ElementColor Color(int r, int c) { return (this[r, c] as IElementColorable)?.Color ?? ElementColor.NONE; }
+}

@@ -1,0 +1,194 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class MatchTests
+{
+	static readonly GoalDescriptor Yellow = new GoalDescriptor(ElementType.SIMPLE, (int)ElementColor.YELLOW);
+
+	[Fact]
+	public void J8_LoadALevelFile()
+	{
+		MatchBoard.Start();
+		LevelConfig config = HDGlobal.LevelConfig;
+		Assert.True(config.Load(2, "R"));  // no "2R": the plain level
+		Assert.Equal(20, config.Data.moves);
+		Assert.Equal(new[] { 1, 2, 3, 4, 5 }, config.Data.elementColors);
+		Assert.Equal((9, 9), (config.Data.RowCount, config.Data.ColumnCount));
+		Assert.Equal(new[] { 800, 1600, 2400 }, config.Data.starScores);
+		Assert.Equal(ElementType.NONE, config.Data.spawnableMechanic.elementType);
+		Assert.Equal(12, config.Objective.getGoalRest(new GoalDescriptor(ElementType.SIMPLE, (int)ElementColor.ORANGE)));
+		Assert.Equal(12, config.Objective.getGoalRest(new GoalDescriptor(ElementType.SIMPLE, (int)ElementColor.PURPLE)));
+		Assert.Equal(81, config.levelLayout.Split(',').Length);
+
+		Assert.True(config.Load(3));
+		Assert.Equal(27, config.Objective.getGoalRest(new GoalDescriptor(ElementType.JELLY)));
+		Assert.False(config.Load(99999));
+	}
+
+	[Fact]
+	public void LevelFile_DropDownsAndGoalNames()
+	{
+		string dir = MatchBoard.Start();
+		string json = MatchBoard.Level(9, "ELEMENT_TURTLE,4,element_nest,2", ". . .").Replace("\"dropDowns\":[]",
+			"\"dropDowns\":[{\"type\":\"ELEMENT_TURTLE\",\"concurrents\":2,\"probability\":150,\"exceptColumns\":\"1, 3\"},{\"type\":\"ELEMENT_BEE\"}]");
+		System.IO.Directory.CreateDirectory(dir + "/Resources/Data/Levels");
+		System.IO.File.WriteAllText(dir + "/Resources/Data/Levels/40.json", json);
+		EngineHost.ResourcesPath = dir + "/Resources";
+		LevelConfig config = HDGlobal.LevelConfig;
+		Assert.True(config.Load(40));
+		LevelConfigData.SpawnableMechanic drop = config.Data.spawnableMechanic;
+		Assert.Equal((ElementType.SINKER_TURTLE, 2, 1f), (drop.elementType, drop.concurrentLimit, drop.probability));
+		Assert.Equal(new[] { 0, 2 }, drop.exceptColumns);
+		Assert.Equal(4, config.Objective.getGoalRest(new GoalDescriptor(ElementType.SINKER_TURTLE)));
+		Assert.Equal(2, config.Objective.getGoalRest(new GoalDescriptor(ElementType.EGG_NEST, 0, 3)));
+		Assert.Equal((1, 3), (config.Data.RowCount, config.Data.ColumnCount));
+	}
+
+	[Fact]
+	public void J9_BuildTheBoard()
+	{
+		var b = MatchBoard.Play(3);
+		Assert.Equal((9, 9), (b.Grid.RowCount, b.Grid.ColumnCount));
+		Assert.False(b.Grid.hasInstantMatches());
+		Assert.True(b.Grid.randomCandidateMatches().Success);
+		Assert.Null(b.Grid.getCell(new CellRC(0, 0)));
+		Assert.Null(b.Grid.getCell(new CellRC(8, 8)));
+		Assert.Equal(77, b.Count(e => e.Layer == ElementLayer.TOP));
+		Assert.Equal(27, b.Count(e => e.Type == ElementType.JELLY));
+		Assert.Equal(ElementType.CAGE, b[7, 4].Type);
+		Assert.Equal(ElementType.SIMPLE, ((IElementCageable)b[7, 4]).getProtegee().Type);
+		Assert.Equal(25, b.Player.Moves);
+		// each piece has its view on the board
+		GridView view = Object.FindObjectOfType<GridView>();
+		Assert.All(b.Grid.ListElements(), e => Assert.NotNull(view.GetElementView(e.Token)));
+	}
+
+	[Fact]
+	public void J10_LevelSetup()
+	{
+		var b = MatchBoard.Play(3, before: p =>
+		{
+			foreach (var t in new[] { BoosterType.PRE_LEVEL_EXTRA_MOVES, BoosterType.PRE_LEVEL_STRIPE_BOMBS, BoosterType.PRE_LEVEL_SUPER_COLORS })
+			{
+				p.SetBoosterAsset(t, 2);
+				p.AddToPreLevelBoosterList(t);
+			}
+		});
+		Assert.Equal(30, b.Player.Moves);
+		Assert.Equal(3, b.Count(e => e.Type == ElementType.BOOSTER_STRIPE_VERTICAL || e.Type == ElementType.BOOSTER_STRIPE_HORIZONTAL));
+		Assert.Equal(2, b.Count(e => e.Type == ElementType.BOOSTER_SUPER_COLOR));
+		Assert.Empty(b.Player.GetPreLevelBoosterList());
+		b.Player.HasBoosterAsset(BoosterType.PRE_LEVEL_STRIPE_BOMBS, out int left);
+		Assert.Equal(1, left);
+	}
+
+	[Fact]
+	public void ScriptedTutorial_Level1()
+	{
+		var b = MatchBoard.Play(1);
+		var tutorial = Object.FindObjectOfType<TutorialView>();
+		Assert.True(b.Get<ViewInterface>().isTutorialActivated());
+		Assert.True(tutorial.tutorialShroudGrid.gameObject.activeSelf);
+		Assert.False(b.Swap(0, 0, 0, 1));  // not the step's swap
+		Assert.Equal(20, b.Player.Moves);
+		Assert.True(b.Swap(4, 3, 3, 3));   // the yellow lamps
+		Assert.Equal(19, b.Player.Moves);
+		Assert.False(b.Get<ViewInterface>().isTutorialActivated());
+		Assert.False(tutorial.tutorialShroudGrid.gameObject.activeSelf);
+		Assert.Equal(7, HDGlobal.LevelConfig.Objective.getGoalRest(Yellow));
+		Assert.True(b.Player.IsTutorialViewed(1));
+	}
+
+	[Fact]
+	public void ScriptedTutorial_Level2()
+	{
+		var b = MatchBoard.Play(2);
+		Assert.True(b.Swap(4, 1, 5, 1));  // 4 in a row: a rocket
+		Assert.Equal(ElementType.BOOSTER_STRIPE_VERTICAL, b[5, 1].Type);
+		Assert.False(b.Swap(6, 7, 5, 7));
+		Assert.True(b.Tap(5, 1));         // the rocket fires
+		Assert.NotEqual(ElementType.BOOSTER_STRIPE_VERTICAL, b[5, 1].Type);
+		Assert.True(b.Swap(5, 7, 5, 6));  // 4 in a column: a rocket that falls to (6,7)
+		Assert.Equal(ElementType.BOOSTER_STRIPE_HORIZONTAL, b[6, 7].Type);
+		Assert.True(b.Swap(6, 7, 5, 7));  // swapped, it fires
+		Assert.NotEqual(ElementType.BOOSTER_STRIPE_HORIZONTAL, b[6, 7].Type);
+		Assert.Equal(16, b.Player.Moves);
+		Assert.Equal("OK", b.Get<ViewInterface>().getCurrentTutorialData().txtButton);
+		Object.FindObjectOfType<TutorialShroudGrid>().ButtonClicked();
+		Assert.False(b.Get<ViewInterface>().isTutorialActivated());
+	}
+
+	[Fact]
+	public void J11_SwapTwoPieces()
+	{
+		var b = MatchBoard.Play(3);
+		var swap = FindSwap(b, true);
+		var before = Tokens(b);
+		Assert.True(b.Get<ElementSwapCommand>().Execute(new ElementSwapData(swap.a.Token, swap.b.Token)));
+		b.Settle();
+		Assert.Equal(24, b.Player.Moves);
+		Assert.True(before.Count(t => b.Grid.getElement(t) == null) >= 3);  // the match is cleared
+		Assert.Equal(77, b.Count(e => e.Layer == ElementLayer.TOP));        // and refilled
+		Assert.False(b.Grid.hasInstantMatches());
+
+		swap = FindSwap(b, false);
+		CellRC a = swap.a.RC, c = swap.b.RC;
+		Assert.False(b.Get<ElementSwapCommand>().Execute(new ElementSwapData(swap.a.Token, swap.b.Token)));
+		b.Settle();
+		Assert.Equal(24, b.Player.Moves);
+		Assert.Equal((a, c), (swap.a.RC, swap.b.RC));
+	}
+
+	// Falling: the pieces above a cleared line move down and new ones come in at the top
+	// (new ones in colours 1-3, so they cannot match the others).
+	[Fact]
+	public void Match_ClearsFallsAndRefills()
+	{
+		var b = MatchBoard.Play(41, MatchBoard.Level(9, "", "1,2,3", new[] { ".4 .5 .4 .5 .4", ".5 .4 .5 .4 .5", ".4 .5 .6 .5 .4", ".6 .6 .4 .5 .6" }));
+		IElement swapped = b[3, 2], top = b[0, 1];
+		var before = Tokens(b);
+		Assert.True(b.Swap(2, 2, 3, 2));
+		Assert.Equal(8, b.Player.Moves);
+		Assert.Equal(new CellRC(1, 1), b.Grid.getElement(top.Token).RC);
+		Assert.Equal(new CellRC(3, 2), b.Grid.getElement(swapped.Token).RC);  // swapped up, fell back
+		Assert.Equal(3, Tokens(b).Count(t => !before.Contains(t)));            // three new ones
+		Assert.Equal(20, b.Count(e => e.Layer == ElementLayer.TOP));
+		Assert.False(b.Grid.hasInstantMatches());
+	}
+
+	// 4 in a row: a stripe across it; 5 in a row: a colour bomb; T: a square bomb; 2x2: a flyer.
+	[Theory]
+	[InlineData(ElementType.BOOSTER_STRIPE_VERTICAL, 2, ". . .6 . .|.6 .6 .1 .6 .5|. . . . .")]
+	[InlineData(ElementType.BOOSTER_STRIPE_HORIZONTAL, 3, ". . .6 . .|. . .1 .6 .|. . .6 . .|. . .6 . .")]
+	[InlineData(ElementType.BOOSTER_SUPER_COLOR, 2, ". . .6 . .|.6 .6 .1 .6 .6|. . . . .")]
+	[InlineData(ElementType.BOOSTER_SQUARE, 2, ". . .6 . .|.4 .6 .1 .6 .4|. .4 .6 .4 .|. . .6 . .")]
+	[InlineData(ElementType.BOOSTER_FLYER, 2, ". .4 .6 .4 .|. .6 .1 .5 .|. .6 .6 .4 .")]
+	public void Match_ShapeMakesItsBooster(ElementType booster, int c2, string rows)
+	{
+		// the blue piece at (2,2) goes down to (3,2), or the one at (3,3) left
+		var b = MatchBoard.Play(42, MatchBoard.Level(9, "", (". . . . .|. . . . .|" + rows).Split('|')));
+		Assert.True(c2 == 2 ? b.Swap(2, 2, 3, 2) : b.Swap(3, 3, 3, 2));
+		Assert.Equal(1, b.Count(e => e.Type == booster));
+		Assert.Equal(0, b.Count(e => e.Type == ElementType.SIMPLE && ((IElementColorable)e).Color == ElementColor.BLUE));
+	}
+
+	internal static HashSet<Token> Tokens(MatchBoard b) { return new HashSet<Token>(b.Grid.ListElements().Where(e => e.Layer == ElementLayer.TOP).Select(e => e.Token)); }
+
+	internal static (IElement a, IElement b) FindSwap(MatchBoard board, bool matching)
+	{
+		Grid g = board.Grid;
+		for (int r = 0; r < g.RowCount; r++)
+			for (int c = 0; c + 1 < g.ColumnCount; c++)
+			{
+				IElement a = board[r, c], n = board[r, c + 1];
+				if (!(a is ElementSimple) || !(n is ElementSimple)) continue;
+				g.swapElement(a, n);
+				bool ok = g.HasMatches(a) || g.HasMatches(n);
+				g.swapElement(a, n);
+				if (ok == matching) return (a, n);
+			}
+		return (null, null);
+	}
+}
