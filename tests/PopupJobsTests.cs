@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -40,7 +41,8 @@ public class PopupJobsTests
         PlayerPrefs.SetInt("Gem", 12);
         HDRoomRoot room = LoadRoom();
         Player player = Get<Player>();
-        TextMeshProUGUI timer = GameObject.FindObjectOfType<LifeMeterView>().transform.Find("txtTime").GetComponent<TextMeshProUGUI>();
+        var timer = (TextMeshProUGUI)typeof(LifeMeterView).GetField("txtTime", BindingFlags.NonPublic | BindingFlags.Instance)
+            .GetValue(GameObject.FindObjectOfType<LifeMeterView>());
         Assert.Equal(4, player.Lives);                        // one life back after 30 minutes
         Assert.StartsWith("29:", timer.text);                 // the next one counted down
 
@@ -81,6 +83,7 @@ public class PopupJobsTests
 
         Item(Purchaser.kProductIDCoins55).OnItemSelected();   // the store answers unpaid
         Assert.IsType<PurchaseFailedView>(Top()).OnCancel();
+        EngineHost.RunFrames(60);
         Assert.Equal(0, player.Gems);
         Assert.Same(shop, Top());
 
@@ -166,5 +169,17 @@ public class PopupJobsTests
         Input.PressKey(KeyCode.Escape);                       // nothing open: quits
         EngineHost.RunFrames(2);
         Assert.True(EngineHost.QuitRequested);
+
+        var match = MatchBoard.Play(3);                       // in a level: the top pop-up closes, nothing quits
+        GameObject.FindObjectOfType<HDLevelView>().OnLevelRollbackButtonClicked();
+        var popups = match.Get<Stack<PopupView>>();
+        EngineHost.RunFrames(5);
+        Assert.IsType<QuitLevelView>(popups.Peek());
+        Input.PressKey(KeyCode.Escape);
+        EngineHost.RunFrames(5);
+        Assert.Empty(popups);
+        Input.PressKey(KeyCode.Escape);
+        EngineHost.RunFrames(5);
+        Assert.False(EngineHost.QuitRequested);
     }
 }

@@ -15,6 +15,9 @@ public static class TestEngine
         Firebase.FirebaseStandIn.Reset();
         strange.extensions.context.impl.Context.firstContext = null;
         HDGlobal.crossContext = null;
+        FacebookManager.fbid = FacebookManager.fbname = string.Empty;
+        HDFirebase.BackgroudSyncIsEnabled = false;
+        EngineHost.ResourcesPath = null;
         string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
         EngineHost.PersistentDataPath = dir;

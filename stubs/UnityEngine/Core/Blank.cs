@@ -42,7 +42,9 @@ namespace UnityEngine
 			for (Type t = type; t != null && t != typeof(object) && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour) && t != typeof(Object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(F))
 				{
+					#pragma warning disable SYSLIB0050
 					if (f.IsLiteral || f.IsNotSerialized) continue;
+#pragma warning restore SYSLIB0050
 					bool ser = (f.IsPublic && !f.IsInitOnly) || f.IsDefined(typeof(SerializeField), false)
 						|| (EngineSide(t) && f.Name.EndsWith("k__BackingField"));
 					if (ser && SerializableType(f.FieldType)) list.Add(f);
@@ -108,7 +110,7 @@ namespace UnityEngine
 				if (typeof(Component).IsAssignableFrom(t))
 				{
 					if (owner == null) return null;
-					Component found = Find(owner, t);
+					Component found = Find(owner, t, name);
 					if (found != null || t.IsAbstract) return found;
 					Component made = Child(owner, name).AddComponent(t);
 					work.Add(made);
@@ -145,21 +147,34 @@ namespace UnityEngine
 			return o;
 		}
 
+		// The blank children made for a field, by field name: another field does not take them over.
+		static readonly ConditionalWeakTable<GameObject, string> madeFor = new ConditionalWeakTable<GameObject, string>();
+		static bool ownOnly;   // filling what a blank object was asked for: the missing prefab held only its own parts
+
 		static GameObject Child(Component owner, string name)
 		{
-			return GameObject.Create(name, owner.go.isAsset, true, owner.go.tr);
+			GameObject g = GameObject.Create(name, owner.go.isAsset, true, owner.go.tr);
+			madeFor.AddOrUpdate(g, name);
+			return g;
+		}
+
+		static bool Takes(Component owner, Component c, Type t, string name)
+		{
+			return c != (object)owner && !c.destroyed && t.IsInstanceOfType(c)
+				&& (c.go == owner.go || !madeFor.TryGetValue(c.go, out string n) || n == name);
 		}
 
 		// A component of type t on the owner's object or below it, else elsewhere in its scene or prefab.
-		static Component Find(Component owner, Type t)
+		static Component Find(Component owner, Type t, string name)
 		{
 			foreach (GameObject g in owner.go.tr.Walk(true))
-				foreach (Component c in g.comps) if (c != (object)owner && !c.destroyed && t.IsInstanceOfType(c)) return c;
+				foreach (Component c in g.comps) if (Takes(owner, c, t, name)) return c;
+			if (ownOnly) return null;
 			GameObject root = owner.go.tr.root.go;
 			IEnumerable<GameObject> roots = root.isAsset ? new[] { root } : (IEnumerable<GameObject>)Scenes.Roots(root.sceneData);
 			foreach (GameObject r in roots)
 				foreach (GameObject g in r.tr.Walk(true))
-					foreach (Component c in g.comps) if (c != (object)owner && !c.destroyed && t.IsInstanceOfType(c)) return c;
+					foreach (Component c in g.comps) if (Takes(owner, c, t, name)) return c;
 			return null;
 		}
 
@@ -171,12 +186,14 @@ namespace UnityEngine
 			if ((t.Namespace ?? "").StartsWith("strange") || typeof(strange.extensions.context.impl.ContextView).IsAssignableFrom(t)) return null;
 			Engine.BeginBatch();
 			Component c;
+			bool was = ownOnly;
 			try
 			{
 				c = go.AddComponent(t);
+				ownOnly = true;
 				Fill(new List<Component> { c });
 			}
-			finally { Engine.EndBatch(); }
+			finally { ownOnly = was; Engine.EndBatch(); }
 			return c;
 		}
 	}
