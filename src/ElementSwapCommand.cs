@@ -78,6 +78,10 @@ public sealed class ElementSwapCommand : UserTurnCommand
 		IBoostable booster = origin as IBoostable ?? destination as IBoostable;
 		if (booster != null)
 		{
+			// Swapped boosters are active while they fire, as hit ones are, so that their command clears them.
+			foreach (IElement element in new[] { origin, destination })
+				if (element is IBoostable && element.IsPassive())
+					element.SetElementActive();
 			booster.activate((object)booster == origin ? destination : origin);
 		}
 

@@ -59,6 +59,8 @@ public sealed class ElementTouchCommand : UserTurnCommand
 		base.Execute();
 		player.turnAttemptCount++;
 		levelLogService.logBoosterActivationByTap(booster);
+		// Active while it fires, as a hit booster is, so that its command clears it.
+		element.SetElementActive();
 		booster.activate();
 		SetPlayerTurnDone();
 		return true;

@@ -48,10 +48,9 @@ public sealed class GameOverCommand : MatchGameCommand
 		int reward = HDGlobal.LevelConfig.Data.reward;
 		int beans = GetBeans();
 
-		// No running score is kept (ViewInterface.onScoreChanged is empty): a won level scores its
-		// first-star threshold and one star, and a better earlier result is kept.
-		int[] starScores = HDGlobal.LevelConfig.Data.starScores;
-		int score = Math.Max(player.GetScore(level), starScores != null && starScores.Length > 0 ? starScores[0] : 0);
+		// No running score is kept (ViewInterface.onScoreChanged is empty, PlayerScore unused): a won
+		// level scores its first-star threshold and one star, and a better earlier result is kept.
+		int score = Math.Max(player.GetScore(level), HDGlobal.LevelConfig.Data.starScores[0]);
 		int stars = Math.Max(player.GetStars(level), 1);
 
 		player.SuccessfullyBeatLastLevel = true;

@@ -113,9 +113,9 @@ public class LevelDetailView : PopupView, ObserverInterface
 
     private void LoadLevel()
     {
-        // Depends on a scene object named exactly "Context View"; if absent, the room is not
+        // Depends on the room root's object, named "VEDIOREWARD" in HDRoomRoot.Awake; if absent, the room is not
         // unloaded but the level still loads.
-        GameObject contextView = GameObject.Find("Context View");
+        GameObject contextView = GameObject.Find("VEDIOREWARD");
         if (contextView)
         {
             HDRoomRoot roomRoot = contextView.GetComponent<HDRoomRoot>();

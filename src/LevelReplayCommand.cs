@@ -31,7 +31,7 @@ public sealed class LevelReplayCommand : MatchGameCommand {
         SceneManager.sceneLoaded -= onSceneLoaded;
         if (scene.name == "match-game")
         {
-            GameObject go = GameObject.Find("Context View");
+            GameObject go = GameObject.Find("VEDIOREWARD");
             if ((bool)go)
             {
                 HDRoomRoot rootView = go.GetComponent<HDRoomRoot>();

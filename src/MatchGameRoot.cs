@@ -12,7 +12,13 @@ public sealed class MatchGameRoot : ContextView
 
 	public static void LoadScene()
 	{
-		SceneManager.LoadSceneAsync(SCENE, LoadSceneMode.Additive);
+		// Played again from the running level's own level detail popup: the game's replay unloads
+		// the running level first (it then calls here again).
+		MatchGameRoot running = FindObjectOfType<MatchGameRoot>();
+		if (running != null)
+			((MatchGameContext)running.context).injectionBinder.GetInstance<LevelReplayCommand>().Execute();
+		else
+			SceneManager.LoadSceneAsync(SCENE, LoadSceneMode.Additive);
 	}
 
 	private void Awake()

@@ -108,6 +108,8 @@ public sealed class PopupCommand
 			case LevelFailedView v: v.Show(player.LevelNumber, player.Lives); break;
 			default: view.Show(); break;
 		}
+		// The pre-level booster buttons learn the player's amounts from these notifications.
+		if (view is LevelDetailView) player.RefreshBoosterAssets();
 	}
 
 	// The main canvas of this context's scene, else the context view itself.

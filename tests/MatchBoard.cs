@@ -38,7 +38,7 @@ public sealed class MatchBoard
 
 	// Starts a fresh engine and plays level n (its own level file when json is given). Returns once the
 	// level is set up (its tutorial checked) and the board takes a swap.
-	public static MatchBoard Play(int n, string json = null, Action<Player> before = null)
+	public static MatchBoard Play(int n, string json = null, Action<Player> before = null, bool? ready = true)
 	{
 		string dir = Start();
 		if (json != null)
@@ -60,16 +60,17 @@ public sealed class MatchBoard
 		before?.Invoke(b.Player);
 		for (int i = 0; i < 900 && !b.Player.IsTutorialViewed(n); i++) EngineHost.Frame();
 		b.Settle();
-		Assert.True(b.Grid.RowCount > 0 && b.Ready, "board not ready");
+		Assert.True(b.Grid.RowCount > 0 && (ready == null || b.Ready == ready), "board ready: " + b.Ready);
 		return b;
 	}
 
 	public bool Ready { get { return Grid.IsIdle() && Grid.IsEnabled(); } }
 
-	// Runs frames until the board is idle and takes input again (a few frames in a row), at most max.
+	// Runs frames until the board is idle and takes input again for half a second (a booster's stripe
+	// hits after 0.3 s with the board idle meanwhile), at most max frames.
 	public void Settle(int max = 900)
 	{
-		for (int i = 0, calm = 0; i < max && calm < 5; i++) { EngineHost.Frame(); calm = Ready ? calm + 1 : 0; }
+		for (int i = 0, calm = 0; i < max && calm < 30; i++) { EngineHost.Frame(); calm = Ready ? calm + 1 : 0; }
 	}
 
 	public IElement this[int row, int column] { get { return Grid.getTopElement(new CellRC(row, column)); } }
@@ -93,7 +94,24 @@ public sealed class MatchBoard
 		return ok;
 	}
 
+	public bool OnBoard(Token t) { IElement e = Grid.getElement(t); return e != null && Grid.ContainsElement(e); }
+
 	public int Count(Func<IElement, bool> which) { return Grid.ListElements().Count(e => Grid.ContainsElement(e) && which(e)); }
 
 	public ElementColor Color(int r, int c) { return (this[r, c] as IElementColorable)?.Color ?? ElementColor.NONE; }
+
+	// An element as the tests name it: type, #charge, c<colour>, [caged piece], {container}.
+	public static string Describe(IElement e)
+	{
+		if (e == null) return "-";
+		string s = e.Type.ToString();
+		if (e is IElementResistible r) s += "#" + r.GetCharge();
+		if (e is IElementColorable c) s += "c" + (int)c.Color;
+		if (e is IElementCageable cage && cage.getProtegee() != null) s += "[" + Describe(cage.getProtegee()) + "]";
+		if (e.GetContainer() != null) s += "{" + e.GetContainer().Type + "}";
+		return s;
+	}
+
+	// The top and substate elements of a cell: "top/substate".
+	public string Cell(int r, int c) { return Describe(At(r, c, ElementLayer.TOP)) + "/" + Describe(At(r, c, ElementLayer.SUBSTATE)); }
 }

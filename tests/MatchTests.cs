@@ -129,7 +129,7 @@ public class MatchTests
 		Assert.True(b.Get<ElementSwapCommand>().Execute(new ElementSwapData(swap.a.Token, swap.b.Token)));
 		b.Settle();
 		Assert.Equal(24, b.Player.Moves);
-		Assert.True(before.Count(t => b.Grid.getElement(t) == null) >= 3);  // the match is cleared
+		Assert.True(before.Count(t => !b.OnBoard(t)) >= 3);  // the match is cleared
 		Assert.Equal(77, b.Count(e => e.Layer == ElementLayer.TOP));        // and refilled
 		Assert.False(b.Grid.hasInstantMatches());
 
@@ -172,6 +172,41 @@ public class MatchTests
 		Assert.True(c2 == 2 ? b.Swap(2, 2, 3, 2) : b.Swap(3, 3, 3, 2));
 		Assert.Equal(1, b.Count(e => e.Type == booster));
 		Assert.Equal(0, b.Count(e => e.Type == ElementType.SIMPLE && ((IElementColorable)e).Color == ElementColor.BLUE));
+	}
+
+	// New pieces come in red, orange, purple or green only: the yellow ones are the level's.
+	[Fact]
+	public void J14_Goals()
+	{
+		var b = MatchBoard.Play(50, MatchBoard.Level(9, "ELEMENT_06,6", "1,3,4,5", new[] { ". . . . .", ". . . . .", ". . .2 .2 .1", ".2 .2 .1 .3 .2", ".4 .5 .3 .4 .2" }));
+		GoalView goal = Object.FindObjectsOfType<GoalView>().Single(g => g.GetElementType() == ElementType.SIMPLE);
+		Assert.Equal("6", goal.GetComponentsInChildren<TMPro.TextMeshProUGUI>()[0].text);
+		Assert.True(b.Swap(2, 2, 3, 2));
+		Assert.Equal(3, HDGlobal.LevelConfig.Objective.getGoalRest(Yellow));
+		EngineHost.RunFrames(60);  // the pieces fly to the goal
+		Assert.Equal("3", goal.GetComponentsInChildren<TMPro.TextMeshProUGUI>()[0].text);
+		Assert.False(HDGlobal.LevelConfig.Objective.checkOnCleared());
+		Assert.True(b.Swap(2, 3, 2, 4));
+		Assert.Equal(0, HDGlobal.LevelConfig.Objective.getGoalRest(Yellow));
+		Assert.True(HDGlobal.LevelConfig.Objective.checkOnCleared());
+		EngineHost.RunFrames(600);  // the win banner, then the level-completed pop-up
+		Assert.IsType<LevelCompletedView>(b.Get<Stack<PopupView>>().Peek());
+	}
+
+	// A board with no move is shuffled into one with a move (the same pieces); one where no order
+	// gives a match ends the level.
+	[Fact]
+	public void J16_Shuffle()
+	{
+		var b = MatchBoard.Play(52, MatchBoard.Level(9, "", ".1 .2 .1 .2", ".3 .4 .3 .4", ".1 .2 .1 .2", ".3 .4 .3 .4"));
+		Assert.True(b.Grid.randomCandidateMatches().Success);
+		Assert.False(b.Grid.hasInstantMatches());
+		var colours = Enumerable.Range(0, 16).Select(i => b.Color(i / 4, i % 4)).OrderBy(c => c);
+		Assert.Equal(new[] { 1, 2, 3, 4 }.SelectMany(c => Enumerable.Repeat((ElementColor)c, 4)), colours);
+		Assert.Equal(9, b.Player.Moves);
+
+		b = MatchBoard.Play(53, MatchBoard.Level(9, "", ".1 .2", ".3 .4"), ready: false);
+		Assert.IsType<NoMoreAvailableShufflesView>(b.Get<Stack<PopupView>>().Peek());
 	}
 
 	internal static HashSet<Token> Tokens(MatchBoard b) { return new HashSet<Token>(b.Grid.ListElements().Where(e => e.Layer == ElementLayer.TOP).Select(e => e.Token)); }

@@ -6,6 +6,8 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using TMPro;
+using Firebase.RemoteConfig;
 using Xunit;
 
 public class RoomTests
@@ -18,6 +20,7 @@ public class RoomTests
 	static HDRoomRoot Enter(int lastLevel = 5, int room = 1, Action prefs = null, int frames = 30)
 	{
 		TestEngine.Start();
+		HDAssetBundlesMaster.OnError = new HDAssetBundlesMaster.ErrorEvent();   // a static: listeners of earlier tests' rooms
 		PlayerPrefs.SetInt("LastPlayedLevelNumber", lastLevel);
 		PlayerPrefs.SetInt("PlayerRoom", room);
 		prefs?.Invoke();
@@ -37,9 +40,11 @@ public class RoomTests
 	}
 	static int Saved(string room, string item) { return PlayerPrefs.GetInt("room-" + room + "-item-" + item + "-variant", HDRoomRoot.NO_VARIANT); }
 	static void Click(Button b) { b.onClick.Invoke(); }
+	static GameObject Part(Component c, string name) { return c.transform.Find(name).gameObject; }
+	static string Text(string rootField) { return Part(Root, rootField).GetComponent<TextMeshProUGUI>().text; }
 	static void TapMarker(string item) { Click(Item(item).transform.Find("Selector").GetComponent<Button>()); }
 	static void TapPrice() { ((IPointerClickHandler)One<HDStuffPriceLabel>()).OnPointerClick(null); }
-	static PopupView Top { get { var s = Root.popup.popups; return s.Count > 0 ? s.Peek() : null; } }
+	static PopupView Top { get { return Root.popup.popups.FirstOrDefault(p => p != null); } }
 
 	// Marker, price label, purchase; after the coins' flight the browser shows: pick a variant, OK.
 	static void Buy(string item, int variant)
@@ -56,7 +61,7 @@ public class RoomTests
 	[Fact]
 	public void J2_EnterTheRoomScene()
 	{
-		Enter(room: 2, prefs: () => {
+		Enter(lastLevel: 2, room: 2, prefs: () => {
 			PlayerPrefs.SetInt("last-complete-room", 1);
 			PlayerPrefs.SetInt("room-2-item-Sofa-variant", 1);
 			PlayerPrefs.SetInt("CoinAmount", 777);
@@ -70,7 +75,7 @@ public class RoomTests
 		Assert.Equal(HDRoomRoot.NO_VARIANT, ShownVariant(Item("Bed")));
 		Assert.True(Marker(Item("Bed")) && Marker(Item("Wardrobe")) && Marker(Item("Nightstand")) && !Marker(Item("Mirror")));
 		Assert.Equal(2, Player.CurrentRoomNumber);
-		Assert.Equal(777, Player.Coins);
+		Assert.Equal(new[] { "777", "35", "5", "2" }, new[] { Text("coinsAmountText"), Text("gemsAmountText"), Text("livesAmountText"), Text("levelText") });
 		Assert.False(LoadingView.IsVisible());
 	}
 
@@ -159,5 +164,196 @@ public class RoomTests
 		Assert.Equal(3, Player.CurrentRoomNumber);
 		Assert.Contains("Basket", Items());
 		Assert.Null(Top);
+	}
+
+	[Fact]
+	public void J5_LoadARoomsArtFromAssetBundles()
+	{
+		// rooms 4 to 11, br2 and br3 come from the bundles the S3 stand-in serves
+		Enter(room: 4, prefs: () => PlayerPrefs.SetInt("last-complete-room", 3), frames: 60);
+		Assert.Equal(new[] { "Mantle", "Armchair", "Bookcase", "Rug", "Piano", "Vase", "Chandelier" }, Items());
+		Assert.Equal(4, Player.CurrentRoomNumber);
+		Assert.Null(Top);
+
+		// a bundle the server lacks: the download warning, the room stays as it was
+		string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		System.IO.Directory.CreateDirectory(dir);
+		foreach (string f in new[] { "Android", "Android.manifest" })
+			System.IO.File.Copy(System.IO.Path.Combine(EngineHost.BundlesPath, f), System.IO.Path.Combine(dir, f));
+		EngineHost.BundlesPath = dir;
+		try
+		{
+			Root.LoadRoom(6);
+			EngineHost.RunFrames(60);
+		}
+		finally { EngineHost.BundlesPath = null; }
+		Assert.IsType<HDDownloadWarningPopup>(Top);
+		Assert.Equal(4, Player.CurrentRoomNumber);
+		Assert.Contains("Mantle", Items());
+	}
+
+	// The server's bonus-room schedule: the next room and when it opens.
+	static void Schedule(DateTime activatedUtc)
+	{
+		FirebaseRemoteConfig.SetDefaults(new Dictionary<string, object> {
+			{ "next_bonus_room", "br1" },
+			{ "next_bonus_room_activated", activatedUtc.ToString("yyyy-MM-ddTHH:mm:ss") },
+			{ "bonus_room_expired_in_minutes", 48 * 60 },
+		});
+		HDBonusRoom.Instance.StartChecking();
+		EngineHost.RunFrames(10);
+	}
+
+	[Fact]
+	public void J6_BonusRoom()
+	{
+		Enter(lastLevel: 21, prefs: () => PlayerPrefs.SetInt("BeanAmount", 40));
+		var bonus = HDBonusRoom.Instance;
+		Func<string, bool> shown = part => Part(bonus, part).activeSelf;
+		Assert.Equal(BonusRoomProgress.NONE, HDBonusRoom.Progress);
+
+		// coming soon: within a day, its button and countdown, the popup once
+		Schedule(DateTime.UtcNow.AddHours(10));
+		Assert.Equal(BonusRoomProgress.COMING_SOON, HDBonusRoom.Progress);
+		Assert.True(shown("ComingSoonButton") && shown("Countdown") && !shown("EnterButton"));
+		Assert.IsType<HDBonusRoomComingSoonPopup>(Top);
+		Assert.True(HDBonusRoom.GetComingSoonNotified());
+
+		// active since an hour: the room is open, coupons start from nothing
+		Schedule(DateTime.UtcNow.AddHours(-1));
+		Assert.Equal(BonusRoomProgress.IN_ACTIVE, HDBonusRoom.Progress);
+		Assert.Equal(RoomState.ACTIVE, HDRoomRoot.GetRoomState("br1"));
+		Assert.Equal(0, Player.BeanAmount);
+		Assert.True(shown("EnterButton") && !shown("ExitButton") && !shown("ComingSoonButton"));
+
+		// enter and leave
+		Click(Part(bonus, "EnterButton").GetComponent<Button>());
+		EngineHost.RunFrames(5);
+		Assert.True(Root.IsBonusRoom());
+		Assert.Equal("br1", HDBonusRoom.GetEntered());
+		Assert.Contains("Hammock", Items());
+		Assert.True(shown("ExitButton") && !shown("EnterButton"));
+		Click(Part(bonus, "ExitButton").GetComponent<Button>());
+		EngineHost.RunFrames(5);
+		Assert.False(Root.IsBonusRoom());
+		Assert.Equal("", HDBonusRoom.GetEntered());
+		Assert.Contains("Sofa", Items());
+
+		// expired, two days on: closed, its stuff forgotten
+		HDRoomRoot.SetPlayerStuffVariant("br1", "Hammock", 0);
+		HDBonusRoom.SetExpired("br1", DateTime.Now.AddMinutes(-1));
+		Schedule(DateTime.UtcNow.AddHours(-49));
+		Assert.Equal(BonusRoomProgress.NONE, HDBonusRoom.Progress);
+		Assert.Equal(RoomState.EXPIRED, HDRoomRoot.GetRoomState("br1"));
+		Assert.Equal(HDRoomRoot.NO_VARIANT, Saved("br1", "Hammock"));
+		Assert.False(shown("EnterButton") || shown("ExitButton") || shown("Countdown"));
+	}
+
+	[Fact]
+	public void J23_TimedRewards()
+	{
+		using (var log = new LogCapture())
+		{
+			Enter(lastLevel: 26, room: 3, prefs: () => {
+				PlayerPrefs.SetInt("last-complete-room", 2);
+				PlayerPrefs.SetInt("Life", 1);
+				PlayerPrefs.SetInt("CoinAmount", 5000);
+				PlayerPrefs.SetInt("GDPR-OptOut-Data-Collecting", 1);
+			});
+
+			// past level 14: an hour of infinite life, its popup; past 18: the special offer and its popup
+			var popups = Root.popup.popups.Where(p => p != null).ToArray();
+			Assert.Contains(popups, p => p is HDInfiniteLifePopup);
+			Assert.Contains(popups, p => p is SpecialOfferOneView);
+			Assert.InRange(TimerUtils.GetTimerExpiredTimeLeft("infinite-life-expired"), 3500, 3600);
+			Assert.Equal(5, Player.Lives);
+			Assert.True(Part(Root, "InfiniteLife").activeSelf && !Part(Root, "Lives").activeSelf);
+			Assert.True(One<HDSpetialOffer>().gameObject.activeSelf);
+			Assert.InRange(TimerUtils.GetTimerExpiredTimeLeft("sp-one-expired"), 4319 * 60, 4320 * 60);
+			foreach (var p in popups) p.OnCancel();
+			EngineHost.RunFrames(60);
+			Assert.Null(Top);
+
+			// the level gift (level 25 passed): claimed once, then the box goes
+			var box = One<HDLevelGiftBox>().gameObject;
+			Assert.True(box.activeSelf);
+			int gems = Player.Gems;
+			Root.OnLevelGiftBox();
+			Assert.IsType<HDLevelGiftPopup>(Top).OnClaimReward();
+			EngineHost.RunFrames(60);
+			Assert.Equal(gems + 25, Player.Gems);
+			Assert.False(box.activeSelf);
+			Root.ClaimLevelReward(new LevelGift { targetLevel = 25, reward = new Reward { gemAmount = 25 } });
+			Assert.Equal(gems + 25, Player.Gems);
+
+			// rate us after the first styled item past room 2, once
+			Buy("Basket", 0);
+			Assert.IsType<RateUsView>(Top).OnCancel();
+			EngineHost.RunFrames(60);
+			Buy("Stove", 0);
+			Assert.Null(Top);
+
+			// the update prompt: marked on the first start past level 14, asked for when the store has a newer build
+			Assert.Equal(1, Player.GetBuildVersionUp());
+			FirebaseRemoteConfig.SetDefaults(new Dictionary<string, object> { { "gplay_version_build", 2 } });
+			Root.Restart();
+			EngineHost.RunFrames(10);
+			Assert.Contains("UPDATE_POPUP", log.Text);
+			Assert.Null(Top);   // no second infinite-life or offer popup while their timers run
+		}
+	}
+
+	[Fact]
+	public void J28_TutorialsInTheRoom()
+	{
+		// first start: the sofa, step by step, each step kept
+		Enter(lastLevel: 1);
+		var tutorial = One<HDRoomStuffTutorial>();
+		Func<int> saved = () => PlayerPrefs.GetInt("Room-Tutorial-Step");
+		Assert.True(tutorial.GetActive());
+		Assert.Equal((int)HDRoomStuffTutorial.Step.SHOW_PRICE, tutorial.GetStep());
+		Assert.True(Marker(Item("Sofa")) && !Marker(Item("Flower Box")));
+		Assert.False(Part(Root, "levelPlayButton").activeSelf);
+		TapMarker("Sofa");
+		Assert.Equal((int)HDRoomStuffTutorial.Step.BUY_STUFF, saved());
+		TapPrice();
+		EngineHost.RunFrames(120);
+		Assert.Equal((int)HDRoomStuffTutorial.Step.SELECT_STUFF_VARIANT, saved());
+		One<HDStuffBrowser>().OnSecondItemClick();
+		Assert.Equal((int)HDRoomStuffTutorial.Step.ACCEPT_STUFF_VARIANT, saved());
+		One<HDStuffBrowser>().OnOK();
+		Assert.Equal((int)HDRoomStuffTutorial.Step.PLAY_LEVEL, saved());
+		Assert.True(Part(Root, "levelPlayButton").activeSelf);
+		Root.OnLevelPlayClick();
+		Assert.Equal((int)HDRoomStuffTutorial.Step.COMPLETE, saved());
+		Assert.False(tutorial.GetActive());
+
+		// back from level 1 with the sofa: the hint to the second item, gone once its marker is tapped
+		Enter(lastLevel: 2, prefs: () => {
+			PlayerPrefs.SetInt("Room-Tutorial-Step", (int)HDRoomStuffTutorial.Step.COMPLETE);
+			PlayerPrefs.SetInt("room-1-item-Sofa-variant", 1);
+		});
+		Assert.False(One<HDRoomStuffTutorial>().GetActive());
+		Assert.True(One<HDStuffSelectionSecond>().GetActive());
+		TapMarker("Flower Box");
+		Assert.False(One<HDStuffSelectionSecond>().GetActive());
+
+		// the ninth item: room progress; the bonus item bought: its turn
+		Enter(lastLevel: 10, prefs: () => {
+			PlayerPrefs.SetInt("CoinAmount", 5000);
+			foreach (string item in new[] { "Sofa", "Flower Box", "Rug", "Lamp", "Table", "Curtains", "Painting", "Shelf" })
+				PlayerPrefs.SetInt("room-1-item-" + item + "-variant", 0);
+		});
+		var bonus = One<HDRoomBonusStuffTutorial>();
+		Assert.False(bonus.GetActive());
+		Buy("Plant", 0);
+		Assert.True(bonus.GetActive() && bonus.HasStep(HDRoomBonusStuffTutorial.Step.ROOM_PROGRESS));
+		bonus.OnOK();
+		Assert.False(bonus.GetActive());
+		Assert.Equal((int)HDRoomBonusStuffTutorial.Step.BONUS_STUFF, PlayerPrefs.GetInt("Room-Bonus-Stuff-Tutorial-Step"));
+		Buy("Fireplace", 2);
+		Assert.True(bonus.GetActive() && bonus.HasStep(HDRoomBonusStuffTutorial.Step.BONUS_STUFF));
+		bonus.OnOK();
+		Assert.Equal((int)HDRoomBonusStuffTutorial.Step.COMPLETE, PlayerPrefs.GetInt("Room-Bonus-Stuff-Tutorial-Step"));
 	}
 }

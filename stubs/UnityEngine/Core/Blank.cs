@@ -100,7 +100,7 @@ namespace UnityEngine
 		static object Make(Type t, string name, Component owner, List<Component> work, int depth)
 		{
 			if (t == typeof(string)) return "";
-			if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+			if (t.IsArray) return Entries(t.GetElementType(), name, owner);
 			if (t.IsValueType) return null;
 			if (t.IsGenericType) return Activator.CreateInstance(t);
 			if (typeof(Object).IsAssignableFrom(t))
@@ -122,6 +122,18 @@ namespace UnityEngine
 			object o = New(t);
 			if (o != null) FillFields(o, owner, work, depth + 1);
 			return o;
+		}
+
+		// An array a scene or prefab sized: one entry per child named <field><index> (0, 1, ...), that child
+		// (or its component) or a blank asset; none: empty.
+		static Array Entries(Type e, string name, Component owner)
+		{
+			var items = new List<object>();
+			for (Transform ch; owner != null && typeof(Object).IsAssignableFrom(e) && (ch = owner.go.tr.Find(name + items.Count)) != null;)
+				items.Add(e == typeof(GameObject) ? ch.go : e == typeof(Transform) ? ch : typeof(Component).IsAssignableFrom(e) ? ch.go.GetComponent(e) : (object)Asset(e, ch.name));
+			Array a = Array.CreateInstance(e, items.Count);
+			for (int i = 0; i < a.Length; i++) a.SetValue(items[i], i);
+			return a;
 		}
 
 		static object New(Type t)
