@@ -112,6 +112,7 @@ namespace UnityEngine
 					if (owner == null) return null;
 					Component found = Find(owner, t, name);
 					if (found != null || t.IsAbstract) return found;
+					if (work.Count > 5000) { Debug.LogWarning("Blank placeholders: too many made for " + owner.name + "." + name); return null; }
 					Component made = Child(owner, name).AddComponent(t);
 					work.Add(made);
 					return made;
@@ -161,7 +162,7 @@ namespace UnityEngine
 
 		// The blank children made for a field, by field name: another field does not take them over.
 		static readonly ConditionalWeakTable<GameObject, string> madeFor = new ConditionalWeakTable<GameObject, string>();
-		static bool ownOnly;   // filling what a blank object was asked for: the missing prefab held only its own parts
+		static GameObject ownRoot;   // filling what a blank object was asked for: the missing prefab held only its own parts
 
 		static GameObject Child(Component owner, string name)
 		{
@@ -181,9 +182,8 @@ namespace UnityEngine
 		{
 			foreach (GameObject g in owner.go.tr.Walk(true))
 				foreach (Component c in g.comps) if (Takes(owner, c, t, name)) return c;
-			if (ownOnly) return null;
 			GameObject root = owner.go.tr.root.go;
-			IEnumerable<GameObject> roots = root.isAsset ? new[] { root } : (IEnumerable<GameObject>)Scenes.Roots(root.sceneData);
+			IEnumerable<GameObject> roots = ownRoot != null ? new[] { ownRoot } : root.isAsset ? new[] { root } : (IEnumerable<GameObject>)Scenes.Roots(root.sceneData);
 			foreach (GameObject r in roots)
 				foreach (GameObject g in r.tr.Walk(true))
 					foreach (Component c in g.comps) if (Takes(owner, c, t, name)) return c;
@@ -198,14 +198,14 @@ namespace UnityEngine
 			if ((t.Namespace ?? "").StartsWith("strange") || typeof(strange.extensions.context.impl.ContextView).IsAssignableFrom(t)) return null;
 			Engine.BeginBatch();
 			Component c;
-			bool was = ownOnly;
+			GameObject was = ownRoot;
 			try
 			{
 				c = go.AddComponent(t);
-				ownOnly = true;
+				ownRoot = go;
 				Fill(new List<Component> { c });
 			}
-			finally { ownOnly = was; Engine.EndBatch(); }
+			finally { ownRoot = was; Engine.EndBatch(); }
 			return c;
 		}
 	}
