@@ -77,4 +77,126 @@ public class MatchElementTests
 		if (e.Size.width > 1) Assert.Same(e, b.At(1, 1, e.Layer));
 		if (e.Size.height > 1) Assert.Same(e, b.At(2, 2, e.Layer));
 	}
+
+	// The element at (2,2) of a 5x5 board with a blue match ready in row 3 below it (swap (4,2)-(3,2)),
+	// or a rocket at (0,2) whose column runs through it; what it is after (by its token), "gone" when off
+	// the board.
+	static string After(string code, bool rocket, out MatchBoard b, string goals = "")
+	{
+		b = MatchBoard.Play(61, MatchBoard.Level(9, goals, ". . " + (rocket ? "^" : ".") + " . .", ". . . . .", ". . " + code + " . .", ".5 .6 .1 .6 .5", ". . .6 . ."), ready: null);
+		Token t = (b.At(2, 2, ElementLayer.TOP) ?? b.At(2, 2, ElementLayer.SUBSTATE)).Token;
+		Assert.True(rocket ? b.Tap(0, 2) : b.Swap(4, 2, 3, 2));
+		return b.OnBoard(t) ? MatchBoard.Describe(b.Grid.getElement(t)) : "gone";
+	}
+
+	// A match beside a blocker takes one charge (cocos have none: cleared); steel and stone, the kakapo,
+	// drums and bookshelves take nothing from matches; a caged piece stays caged.
+	[Theory]
+	[InlineData("b2", "BLOCKER_BUSH#1")]
+	[InlineData("n2", "BLOCKER_STONE#1")]
+	[InlineData("g2", "BLOCKER_CHARGING_FLOWER#1")]
+	[InlineData("STNDBL2", "STONE_ROCK#1")]
+	[InlineData("FIFYJA", "FIREFLY_JAR#1")]
+	[InlineData("PLN2", "SPIDER_PLANK#1")]
+	[InlineData("CH1", "CHEST#0")]
+	[InlineData("FL", "TORCH#0")]
+	[InlineData("SPHBXS", "SAFEBOX#0")]
+	[InlineData("f", "COLOR_FLOWER#5")]
+	[InlineData("PAPLLB2", "PAPER_LANTERN_LAMP#0")]
+	[InlineData("c", "gone")]
+	[InlineData("SELPLA", "STEEL_PLATE#0")]
+	[InlineData("u", "BLOCKER_STONE_HEAD#0")]
+	[InlineData("K2", "KAKAPO")]
+	[InlineData("d", "BLOCKER_DJEMBE_DRUM#0")]
+	[InlineData("BUCSHF12000", "BOOKSHELF#2")]
+	[InlineData("l.3", "STEELCAGE#0[SIMPLEc3]")]
+	[InlineData("JP.3", "JELLY_CHAIN#0[SIMPLEc3]")]
+	public void Element_HitByAMatchBeside(string code, string after)
+	{
+		Assert.Equal(after, After(code, false, out _));
+	}
+
+	// A rocket's hit breaks what matches cannot: steel plates, steel cages, jelly chains.
+	[Theory]
+	[InlineData("SELPLA", "gone")]
+	[InlineData("b1", "BLOCKER_BUSH#0")]
+	[InlineData("u", "BLOCKER_STONE_HEAD#0")]
+	public void Element_HitByABooster(string code, string after)
+	{
+		Assert.Equal(after, After(code, true, out _));
+	}
+
+	// A cage, ice, a bubble or a jelly chain that breaks leaves its piece on the board.
+	[Theory]
+	[InlineData("p.3", false)]
+	[InlineData("y.3", false)]
+	[InlineData("BUBBLE.3", false)]
+	[InlineData("l.3", true)]
+	[InlineData("JP.3", true)]
+	public void Element_CageFreesItsPiece(string code, bool rocket)
+	{
+		var b = MatchBoard.Play(62, MatchBoard.Level(9, "", ". . " + (rocket ? "^" : ".") + " . .", ". . . . .", ". . " + code + " . .", ".5 .6 .1 .6 .5", ". . .6 . ."));
+		IElement cage = b.At(2, 2, ElementLayer.TOP);
+		IElement piece = (cage as IElementCageable)?.getProtegee() ?? cage;
+		Assert.True(rocket ? b.Tap(0, 2) : b.Swap(4, 2, 3, 2));
+		if (!rocket)
+		{
+			Assert.True(b.OnBoard(piece.Token));
+			Assert.Equal("SIMPLEc3", MatchBoard.Describe(piece));
+		}
+		Assert.Equal(0, b.Count(e => e is IElementCageable || e.GetContainer() != null));
+	}
+
+	// Collected pieces count for their goal: a drum each time it is hit (it stays), a chest when hit
+	// empty, a turtle when it reaches the bottom row.
+	[Theory]
+	[InlineData("d", "ELEMENT_DJEMBE_DRUM,3", ElementType.BLOCKER_DJEMBE_DRUM, 2)]
+	[InlineData("CH", "ELEMENT_CHEST_GEM,3", ElementType.CHEST, 2)]
+	public void Element_CountsForItsGoal(string code, string goals, ElementType type, int rest)
+	{
+		Assert.NotEqual("gone", After(code, false, out MatchBoard b, goals));
+		EngineHost.RunFrames(120);
+		Assert.Equal(rest, HDGlobal.LevelConfig.Objective.getGoalRest(new GoalDescriptor(type)));
+	}
+
+	[Fact]
+	public void Element_TurtleIsCollectedAtTheBottom()
+	{
+		var b = MatchBoard.Play(63, MatchBoard.Level(9, "ELEMENT_TURTLE,2", ". . . . .", ". . . . .", ". . t .6 .", ".5 .6 .6 .1 .5"));
+		Assert.True(b.Swap(2, 3, 3, 3));
+		EngineHost.RunFrames(120);
+		Assert.Equal(0, b.Count(e => e.Type == ElementType.SINKER_TURTLE));
+		Assert.Equal(1, HDGlobal.LevelConfig.Objective.getGoalRest(new GoalDescriptor(ElementType.SINKER_TURTLE)));
+	}
+
+	// Grass under a matched piece spreads to the other cells of the match.
+	[Fact]
+	public void Element_GrassSpreadsThroughAMatch()
+	{
+		var b = MatchBoard.Play(64, MatchBoard.Level(9, "ELEMENT_SPREADING_JELLY,9", ". . . . .", ". . . . .", ". . .6 . .", ".5 .6SPRDJ .1 .6 .5", ". . . . ."));
+		Assert.True(b.Swap(2, 2, 3, 2));
+		Assert.Equal(3, b.Count(e => e.Type == ElementType.SPREADING_GRASS));
+		Assert.All(new[] { 1, 2, 3 }, c => Assert.IsType<ElementSpreadingGrass>(b.At(3, c, ElementLayer.SUBSTATE)));
+	}
+
+	// A hit surprise box turns into a booster or a cocos; an egg that falls onto a nest fills it; a
+	// colour-changing piece takes a new colour after each turn.
+	[Fact]
+	public void Element_SurpriseBoxEggAndColourChanger()
+	{
+		Assert.Equal("gone", After("w", false, out MatchBoard b));
+		Assert.Equal(1, b.Count(e => e is IBoostable || e.Type == ElementType.BLOCKER_COCOS));
+
+		b = MatchBoard.Play(65, MatchBoard.Level(9, "", ". . . . .", ". . k . .", ". . .6 .1 .", ".5 .6 .1 .6 .5", ". . q1 . ."), ready: null);
+		Assert.True(b.Swap(2, 2, 3, 2));
+		EngineHost.RunFrames(120);
+		Assert.Equal("EGG_NEST#2", MatchBoard.Describe(b.At(4, 2, ElementLayer.TOP)));
+
+		b = MatchBoard.Play(66, MatchBoard.Level(9, "", ". . . . .", ". . . . .", ". . . . .", ".5 .6 .1 .6 .5", "i3 . .6 . ."));
+		var changer = (ElementColorChanging)b[4, 0];
+		var colours = new System.Collections.Generic.HashSet<ElementColor> { changer.Color };
+		Assert.True(b.Swap(4, 2, 3, 2));
+		colours.Add(changer.Color);
+		Assert.Equal(2, colours.Count);
+	}
 }
