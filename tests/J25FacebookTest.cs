@@ -12,7 +12,6 @@ public class J25FacebookTest
     public void J25_Facebook()
     {
         TestEngine.Start();
-        FacebookManager.fbid = string.Empty;
         SceneManager.LoadScene(HDRoomRoot.SCENE);
         EngineHost.RunFrames(60);
         HDRoomRoot.instance.OnLivesAddClick();

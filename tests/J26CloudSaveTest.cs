@@ -28,64 +28,55 @@ public class J26CloudSaveTest
     public void J26_CloudSave()
     {
         TestEngine.Start();
-        FacebookManager.fbid = string.Empty;
-        HDFirebase.BackgroudSyncIsEnabled = false;
-        try
-        {
-            SceneManager.LoadScene(HDRoomRoot.SCENE);
-            EngineHost.RunFrames(60);
-            HDRoomRoot root = HDRoomRoot.instance;
-            Player player = root.player;
-            RoomInventory room1 = HDRoomRoot.LoadRoomInventory(1);
-            string stuff = room1.stuffList[0].name;
+        SceneManager.LoadScene(HDRoomRoot.SCENE);
+        EngineHost.RunFrames(60);
+        HDRoomRoot root = HDRoomRoot.instance;
+        Player player = root.player;
+        RoomInventory room1 = HDRoomRoot.LoadRoomInventory(1);
+        string stuff = room1.stuffList[0].name;
 
-            player.SetLastPlayedLevelNumber(7);
-            player.Coins = 1234;
-            HDRoomRoot.SetPlayerStuffVariant("1", stuff, 2);
+        player.SetLastPlayedLevelNumber(7);
+        player.Coins = 1234;
+        HDRoomRoot.SetPlayerStuffVariant("1", stuff, 2);
 
-            // Settings -> Facebook connect -> sync: nothing in the cloud yet, so the local state goes up.
-            root.OnSettingBtnClecked();
-            EngineHost.RunFrames(40);
-            Object.FindObjectOfType<HDSettingsView>().OnFBConnectionPress();
-            EngineHost.RunFrames(10);
-            Assert.True(HDFirebase.BackgroudSyncIsEnabled);
-            HDFirebase.GameState saved = Cloud();
-            Assert.Equal(7, saved.level);
-            Assert.Equal(1234, saved.coinsAmount);
-            Assert.Equal(2, CloudRoom("1").stuffList.Find(s => s.name == stuff).variantIndex);
+        // Settings -> Facebook connect -> sync: nothing in the cloud yet, so the local state goes up.
+        root.OnSettingBtnClecked();
+        EngineHost.RunFrames(40);
+        Object.FindObjectOfType<HDSettingsView>().OnFBConnectionPress();
+        EngineHost.RunFrames(10);
+        Assert.True(HDFirebase.BackgroudSyncIsEnabled);
+        HDFirebase.GameState saved = Cloud();
+        Assert.Equal(7, saved.level);
+        Assert.Equal(1234, saved.coinsAmount);
+        Assert.Equal(2, CloudRoom("1").stuffList.Find(s => s.name == stuff).variantIndex);
 
-            // Another install: fresh local progress; the sync offers the cloud state and Load brings it back.
-            player.RemoveAllPlayerData();
-            player.SetLastPlayedLevelNumber(1);
-            Assert.Equal(HDRoomRoot.NO_VARIANT, Variant("1", stuff));
-            Object.FindObjectOfType<HDSettingsView>().OnFBConnectionPress();
-            EngineHost.RunFrames(40);
-            HDSyncRequestPopupView request = Object.FindObjectOfType<HDSyncRequestPopupView>();
-            Assert.NotNull(request);
-            request.OnLoad();
-            EngineHost.RunFrames(60);
-            Assert.Equal(7, player.LastPlayedLevelNumber);
-            Assert.Equal(1234, player.Coins);
-            Assert.Equal(2, Variant("1", stuff));
+        // Another install: fresh local progress; the sync offers the cloud state and Load brings it back.
+        player.RemoveAllPlayerData();
+        player.SetLastPlayedLevelNumber(1);
+        Assert.Equal(HDRoomRoot.NO_VARIANT, Variant("1", stuff));
+        Object.FindObjectOfType<HDSettingsView>().OnFBConnectionPress();
+        EngineHost.RunFrames(40);
+        HDSyncRequestPopupView request = Object.FindObjectOfType<HDSyncRequestPopupView>();
+        Assert.NotNull(request);
+        request.OnLoad();
+        EngineHost.RunFrames(60);
+        Assert.Equal(7, player.LastPlayedLevelNumber);
+        Assert.Equal(1234, player.Coins);
+        Assert.Equal(2, Variant("1", stuff));
 
-            // Pause saves (once the app has come back to the foreground), and so does quit.
-            EngineHost.Pause(false);
-            EngineHost.RunFrames(5);
-            player.Coins = 99;
-            EngineHost.Pause(true);
-            EngineHost.RunFrames(5);
-            Assert.Equal(99, Cloud().coinsAmount);
-            EngineHost.Pause(false);
-            EngineHost.RunFrames(5);
-            player.Coins = 77;
-            Application.Quit();
-            EngineHost.RunFrames(5);
-            Assert.True(EngineHost.QuitRequested);
-            Assert.Equal(77, Cloud().coinsAmount);
-        }
-        finally
-        {
-            HDFirebase.BackgroudSyncIsEnabled = false;
-        }
+        // Pause saves (once the app has come back to the foreground), and so does quit.
+        EngineHost.Pause(false);
+        EngineHost.RunFrames(5);
+        player.Coins = 99;
+        EngineHost.Pause(true);
+        EngineHost.RunFrames(5);
+        Assert.Equal(99, Cloud().coinsAmount);
+        EngineHost.Pause(false);
+        EngineHost.RunFrames(5);
+        player.Coins = 77;
+        Application.Quit();
+        EngineHost.RunFrames(5);
+        Assert.True(EngineHost.QuitRequested);
+        Assert.Equal(77, Cloud().coinsAmount);
     }
 }

@@ -2,7 +2,6 @@
 // (LevelLoadCommand), the level file loaded (HDRoomRoot.CoroutineLevelPlay), then "match-game" from the
 // host's scene list. A test may give its own layout: the level file is then written to a temp folder.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;

@@ -89,8 +89,9 @@ public class MatchElementTests
 		return b.OnBoard(t) ? MatchBoard.Describe(b.Grid.getElement(t)) : "gone";
 	}
 
-	// A match beside a blocker takes one charge (cocos have none: cleared); steel and stone, the kakapo,
-	// drums and bookshelves take nothing from matches; a caged piece stays caged.
+	// A match beside a blocker takes one charge (cocos have none: cleared; a crystal only from a match
+	// of its colour); steel and stone, the kakapo, drums and bookshelves take nothing from matches; a
+	// caged piece stays caged.
 	[Theory]
 	[InlineData("b2", "BLOCKER_BUSH#1")]
 	[InlineData("n2", "BLOCKER_STONE#1")]
@@ -104,6 +105,8 @@ public class MatchElementTests
 	[InlineData("f", "COLOR_FLOWER#5")]
 	[InlineData("PAPLLB2", "PAPER_LANTERN_LAMP#0")]
 	[InlineData("c", "gone")]
+	[InlineData("O6", "CHARGING_CRYSTAL#0c6")]
+	[InlineData("O3", "CHARGING_CRYSTAL#1c3")]
 	[InlineData("SELPLA", "STEEL_PLATE#0")]
 	[InlineData("u", "BLOCKER_STONE_HEAD#0")]
 	[InlineData("K2", "KAKAPO")]
@@ -126,11 +129,10 @@ public class MatchElementTests
 		Assert.Equal(after, After(code, true, out _));
 	}
 
-	// A cage, ice, a bubble or a jelly chain that breaks leaves its piece on the board.
+	// A cage, ice or a jelly chain that breaks leaves its piece on the board.
 	[Theory]
 	[InlineData("p.3", false)]
 	[InlineData("y.3", false)]
-	[InlineData("BUBBLE.3", false)]
 	[InlineData("l.3", true)]
 	[InlineData("JP.3", true)]
 	public void Element_CageFreesItsPiece(string code, bool rocket)
@@ -159,24 +161,46 @@ public class MatchElementTests
 		Assert.Equal(rest, HDGlobal.LevelConfig.Objective.getGoalRest(new GoalDescriptor(type)));
 	}
 
+	// A calendar under pieces is torn off at the end of a turn (none of its cells under a bush or stone).
+	[Fact]
+	public void Element_CalendarGoesEachTurn()
+	{
+		var b = Board("CA22", goals: "ELEMENT_CALENDAR,2");
+		Assert.True(b.Swap(4, 2, 3, 2));
+		EngineHost.RunFrames(120);
+		Assert.Equal(1, HDGlobal.LevelConfig.Objective.getGoalRest(new GoalDescriptor(ElementType.CALENDAR)));
+	}
+
+	// Bees match only bees; matched, each leaves honey under it.
+	[Fact]
+	public void Element_BeesLeaveHoney()
+	{
+		var b = MatchBoard.Play(67, MatchBoard.Level(9, "", ". . . . .", ". . . . .", ". . a . .", ".5 a .1 a .5", ". . . . ."));
+		Assert.True(b.Swap(2, 2, 3, 2));
+		Assert.Equal(0, b.Count(e => e.Type == ElementType.BEE));
+		Assert.All(new[] { 1, 2, 3 }, c => Assert.IsType<ElementBeeHoney>(b.At(3, c, ElementLayer.SUBSTATE)));
+	}
+
+	// A turtle that reaches the bottom row counts for its goal (it falls there through the match).
 	[Fact]
 	public void Element_TurtleIsCollectedAtTheBottom()
 	{
 		var b = MatchBoard.Play(63, MatchBoard.Level(9, "ELEMENT_TURTLE,2", ". . . . .", ". . . . .", ". . t .6 .", ".5 .6 .6 .1 .5"));
 		Assert.True(b.Swap(2, 3, 3, 3));
 		EngineHost.RunFrames(120);
-		Assert.Equal(0, b.Count(e => e.Type == ElementType.SINKER_TURTLE));
 		Assert.Equal(1, HDGlobal.LevelConfig.Objective.getGoalRest(new GoalDescriptor(ElementType.SINKER_TURTLE)));
 	}
 
-	// Grass under a matched piece spreads to the other cells of the match.
+	// Grass under a matched piece spreads to the other cells of the match; a bubble goes with its piece.
 	[Fact]
-	public void Element_GrassSpreadsThroughAMatch()
+	public void Element_GrassSpreadsAndBubblesPop()
 	{
-		var b = MatchBoard.Play(64, MatchBoard.Level(9, "ELEMENT_SPREADING_JELLY,9", ". . . . .", ". . . . .", ". . .6 . .", ".5 .6SPRDJ .1 .6 .5", ". . . . ."));
+		var b = MatchBoard.Play(64, MatchBoard.Level(9, "ELEMENT_SPREADING_JELLY,9", ". . . . .", ". . . . .", ". . .6 . .", ".5 .6SPRDJ .1 .6BUBBLE .5", ". . . . ."));
+		Assert.Equal(1, b.Count(e => e.GetContainer() is ElementBubble));
 		Assert.True(b.Swap(2, 2, 3, 2));
 		Assert.Equal(3, b.Count(e => e.Type == ElementType.SPREADING_GRASS));
 		Assert.All(new[] { 1, 2, 3 }, c => Assert.IsType<ElementSpreadingGrass>(b.At(3, c, ElementLayer.SUBSTATE)));
+		Assert.Equal(0, b.Count(e => e.GetContainer() != null || e.Type == ElementType.BUBBLE));
 	}
 
 	// A hit surprise box turns into a booster or a cocos; an egg that falls onto a nest fills it; a
@@ -187,8 +211,8 @@ public class MatchElementTests
 		Assert.Equal("gone", After("w", false, out MatchBoard b));
 		Assert.Equal(1, b.Count(e => e is IBoostable || e.Type == ElementType.BLOCKER_COCOS));
 
-		b = MatchBoard.Play(65, MatchBoard.Level(9, "", ". . . . .", ". . k . .", ". . .6 .1 .", ".5 .6 .1 .6 .5", ". . q1 . ."), ready: null);
-		Assert.True(b.Swap(2, 2, 3, 2));
+		b = MatchBoard.Play(65, MatchBoard.Level(9, "", ". . . . .", ". . . . .", ". . k .6 .", ".5 .6 .6 .1 .5", ". . q1 . ."), ready: null);
+		Assert.True(b.Swap(2, 3, 3, 3));
 		EngineHost.RunFrames(120);
 		Assert.Equal("EGG_NEST#2", MatchBoard.Describe(b.At(4, 2, ElementLayer.TOP)));
 

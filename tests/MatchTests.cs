@@ -27,6 +27,7 @@ public class MatchTests
 		Assert.False(config.Load(99999));
 	}
 
+	// Only the first drop-down is read (probability in %, columns from 1); goal names match in any case.
 	[Fact]
 	public void LevelFile_DropDownsAndGoalNames()
 	{
