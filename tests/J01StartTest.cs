@@ -8,7 +8,7 @@ using Xunit;
 public class J01StartTest
 {
     [Fact]
-    public void StartTheGame_ConsentThenPlayReachesTheRoomWithSavedData()
+    public void J1_StartTheGame()
     {
         TestEngine.Start();
         PlayerPrefs.SetInt("CoinAmount", 4321);

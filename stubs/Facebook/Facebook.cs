@@ -72,7 +72,6 @@ namespace Facebook.Unity {
 				ResultDictionary = new Dictionary<string, object> { ["user_id"] = FacebookStandIn.LocalUserId, ["access_token"] = "local-token" } });
 		}
 
-		public static void LogOut() { AccessToken.CurrentAccessToken = null; }
 
 		/// <summary>"me" answers the local user; its friends and app requests are empty lists; a picture has no texture; DELETE succeeds.</summary>
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null) {

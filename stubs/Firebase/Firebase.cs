@@ -6,12 +6,6 @@ using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 
 namespace Firebase {
-	public enum DependencyStatus { Available }
-
-	public sealed class FirebaseApp {
-		public static Task<DependencyStatus> CheckAndFixDependenciesAsync() => Task.FromResult(DependencyStatus.Available);
-	}
-
 	/// <summary>Test-facing: forgets the signed-in user, the database tree and the remote config defaults.</summary>
 	public static class FirebaseStandIn {
 		public static void Reset() {

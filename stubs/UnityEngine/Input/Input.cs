@@ -66,11 +66,8 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		public static int width { get; private set; } = 1080;
-		public static int height { get; private set; } = 1920;
-
-		// Host-facing: the size of the (absent) screen.
-		public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; }
+		public static int width { get; } = 1080;
+		public static int height { get; } = 1920;
 	}
 
 	public static class SystemInfo

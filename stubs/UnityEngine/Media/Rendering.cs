@@ -27,14 +27,6 @@ namespace UnityEngine
 			return new Vector3(p.x + (position.x / Screen.width * 2f - 1f) * w, p.y + (position.y / Screen.height * 2f - 1f) * h, p.z + position.z);
 		}
 
-		// Test-facing: the inverse of ScreenToWorldPoint, to aim a click at an object.
-		public Vector3 WorldToScreenPoint(Vector3 position)
-		{
-			float h = orthographicSize, w = h * Screen.width / Screen.height;
-			Vector3 p = transform.position;
-			return new Vector3(((position.x - p.x) / w + 1f) / 2f * Screen.width, ((position.y - p.y) / h + 1f) / 2f * Screen.height, position.z - p.z);
-		}
-
 		public void Render() { }
 	}
 
