@@ -9,13 +9,8 @@ namespace UnityEngine.Events
 
 	public abstract class UnityEventBase
 	{
-		private int persistentCount;
-
-		// Persistent listeners are the ones a scene wires in the inspector; only their count is asked for.
-		public int GetPersistentEventCount() { return persistentCount; }
-
-		// Host-facing: stands in for a listener that the scene would have wired in the inspector.
-		protected void CountPersistent() { persistentCount++; }
+		// Persistent listeners are the ones a scene wires in the inspector; the scenes are not here.
+		public int GetPersistentEventCount() { return 0; }
 	}
 
 	[Serializable]
@@ -24,7 +19,6 @@ namespace UnityEngine.Events
 		private readonly List<UnityAction> calls = new List<UnityAction>();
 
 		public void AddListener(UnityAction call) { calls.Add(call); }
-		public void AddPersistentListener(UnityAction call) { CountPersistent(); calls.Add(call); }
 
 		public void Invoke()
 		{
@@ -38,7 +32,6 @@ namespace UnityEngine.Events
 		private readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
 
 		public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-		public void AddPersistentListener(UnityAction<T0> call) { CountPersistent(); calls.Add(call); }
 
 		public void Invoke(T0 arg0)
 		{
