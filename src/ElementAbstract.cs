@@ -166,7 +166,7 @@ public abstract class ElementAbstract : IElement
             {
                 if(RC.IsValid())
                 {
-                    // Clearing an element above BG also hits the SUBSTATE layer of the same cell.
+                    // Clearing an element above SUBSTATE also hits the SUBSTATE layer of the same cell.
                     grid.HitCell(new CellHolder(RC, ElementLayer.SUBSTATE), this);
                 }
             }

@@ -274,7 +274,7 @@ public sealed class ElementMatchesFinder : ElementVisitorInterface
         if(vCount == 0)
         {
             // Scan the columns within the horizontal run's span when there is one, otherwise every
-            // column. With a horizontal run, the shape is SQUARE or CROSSED depending on where the
+            // column. With a horizontal run, the shape is SQUARE or TEE_SHAPE depending on where the
             // two runs start; without one it is VERTICAL.
             vRC = new CellRC(0, rc.column);
             var columnCountTemp2 = (hLength > 0) ?
