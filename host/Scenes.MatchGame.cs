@@ -10,7 +10,7 @@ public static partial class Scenes
 	public const string MatchGame = "match-game";
 
 	// Every match view sits under the ContextView object (else it would join the room's context, which
-	// stays loaded beneath); its name is not "Context View", the name the room's root is looked up by.
+	// stays loaded beneath).
 	static void DefineMatchGame()
 	{
 		EngineHost.DefineScene(MatchGame,

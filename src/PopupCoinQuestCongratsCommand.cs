@@ -1,9 +1,6 @@
+/// <summary>
+/// Bound in the room context; nothing opens the coin-quest congratulations through it.
+/// </summary>
 public sealed class PopupCoinQuestCongratsCommand
 {
-	[Inject] public PopupCommand popupCommand { get; set; }
-
-	public void Execute()
-	{
-		popupCommand.Open(PopupType.COIN_QUEST_CONGRATS);
-	}
 }

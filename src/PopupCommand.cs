@@ -63,27 +63,22 @@ public sealed class PopupCommand
 			case PopupType.ROOM_LIST: return Create<HDRoomListPopupView>(type);
 			case PopupType.GEM_SHOP: return Create<GemShopView>(type);
 			case PopupType.LIFE_SHOP: return Create<LifeShopView>(type);
-			case PopupType.BOOSTER_SHOP: return Create<BoosterShopView>(type);
 			case PopupType.LEVEL_DETAIL: return Create<LevelDetailView>(type);
 			case PopupType.HD_LEVEL_GIFT: return Create<HDLevelGiftPopup>(type);
-			case PopupType.HD_LEVEL_REWARD: return Create<HDLevelRewardPopup>(type);
 			case PopupType.HD_SYNC_REQUEST: return Create<HDSyncRequestPopupView>(type);
 			case PopupType.LEVEL_DETAIL_MATCH: return Create<LevelDetailMatchView>(type);
 			case PopupType.LEVEL_COMPLETED: return Create<LevelCompletedView>(type);
 			case PopupType.OUT_OF_MOVES: return Create<OutOfMovesView>(type);
 			case PopupType.NO_MORE_AVAILABLE_SHUFFLES: return Create<NoMoreAvailableShufflesView>(type);
 			case PopupType.QUIT_LEVEL: return Create<QuitLevelView>(type);
-			case PopupType.LEVEL_FAILED: return Create<LevelFailedView>(type);
 			case PopupType.PURCHASE_CONGRATS: return Create<PurchaseCongratsView>(type);
 			case PopupType.PRE_BOOSTER_SHOP: return Create<PreBoosterShopView>(type);
 			case PopupType.PURCHASE_FAILED: return Create<PurchaseFailedView>(type);
 			case PopupType.RATE_US: return Create<RateUsView>(type);
 			case PopupType.SP_ONE_POPUP: return Create<SpecialOfferOneView>(type);
 			case PopupType.COUPON_INFO: return Create<CouponInfoView>(type);
-			case PopupType.COIN_QUEST_CONGRATS: return Create<CoinQuestCongratsView>(type);
 			case PopupType.NEW_BOOSTER_SHOP: return Create<NewBoosterShopView>(type);
 			case PopupType.HD_LANG_SELECT: return Create<SelectLangView>(type);
-			case PopupType.HD_GAME_INFO: return Create<HDGameInfo>(type);
 			case PopupType.HD_SETTINGS: return Create<HDSettingsView>(type);
 			case PopupType.HD_ROOM_COMPLETE: return Create<HDRoomCompletePopupView>(type);
 			case PopupType.HD_INFINITE_LIFE: return Create<HDInfiniteLifePopup>(type);
@@ -105,7 +100,6 @@ public sealed class PopupCommand
 			case LevelDetailView v: v.Show(player); break;
 			case PreBoosterShopView v: v.Show(NewBoosterShopView.boosterType); break;
 			case NewBoosterShopView v: v.Show(NewBoosterShopView.boosterType); break;
-			case LevelFailedView v: v.Show(player.LevelNumber, player.Lives); break;
 			default: view.Show(); break;
 		}
 		// The pre-level booster buttons learn the player's amounts from these notifications.

@@ -55,10 +55,6 @@ public class J30RoomLayoutToolTest
             Assert.NotNull(selectors.Find("Selector sofa").GetComponent<HDRoomStuffSelectorView>());
             Assert.True(Directory.Exists(Path.Combine(dir, "Assets", "Resources", "prefab", "room")));
         }
-        finally
-        {
-            Environment.CurrentDirectory = cwd;
-            EngineHost.ResourcesPath = null;   // back to the game's own Resources for the next test
-        }
+        finally { Environment.CurrentDirectory = cwd; }
     }
 }

@@ -27,19 +27,11 @@ public sealed class MatchBoard
 			+ ",\"layout\":\"" + string.Join(",", cells.Reverse().SelectMany(r => r)) + "\"}";
 	}
 
-	// A fresh engine reading the game's own Resources.
-	public static string Start()
-	{
-		string dir = TestEngine.Start();
-		EngineHost.ResourcesPath = null;
-		return dir;
-	}
-
 	// Starts a fresh engine and plays level n (its own level file when json is given). Returns once the
 	// level is set up (its tutorial checked) and the board takes a swap.
 	public static MatchBoard Play(int n, string json = null, Action<Player> before = null, bool? ready = true)
 	{
-		string dir = Start();
+		string dir = TestEngine.Start();
 		if (json != null)
 		{
 			string res = Path.Combine(dir, "Resources");

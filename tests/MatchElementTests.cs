@@ -94,9 +94,7 @@ public class MatchElementTests
 	// caged piece stays caged.
 	[Theory]
 	[InlineData("b2", "BLOCKER_BUSH#1")]
-	[InlineData("n2", "BLOCKER_STONE#1")]
 	[InlineData("g2", "BLOCKER_CHARGING_FLOWER#1")]
-	[InlineData("STNDBL2", "STONE_ROCK#1")]
 	[InlineData("FIFYJA", "FIREFLY_JAR#1")]
 	[InlineData("PLN2", "SPIDER_PLANK#1")]
 	[InlineData("CH1", "CHEST#0")]

@@ -10,7 +10,7 @@ public class MatchTests
 	[Fact]
 	public void J8_LoadALevelFile()
 	{
-		MatchBoard.Start();
+		TestEngine.Start();
 		LevelConfig config = HDGlobal.LevelConfig;
 		Assert.True(config.Load(2, "R"));  // no "2R": the plain level
 		Assert.Equal(20, config.Data.moves);
@@ -31,7 +31,7 @@ public class MatchTests
 	[Fact]
 	public void LevelFile_DropDownsAndGoalNames()
 	{
-		string dir = MatchBoard.Start();
+		string dir = TestEngine.Start();
 		string json = MatchBoard.Level(9, "ELEMENT_TURTLE,4,element_nest,2", ". . .").Replace("\"dropDowns\":[]",
 			"\"dropDowns\":[{\"type\":\"ELEMENT_TURTLE\",\"concurrents\":2,\"probability\":150,\"exceptColumns\":\"1, 3\"},{\"type\":\"ELEMENT_BEE\"}]");
 		System.IO.Directory.CreateDirectory(dir + "/Resources/Data/Levels");

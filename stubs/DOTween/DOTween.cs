@@ -13,7 +13,8 @@ namespace DG.Tweening
 
 		internal static void Register(Tween t)
 		{
-			if (host == null) {
+			if (host == null)
+			{
 				// First tween, or the manager was destroyed (EngineHost.Reset): tweens of the old world are dropped.
 				live.Clear();
 				var go = new GameObject("[DOTween]");
@@ -52,14 +53,11 @@ namespace DG.Tweening
 
 		public static Sequence Sequence() => new Sequence();
 
-		public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
-		{
-			float s = 0;
-			return new Tweener(null, duration, () => s = getter(), (e, n) => setter(e == 1f && n == 0 ? endValue : s + (endValue - s) * (e + n)));
-		}
+		public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) =>
+			ShortcutExtensions.F(null, () => getter(), v => setter(v), endValue, duration);
 
 		public static Tweener To(DOSetter<float> setter, float startValue, float endValue, float duration) =>
-			new Tweener(null, duration, null, (e, n) => setter(e == 1f && n == 0 ? endValue : startValue + (endValue - startValue) * (e + n)));
+			ShortcutExtensions.F(null, () => startValue, v => setter(v), endValue, duration);
 	}
 
 	public static class DOVirtual

@@ -15,7 +15,7 @@ namespace DG.Tweening
 			return new Tweener(target, duration, () => s = get(), (e, n) => set(e == 1f && n == 0 ? end : s + (end - s) * (e + n)));
 		}
 
-		private static Tweener F(object target, Func<float> get, Action<float> set, float end, float duration)
+		internal static Tweener F(object target, Func<float> get, Action<float> set, float end, float duration)
 		{
 			float s = 0;
 			return new Tweener(target, duration, () => s = get(), (e, n) => set(e == 1f && n == 0 ? end : s + (end - s) * (e + n)));
@@ -42,7 +42,8 @@ namespace DG.Tweening
 		private static Tweener Rotate(Transform t, Func<Vector3> get, Action<Vector3> set, Vector3 end, float duration)
 		{
 			Vector3 s = default, d = default;
-			return new Tweener(t, duration, () => {
+			return new Tweener(t, duration, () =>
+			{
 				s = get();
 				d = new Vector3(Wrap(end.x - s.x), Wrap(end.y - s.y), Wrap(end.z - s.z));
 			}, (e, n) => set(e == 1f && n == 0 ? end : s + d * (e + n)));
@@ -66,7 +67,8 @@ namespace DG.Tweening
 		{
 			Vector3 s = default;
 			int lobes = Math.Max(1, vibrato);
-			return new Tweener(t, duration, () => s = get(), (e, n) => {
+			return new Tweener(t, duration, () => s = get(), (e, n) =>
+			{
 				if (e <= 0f || e >= 1f) { set(s); return; }
 				float x = e * lobes;
 				int k = (int)x;
@@ -87,7 +89,8 @@ namespace DG.Tweening
 		{
 			Vector3 s = default;
 			int jumps = Math.Max(1, numJumps);
-			return new Tweener(t, duration, () => s = t.position, (e, n) => {
+			return new Tweener(t, duration, () => s = t.position, (e, n) =>
+			{
 				if (e == 1f) { t.position = endValue; return; }
 				var p = s + (endValue - s) * e;
 				p.y += jumpPower * (float)Math.Abs(Math.Sin(Math.PI * jumps * e));
@@ -100,22 +103,26 @@ namespace DG.Tweening
 		{
 			var pts = new List<Vector3>();
 			var len = new List<float>();
-			return new Tweener(t, duration, () => {
+			return new Tweener(t, duration, () =>
+			{
 				var wp = new List<Vector3> { t.position };
 				if (path != null) foreach (var w in path) if (Vector3.Distance(w, wp[wp.Count - 1]) > 1e-5f) wp.Add(w);
 				pts.Add(wp[0]);
-				for (int i = 0; i < wp.Count - 1; i++) {
+				for (int i = 0; i < wp.Count - 1; i++)
+				{
 					if (pathType != PathType.CatmullRom) { pts.Add(wp[i + 1]); continue; }
 					Vector3 p0 = wp[Math.Max(0, i - 1)], p1 = wp[i], p2 = wp[i + 1], p3 = wp[Math.Min(wp.Count - 1, i + 2)];
 					int res = Math.Max(1, resolution);
-					for (int k = 1; k <= res; k++) {
+					for (int k = 1; k <= res; k++)
+					{
 						float u = (float)k / res;
 						pts.Add(k == res ? p2 : 0.5f * (2f * p1 + (p2 - p0) * u + (2f * p0 - 5f * p1 + 4f * p2 - p3) * (u * u) + (3f * p1 - p0 - 3f * p2 + p3) * (u * u * u)));
 					}
 				}
 				len.Add(0);
 				for (int i = 1; i < pts.Count; i++) len.Add(len[i - 1] + Vector3.Distance(pts[i - 1], pts[i]));
-			}, (e, n) => {
+			}, (e, n) =>
+			{
 				float total = len[len.Count - 1];
 				if (e >= 1f || total <= 0f) { t.position = pts[pts.Count - 1]; return; }
 				float d = Math.Max(0f, e) * total;

@@ -60,7 +60,8 @@ namespace DG.Tweening
 		internal void Advance(double dt)
 		{
 			if (!active || !playing || complete) return;
-			if (waited < delay) {
+			if (waited < delay)
+			{
 				waited += dt;
 				if (waited < delay) return;
 				dt = waited - delay;
@@ -84,7 +85,8 @@ namespace DG.Tweening
 			double total = Total;
 			if (pos > total) pos = total;
 			if (pos < 0) pos = 0;
-			while (duration > 0 && (loops < 0 || loop < loops - 1) && pos >= (loop + 1) * (double)duration) {
+			while (duration > 0 && (loops < 0 || loop < loops - 1) && pos >= (loop + 1) * (double)duration)
+			{
 				Apply(loop, duration);
 				if (!Alive) return;
 				loop++;
@@ -132,7 +134,8 @@ namespace DG.Tweening
 		public void Kill(bool complete = false)
 		{
 			if (!active || parent != null) return;
-			if (complete) {
+			if (complete)
+			{
 				muted = true;
 				try { CompleteNow(); } finally { muted = false; }
 			}
@@ -181,11 +184,14 @@ namespace DG.Tweening
 		private bool Set(float e, int n)
 		{
 			if (target is UnityEngine.Object o && o == null) { Fail(); return false; }
-			try {
+			try
+			{
 				if (!inited) { inited = true; init?.Invoke(); }
 				set(e, n);
 				return true;
-			} catch (Exception ex) {
+			}
+			catch (Exception ex)
+			{
 				Debug.LogWarning("DOTween: a tween's target or setter failed, the tween is killed: " + ex.Message);
 				Fail();
 				return false;
@@ -208,7 +214,8 @@ namespace DG.Tweening
 
 		private Sequence Add(float at, Tween t, TweenCallback cb)
 		{
-			if (t != null) {
+			if (t != null)
+			{
 				if (t.parent != null || !t.active || t == this) return this;
 				t.parent = this;
 				if (t.loops < 0) t.loops = 1;
@@ -239,17 +246,22 @@ namespace DG.Tweening
 		{
 			bool end = local >= duration;
 			double now = ease == Ease.Linear || duration <= 0 ? local : Eases.Eval(ease, (float)(local / duration)) * (double)duration;
-			for (int i = 0; i < items.Count; i++) {
+			for (int i = 0; i < items.Count; i++)
+			{
 				var it = items[i];
 				if (it.done) continue;
 				if (!end && now < it.at) break;
-				if (it.cb != null) {
+				if (it.cb != null)
+				{
 					it.done = true;
 					if (!muted) Call(it.cb);
-				} else if (it.tween != null) {
+				}
+				else if (it.tween != null)
+				{
 					it.tween.Drive(end ? double.MaxValue : now - it.at);
 					if (it.tween.complete || !it.tween.active) it.done = true;
-				} else it.done = true;
+				}
+				else it.done = true;
 				if (!Alive) return;
 			}
 		}
@@ -287,7 +299,8 @@ namespace DG.Tweening
 		{
 			if (t >= 1f) return 1f;
 			if (t <= 0f) return 0f;
-			switch (ease) {
+			switch (ease)
+			{
 				case Ease.InSine: return 1f - (float)Math.Cos(t * Math.PI / 2);
 				case Ease.OutSine: return (float)Math.Sin(t * Math.PI / 2);
 				case Ease.InOutSine: return -((float)Math.Cos(Math.PI * t) - 1f) / 2f;

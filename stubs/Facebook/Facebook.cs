@@ -1,80 +1,81 @@
 // Stand-in for the Facebook SDK (namespace Facebook.Unity), a sign-in service: Init completes at once; logged out until a login call; a login signs in one local user; Graph calls answer from that user (no friends, no app requests); nothing leaves the machine.
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text.Json;
 using UnityEngine;
 
-namespace Facebook.Unity {
+namespace Facebook.Unity
+{
 	public delegate void InitDelegate();
 	public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
-	public enum HttpMethod { GET, POST, DELETE }
+	public enum HttpMethod { GET, DELETE }
 
-	public interface IResult {
+	public interface IResult
+	{
 		string Error { get; }
 		IDictionary<string, object> ResultDictionary { get; }
-		string RawResult { get; }
 		bool Cancelled { get; }
 	}
-	public interface ILoginResult : IResult { AccessToken AccessToken { get; } }
+	public interface ILoginResult : IResult { }
 	public interface IGraphResult : IResult { Texture2D Texture { get; } }
-	public interface IAppRequestResult : IResult { string RequestID { get; } IEnumerable<string> To { get; } }
+	public interface IAppRequestResult : IResult { }
 
-	class Result : ILoginResult, IGraphResult, IAppRequestResult {
+	class Result : ILoginResult, IGraphResult, IAppRequestResult
+	{
 		public string Error { get; set; }
 		public IDictionary<string, object> ResultDictionary { get; set; }
-		public string RawResult => ResultDictionary == null ? null : JsonSerializer.Serialize(ResultDictionary);
 		public bool Cancelled => false;
-		public AccessToken AccessToken { get; set; }
 		public Texture2D Texture => null;
-		public string RequestID { get; set; }
-		public IEnumerable<string> To { get; set; }
 		public static Result Fail(string error) => new Result { Error = error };
 		public static Result Ok(params (string key, object value)[] pairs) => new Result { ResultDictionary = pairs.ToDictionary(p => p.key, p => p.value) };
 	}
 
-	public class AccessToken {
+	public class AccessToken
+	{
 		internal AccessToken(string tokenString, string userId) { TokenString = tokenString; UserId = userId; }
 		public static AccessToken CurrentAccessToken { get; internal set; }
 		public string TokenString { get; }
 		public string UserId { get; }
 	}
 
-	/// <summary>Test-facing: the local profile, the app requests "sent", and a reset between tests.</summary>
-	public static class FacebookStandIn {
+	// Test-facing: the local profile, the app requests "sent", and a reset between tests.
+	public static class FacebookStandIn
+	{
 		public const string LocalUserId = "local-user";
 		public const string LocalUserFirstName = "Player";
 		public static readonly List<string> SentAppRequests = new List<string>();
-		public static void Reset() {
+		public static void Reset()
+		{
 			FB.IsInitialized = false;
 			AccessToken.CurrentAccessToken = null;
 			SentAppRequests.Clear();
 		}
 	}
 
-	public static class FB {
+	public static class FB
+	{
 		static int requestCount;
 
 		public static bool IsInitialized { get; internal set; }
 		public static bool IsLoggedIn => AccessToken.CurrentAccessToken != null;
 
-		public static void Init(InitDelegate onInitComplete = null) {
+		public static void Init(InitDelegate onInitComplete = null)
+		{
 			IsInitialized = true;
 			onInitComplete?.Invoke();
 		}
 
-		public static void ActivateApp() {}
+		public static void ActivateApp() { }
 
-		public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null) {
+		public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
+		{
 			AccessToken.CurrentAccessToken = new AccessToken("local-token", FacebookStandIn.LocalUserId);
-			callback?.Invoke(new Result { AccessToken = AccessToken.CurrentAccessToken,
-				ResultDictionary = new Dictionary<string, object> { ["user_id"] = FacebookStandIn.LocalUserId, ["access_token"] = "local-token" } });
+			callback?.Invoke(Result.Ok(("user_id", FacebookStandIn.LocalUserId), ("access_token", "local-token")));
 		}
 
-
-		/// <summary>"me" answers the local user; its friends and app requests are empty lists; a picture has no texture; DELETE succeeds.</summary>
-		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null) {
+		// "me" answers the local user; its friends and app requests are empty lists; a picture has no texture; DELETE succeeds.
+		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
+		{
 			Result r;
 			string path = (query ?? "").Split('?')[0].Trim('/');
 			if (!IsLoggedIn) r = Result.Fail("not logged in");
@@ -86,16 +87,15 @@ namespace Facebook.Unity {
 			callback?.Invoke(r);
 		}
 
-		/// <summary>Reports the request sent (it goes nowhere) and records its message in FacebookStandIn.SentAppRequests.</summary>
+		// Reports the request sent (it goes nowhere) and records its message in FacebookStandIn.SentAppRequests.
 		public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null,
-				int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null) {
+				int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
+		{
 			if (!IsLoggedIn) { callback?.Invoke(Result.Fail("not logged in")); return; }
 			string id = "local-request-" + (++requestCount);
 			FacebookStandIn.SentAppRequests.Add(message);
 			Debug.Log("FB.AppRequest sent: " + title + ": " + message);
-			var toList = to?.ToList() ?? new List<string>();
-			callback?.Invoke(new Result { RequestID = id, To = toList,
-				ResultDictionary = new Dictionary<string, object> { ["request"] = id, ["to"] = string.Join(",", toList) } });
+			callback?.Invoke(Result.Ok(("request", id), ("to", string.Join(",", to ?? new string[0]))));
 		}
 	}
 }

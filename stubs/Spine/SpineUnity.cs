@@ -2,15 +2,18 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace Spine.Unity {
-	public class MeshGenerator {}
+namespace Spine.Unity
+{
+	public class MeshGenerator { }
 
-	public class SkeletonDataAsset : ScriptableObject {
+	public class SkeletonDataAsset : ScriptableObject
+	{
 		SkeletonData data;
 		public SkeletonData GetSkeletonData(bool quiet) => data ??= new SkeletonData();
 	}
 
-	public class SkeletonGraphic : MaskableGraphic {
+	public class SkeletonGraphic : MaskableGraphic
+	{
 		public float timeScale = 1f;
 
 		// Not serialized: a copy made by Instantiate builds its own skeleton and state.
@@ -23,7 +26,8 @@ namespace Spine.Unity {
 		public Skeleton Skeleton => skeleton ??= new Skeleton();
 		public AnimationState AnimationState => state ??= new AnimationState(SkeletonData);
 
-		public void Update() {
+		public void Update()
+		{
 			state?.Update(Time.deltaTime * timeScale);
 		}
 	}

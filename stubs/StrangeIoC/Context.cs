@@ -12,10 +12,6 @@ namespace strange.extensions.context.api
 {
 	public interface IContext
 	{
-		object contextView { get; }
-		void Launch();
-		IContext AddContext(IContext context);
-		IContext RemoveContext(IContext context);
 		void AddView(object view);
 		void RemoveView(object view);
 		void EnableView(object view);
@@ -32,8 +28,8 @@ namespace strange.extensions.context.impl
 {
 	public class Context : IContext
 	{
-		/// The context that later contexts join. A context whose view is gone (its scene was
-		/// replaced) no longer counts: the next context made becomes the first one.
+		// The context that later contexts join. A context whose view is gone (its scene was
+		// replaced) no longer counts: the next context made becomes the first one.
 		public static IContext firstContext;
 
 		static readonly List<Context> liveContexts = new List<Context>();
@@ -48,12 +44,10 @@ namespace strange.extensions.context.impl
 		public object contextView { get; set; }
 
 		public Context(object view) : this(view, ContextStartupFlags.AUTOMATIC) { }
-		public Context(object view, bool autoMapping) : this(view, autoMapping ? ContextStartupFlags.AUTOMATIC : ContextStartupFlags.MANUAL_MAPPING) { }
 		public Context(object view, ContextStartupFlags flags)
 		{
 			if (firstContext == null) crossContextBinder = new InjectionBinder();
-			if (IsLive(firstContext)) firstContext.AddContext(this);
-			else firstContext = this;
+			if (!IsLive(firstContext)) firstContext = this;
 			liveContexts.Add(this);
 			this.view = view;
 			SetContextView(view);
@@ -66,13 +60,11 @@ namespace strange.extensions.context.impl
 		public virtual IContext SetContextView(object view) { contextView = view; return this; }
 
 		protected virtual void addCoreComponents() { }
-		protected virtual void instantiateCoreComponents() { }
 		protected virtual void mapBindings() { }
 		protected virtual void postBindings() { }
 
 		public virtual IContext Start()
 		{
-			instantiateCoreComponents();
 			mapBindings();
 			postBindings();
 			if (view is MonoBehaviour) AddView(view);  // the ContextView's own [Inject] properties are set before its constructor call returns
@@ -82,14 +74,6 @@ namespace strange.extensions.context.impl
 
 		public virtual void Launch() { }
 
-		public virtual IContext AddContext(IContext context) { return this; }
-
-		public virtual IContext RemoveContext(IContext context)
-		{
-			(context as Context)?.OnRemove();
-			return this;
-		}
-
 		public virtual void OnRemove()
 		{
 			removed = true;
@@ -97,6 +81,7 @@ namespace strange.extensions.context.impl
 		}
 
 		public virtual void AddView(object view) { }
+		// The game maps no mediators: a view leaving, enabled or disabled changes nothing.
 		public virtual void RemoveView(object view) { }
 		public virtual void EnableView(object view) { }
 		public virtual void DisableView(object view) { }
@@ -105,8 +90,8 @@ namespace strange.extensions.context.impl
 
 		static bool IsLive(IContext c) => c is Context x ? x.live : c != null;
 
-		/// The context a view outside any ContextView joins: a live context of the view's own scene
-		/// (a scene loaded on top of another one has its own context), else the first context, else the newest live one.
+		// The context a view outside any ContextView joins: a live context of the view's own scene
+		// (a scene loaded on top of another one has its own context), else the first context, else the newest live one.
 		internal static IContext ForLooseView(Component view)
 		{
 			for (int i = liveContexts.Count - 1; i >= 0; i--)
@@ -122,7 +107,6 @@ namespace strange.extensions.context.impl
 	public class CrossContext : Context, ICrossContextCapable
 	{
 		public CrossContext(object view) : base(view) { }
-		public CrossContext(object view, bool autoMapping) : base(view, autoMapping) { }
 		public CrossContext(object view, ContextStartupFlags flags) : base(view, flags) { }
 
 		public IInjectionBinder injectionBinder { get; set; }
@@ -130,23 +114,16 @@ namespace strange.extensions.context.impl
 		protected override void addCoreComponents()
 		{
 			base.addCoreComponents();
-			if (injectionBinder == null) injectionBinder = new CrossContextInjectionBinder(crossContextBinder);
+			if (injectionBinder == null) injectionBinder = new InjectionBinder { crossContextBinder = crossContextBinder };
 		}
 
-		public override IContext AddContext(IContext context)
-		{
-			if (context is ICrossContextCapable child) AssignCrossContext(child);
-			return this;
-		}
-
-		/// Every context already shares the one cross-context binder, so joining needs nothing more.
+		// Every context already shares the one cross-context binder, so joining needs nothing more.
 		public virtual void AssignCrossContext(ICrossContextCapable childContext) { }
 	}
 
 	public class MVCSContext : CrossContext
 	{
 		public MVCSContext(MonoBehaviour view) : base(view) { }
-		public MVCSContext(MonoBehaviour view, bool autoMapping) : base(view, autoMapping) { }
 		public MVCSContext(MonoBehaviour view, ContextStartupFlags flags) : base(view, flags) { }
 
 		public override IContext SetContextView(object view)
@@ -163,7 +140,7 @@ namespace strange.extensions.context.impl
 			injectionBinder.Bind<ICommandBinder>().To<CommandBinder>().ToSingleton();
 		}
 
-		/// A view joining this context gets its [Inject] properties and [PostConstruct] methods.
+		// A view joining this context gets its [Inject] properties and [PostConstruct] methods.
 		public override void AddView(object view) { injectionBinder.injector.Inject(view); }
 	}
 
@@ -175,7 +152,7 @@ namespace strange.extensions.context.impl
 
 		protected override void OnDestroy()
 		{
-			if (context != null) (Context.firstContext ?? context).RemoveContext(context);
+			(context as Context)?.OnRemove();
 		}
 	}
 }

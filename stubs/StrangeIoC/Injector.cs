@@ -4,17 +4,15 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using strange.extensions.injector.impl;
 
 namespace strange.extensions.injector.api
 {
-	public enum InjectionBindingScope { SINGLE_CONTEXT, CROSS_CONTEXT }
+	public enum InjectionBindingScope { SINGLE_CONTEXT }
 
 	public interface IInjectionBinding
 	{
 		object value { get; }
 		IInjectionBinding To<T>();
-		IInjectionBinding To(object o);
 		IInjectionBinding ToName(object name);
 		IInjectionBinding ToValue(object o);
 		IInjectionBinding ToSingleton();
@@ -30,14 +28,10 @@ namespace strange.extensions.injector.api
 	{
 		IInjector injector { get; }
 		IInjectionBinding Bind<T>();
-		IInjectionBinding Bind(Type key);
 		void Unbind<T>(object name = null);
-		void Unbind(Type key, object name = null);
 		IInjectionBinding GetBinding(Type key, object name = null);
 		T GetInstance<T>();
 		T GetInstance<T>(object name);
-		object GetInstance(Type key);
-		object GetInstance(Type key, object name);
 	}
 }
 
@@ -64,11 +58,9 @@ namespace strange.extensions.injector.impl
 
 		public object value { get; private set; }
 
-		public IInjectionBinding To<T>() => To(typeof(T));
-		public IInjectionBinding To(object o)
+		public IInjectionBinding To<T>()
 		{
-			if (!(o is Type)) return ToValue(o);
-			value = o;
+			value = typeof(T);
 			return this;
 		}
 		public IInjectionBinding ToValue(object o)
@@ -99,7 +91,7 @@ namespace strange.extensions.injector.impl
 		}
 	}
 
-	/// Binder of one context; unresolved keys fall through to the cross-context binder.
+	// Binder of one context; unresolved keys fall through to the cross-context binder.
 	public class InjectionBinder : IInjectionBinder, IInjector
 	{
 		readonly struct Key : IEquatable<Key>
@@ -114,14 +106,11 @@ namespace strange.extensions.injector.impl
 		readonly Dictionary<Key, InjectionBinding> bindings = new Dictionary<Key, InjectionBinding>();
 		internal InjectionBinder crossContextBinder;
 
-		public InjectionBinder() { }
-
 		public IInjector injector => this;
 
-		public IInjectionBinding Bind<T>() => Bind(typeof(T));
-		public IInjectionBinding Bind(Type key)
+		public IInjectionBinding Bind<T>()
 		{
-			var binding = new InjectionBinding(this, key);
+			var binding = new InjectionBinding(this, typeof(T));
 			Register(binding);
 			return binding;
 		}
@@ -143,8 +132,7 @@ namespace strange.extensions.injector.impl
 			if (bindings.TryGetValue(k, out var cur) && cur == b) bindings.Remove(k);
 		}
 
-		public void Unbind<T>(object name = null) => Unbind(typeof(T), name);
-		public void Unbind(Type key, object name = null) => bindings.Remove(new Key(key, name));
+		public void Unbind<T>(object name = null) => bindings.Remove(new Key(typeof(T), name));
 
 		public IInjectionBinding GetBinding(Type key, object name = null)
 		{
@@ -154,8 +142,7 @@ namespace strange.extensions.injector.impl
 
 		public T GetInstance<T>() => (T)GetInstance(typeof(T), null);
 		public T GetInstance<T>(object name) => (T)GetInstance(typeof(T), name);
-		public object GetInstance(Type key) => GetInstance(key, null);
-		public object GetInstance(Type key, object name)
+		object GetInstance(Type key, object name)
 		{
 			var b = GetBinding(key, name) as InjectionBinding;
 			if (b == null)
@@ -269,11 +256,5 @@ namespace strange.extensions.injector.impl
 			}
 			return target;
 		}
-	}
-
-	/// The binder each context gets: its own bindings, backed by the one cross-context binder shared by all contexts.
-	public class CrossContextInjectionBinder : InjectionBinder
-	{
-		public CrossContextInjectionBinder(InjectionBinder crossContextBinder) { this.crossContextBinder = crossContextBinder; }
 	}
 }

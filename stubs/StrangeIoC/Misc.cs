@@ -8,7 +8,7 @@ namespace strange.extensions.command.impl
 {
 	using strange.extensions.command.api;
 
-	/// Bound as ICommandBinder by every MVCSContext; the game maps no commands through it.
+	// Bound as ICommandBinder by every MVCSContext; the game maps no commands through it.
 	public class CommandBinder : ICommandBinder { }
 
 	public class SignalCommandBinder : CommandBinder { }
@@ -20,17 +20,6 @@ namespace strange.extensions.dispatcher.eventdispatcher.api
 }
 
 // The game imports these namespaces without using a type from them.
-namespace strange.extensions.signal.api
-{
-	public interface IBaseSignal { }
-}
-
-namespace strange.extensions.signal.impl
-{
-	public class Signal : strange.extensions.signal.api.IBaseSignal { }
-}
-
-namespace strange.extensions.promise.api
-{
-	public interface IPromise { }
-}
+namespace strange.extensions.signal.api { }
+namespace strange.extensions.signal.impl { }
+namespace strange.extensions.promise.api { }

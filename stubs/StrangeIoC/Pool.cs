@@ -8,7 +8,6 @@ namespace strange.framework.api
 {
 	public interface IInstanceProvider
 	{
-		T GetInstance<T>();
 		object GetInstance(Type key);
 	}
 }
@@ -39,33 +38,22 @@ namespace strange.extensions.pool.api
 
 namespace strange.extensions.pool.impl
 {
-	/// Hands out free instances first; when none is free it asks the instance provider for more
-	/// (one, or as many as it already holds with DOUBLE).
+	// Hands out free instances first; when none is free it asks the instance provider for more
+	// (one, or as many as it already holds with DOUBLE).
 	public class Pool : IPool
 	{
 		private readonly Queue<object> free = new Queue<object>();
 		private readonly HashSet<object> freeSet = new HashSet<object>();
 
-		public Pool() { }
-
 		public Type poolType { get; set; }
 		public IInstanceProvider instanceProvider { get; set; }
 		public PoolInflationType inflationType { get; set; } = PoolInflationType.DOUBLE;
 		public int size { get; private set; }
-		public int available => free.Count;
 
-		/// An object is added as a free instance; an int (in a pool not of ints) adds that many new instances from the provider.
+		// An object is added as a free instance; an int (in a pool not of ints) adds that many new instances from the provider.
 		public virtual IManagedList Add(object value)
 		{
-			if (value is int count && poolType != typeof(int))
-			{
-				for (int i = 0; i < count; i++)
-				{
-					var o = Create();
-					if (o == null) break;
-					Put(o);
-				}
-			}
+			if (value is int count && poolType != typeof(int)) Grow(count);
 			else if (value != null)
 			{
 				size++;
@@ -78,13 +66,7 @@ namespace strange.extensions.pool.impl
 		{
 			if (free.Count == 0)
 			{
-				int grow = inflationType == PoolInflationType.DOUBLE && size > 0 ? size : 1;
-				for (int i = 0; i < grow; i++)
-				{
-					var o = Create();
-					if (o == null) break;
-					Put(o);
-				}
+				Grow(inflationType == PoolInflationType.DOUBLE && size > 0 ? size : 1);
 				if (free.Count == 0) return null;
 			}
 			var instance = free.Dequeue();
@@ -105,12 +87,16 @@ namespace strange.extensions.pool.impl
 			size = 0;
 		}
 
-		private object Create()
+		// Up to n new instances from the provider, each added as free.
+		private void Grow(int n)
 		{
-			var o = instanceProvider?.GetInstance(poolType ?? typeof(object));
-			if (o is UnityEngine.Object uo && uo == null) o = null;
-			if (o != null) size++;
-			return o;
+			for (int i = 0; i < n; i++)
+			{
+				var o = instanceProvider?.GetInstance(poolType ?? typeof(object));
+				if (o == null || (o is UnityEngine.Object uo && uo == null)) return;
+				size++;
+				Put(o);
+			}
 		}
 
 		private void Put(object o)

@@ -5,12 +5,7 @@ using strange.extensions.context.impl;
 
 namespace strange.extensions.mediation.api
 {
-	public interface IView
-	{
-		bool requiresContext { get; set; }
-		bool registeredWithContext { get; set; }
-		bool autoRegisterWithContext { get; }
-	}
+	public interface IView { }
 }
 
 namespace strange.extensions.mediation.impl
@@ -21,9 +16,6 @@ namespace strange.extensions.mediation.impl
 	{
 		public enum BubbleType { Add, Remove, Enable, Disable }
 
-		private IContext joinedContext;
-
-		public bool requiresContext { get; set; } = true;
 		public bool registeredWithContext { get; set; }
 		public virtual bool autoRegisterWithContext => true;
 
@@ -37,53 +29,28 @@ namespace strange.extensions.mediation.impl
 			if (autoRegisterWithContext && !registeredWithContext) bubbleToContext(this, BubbleType.Add, true);
 		}
 
-		protected virtual void OnEnable()
-		{
-			if (registeredWithContext) bubbleToContext(this, BubbleType.Enable, false);
-		}
+		// The game maps no mediators, so a view that is disabled or destroyed has nothing to tell its context.
+		protected virtual void OnDisable() { }
+		protected virtual void OnDestroy() { }
 
-		protected virtual void OnDisable()
-		{
-			if (registeredWithContext) bubbleToContext(this, BubbleType.Disable, false);
-		}
-
-		protected virtual void OnDestroy()
-		{
-			if (registeredWithContext) bubbleToContext(this, BubbleType.Remove, false);
-		}
-
-		/// Add: the context of the nearest ContextView above the view (its context set), else
-		/// Context.ForLooseView. The other kinds go to the context the view joined.
+		// Only Add is bubbled: the view joins the context of the nearest ContextView above it (its context set),
+		// else Context.ForLooseView.
 		protected virtual void bubbleToContext(MonoBehaviour view, BubbleType type, bool finalTry)
 		{
-			IContext context = joinedContext;
-			if (type == BubbleType.Add)
+			IContext context = null;
+			for (Transform t = view.transform; t != null && context == null; t = t.parent)
 			{
-				context = null;
-				for (Transform t = view.transform; t != null && context == null; t = t.parent)
-				{
-					var cv = t.GetComponent<ContextView>();
-					if (cv != null && cv.context != null) context = cv.context;
-				}
-				context = context ?? Context.ForLooseView(view);
+				var cv = t.GetComponent<ContextView>();
+				if (cv != null && cv.context != null) context = cv.context;
 			}
+			context = context ?? Context.ForLooseView(view);
 			if (context == null)
 			{
-				if (type == BubbleType.Add && finalTry && requiresContext)
-					Debug.LogWarning("View " + view.name + " found no context to join.");
+				if (finalTry) Debug.LogWarning("View " + view.name + " found no context to join.");
 				return;
 			}
-			switch (type)
-			{
-				case BubbleType.Add:
-					joinedContext = context;
-					registeredWithContext = true;
-					context.AddView(view);
-					break;
-				case BubbleType.Remove: context.RemoveView(view); break;
-				case BubbleType.Enable: context.EnableView(view); break;
-				case BubbleType.Disable: context.DisableView(view); break;
-			}
+			registeredWithContext = true;
+			context.AddView(view);
 		}
 	}
 }

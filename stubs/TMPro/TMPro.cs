@@ -1,5 +1,4 @@
 // Stand-in for TextMesh Pro (TMPro): text components that hold their text, font, material and sizes; nothing is drawn.
-using System;
 using System.Globalization;
 using System.Text.RegularExpressions;
 using UnityEngine;

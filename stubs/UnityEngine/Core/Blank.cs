@@ -21,7 +21,7 @@ namespace UnityEngine
 			return ns.StartsWith("UnityEngine") || ns.StartsWith("TMPro") || ns.StartsWith("Spine");
 		}
 
-		internal static bool SerializableType(Type t, int depth = 0)
+		static bool SerializableType(Type t, int depth = 0)
 		{
 			if (depth > 10) return false;
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal)) return true;
@@ -137,19 +137,20 @@ namespace UnityEngine
 			return a;
 		}
 
-		static object New(Type t)
+		// A new instance even of a type without a parameterless constructor (its fields then zero).
+		internal static object New(Type t)
 		{
 			try { return Activator.CreateInstance(t, true); }
 			catch (MissingMethodException) { return RuntimeHelpers.GetUninitializedObject(t); }
 		}
 
 		// A blank asset (sprite, clip, material, font, data...) for a reference a scene or prefab would hold.
-		internal static Object Asset(Type t, string name)
+		static Object Asset(Type t, string name)
 		{
-			if (t.IsAbstract && t != typeof(Texture)) return null;
+			if (t.IsAbstract) return null;
 			Object o;
 			if (typeof(Texture).IsAssignableFrom(t) && t.IsAssignableFrom(typeof(Texture2D))) o = new Texture2D(1, 1);
-			else if (t == typeof(Sprite)) o = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
+			else if (t == typeof(Sprite)) o = new Sprite { rect = new Rect(0, 0, 1, 1) };
 			else
 			{
 				try { o = (Object)Activator.CreateInstance(t, true); }
@@ -240,7 +241,6 @@ namespace UnityEngine
 		{
 			GameObject dst = GameObject.Create(top ? src.name + "(Clone)" : src.name, false, src.blank, parent);
 			dst.tag = src.tag;
-			dst.layer = src.layer;
 			dst.selfActive = src.selfActive;
 			dst.tr.CopyFrom(src.tr);
 			map[src] = dst;
@@ -285,9 +285,7 @@ namespace UnityEngine
 			}
 			Type t = v.GetType();
 			if (t.IsValueType || depth >= 10) return t.IsValueType ? v : null;
-			object c;
-			try { c = Activator.CreateInstance(t, true); }
-			catch (MissingMethodException) { c = RuntimeHelpers.GetUninitializedObject(t); }
+			object c = Blank.New(t);
 			Copy(v, c, map, depth + 1);
 			return c;
 		}

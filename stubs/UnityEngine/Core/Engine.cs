@@ -97,17 +97,6 @@ namespace UnityEngine
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
 		}
 
-		// A blank asset of any type, for stand-ins that hand out assets nobody wrote (asset bundles).
-		internal static Object BlankAsset(Type t, string name)
-		{
-			if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
-			{
-				GameObject g = GameObject.Create(name, true, true, null);
-				return t == typeof(GameObject) ? g : (Object)g.GetComponent(t);
-			}
-			return Blank.Asset(t, name);
-		}
-
 		// Awake and OnEnable of a ScriptableObject as it is created or loaded.
 		internal static void AwakeAsset(ScriptableObject so)
 		{
@@ -321,17 +310,18 @@ namespace UnityEngine
 		}
 
 		// ---- queries ----
-		internal static IEnumerable<Object> FindAll(Type type, bool all)
+		internal static IEnumerable<T> FindAll<T>(bool all) where T : Object
 		{
+			Type type = typeof(T);
 			bool wantGo = type == typeof(GameObject) || type == typeof(Object);
 			var sources = new List<GameObject>();
 			foreach (GameObject g in objects) if (!g.destroyed && (all || g.activeInHierarchy)) sources.Add(g);
 			if (all) foreach (GameObject p in Resources.LoadedPrefabs()) sources.AddRange(p.tr.Walk(true));
 			foreach (GameObject g in sources)
 			{
-				if (wantGo) yield return g;
+				if (wantGo) yield return (T)(Object)g;
 				if (type == typeof(GameObject)) continue;
-				foreach (Component c in g.comps.ToArray()) if (!c.destroyed && type.IsInstanceOfType(c)) yield return c;
+				foreach (Component c in g.comps.ToArray()) if (!c.destroyed && c is T t) yield return t;
 			}
 		}
 
@@ -357,6 +347,7 @@ namespace UnityEngine
 			Time.Reset();
 			Application.targetFrameRate = -1;
 			PlayerPrefs.ResetCache();
+			Purchasing.TestStore.Reset();
 		}
 	}
 }

@@ -53,7 +53,6 @@ namespace UnityEngine
 			}
 		}
 		public string tag { get { return tagName; } set { tagName = value ?? "Untagged"; } }
-		public int layer { get; set; }
 		public bool CompareTag(string tag) { return tagName == tag; }
 		public Scene scene { get { return new Scene(isAsset ? null : tr.root.go.sceneData); } }
 
@@ -78,9 +77,8 @@ namespace UnityEngine
 		internal Component AddRaw(Type type, bool require = true)
 		{
 			if (typeof(Transform).IsAssignableFrom(type)) return tr;
-			if (require) foreach (Attribute a in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (FieldInfo f in a.GetType().GetFields())
-					if (f.GetValue(a) is Type req && GetComponentRaw(req) == null) AddComponent(req);
+			if (require) foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+				if (GetComponentRaw(r.type) == null) AddComponent(r.type);
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.go = this;
 			comps.Add(c);
@@ -133,17 +131,10 @@ namespace UnityEngine
 		}
 
 		// ---- find ----
+		// The game finds objects by a plain name, never by a path.
 		public static GameObject Find(string name)
 		{
-			if (name == null) return null;
-			string[] path = name.Trim('/').Split('/');
-			foreach (GameObject g in Engine.objects)
-			{
-				if (g.destroyed || g.objName != path[0] || !g.activeInHierarchy) continue;
-				if (name.StartsWith("/") && g.tr.parentT != null) continue;
-				Transform t = path.Length == 1 ? g.tr : g.tr.Find(string.Join("/", path, 1, path.Length - 1));
-				if (t != null && t.go.activeInHierarchy) return t.go;
-			}
+			foreach (GameObject g in Engine.objects) if (!g.destroyed && g.objName == name && g.activeInHierarchy) return g;
 			return null;
 		}
 		public static GameObject FindGameObjectWithTag(string tag)

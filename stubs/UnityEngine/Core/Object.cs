@@ -53,14 +53,9 @@ namespace UnityEngine
 		// ---- Find ----
 		public static T FindObjectOfType<T>() where T : Object
 		{
-			foreach (Object o in Engine.FindAll(typeof(T), false)) return (T)o;
+			foreach (T o in Engine.FindAll<T>(false)) return o;
 			return null;
 		}
-		public static T[] FindObjectsOfType<T>() where T : Object
-		{
-			var list = new List<T>();
-			foreach (Object o in Engine.FindAll(typeof(T), false)) list.Add((T)o);
-			return list.ToArray();
-		}
+		public static T[] FindObjectsOfType<T>() where T : Object { return new List<T>(Engine.FindAll<T>(false)).ToArray(); }
 	}
 }

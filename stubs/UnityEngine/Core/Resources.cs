@@ -24,8 +24,8 @@ namespace UnityEngine
 
 	public class Texture : Object
 	{
-		public virtual int width { get; set; }
-		public virtual int height { get; set; }
+		public int width { get; internal set; }
+		public int height { get; internal set; }
 	}
 
 	public class Texture2D : Texture
@@ -38,18 +38,13 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		public Texture2D texture { get; internal set; }
 		public Rect rect { get; internal set; }
-		public Vector2 pivot { get; internal set; }
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-		{
-			return new Sprite { texture = texture, rect = rect, pivot = new Vector2(rect.width * pivot.x, rect.height * pivot.y) };
-		}
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { rect = rect }; }
 	}
 
 	public static class Resources
 	{
-		static readonly string[] TextExt = { ".txt", ".json", ".csv", ".bytes", ".xml" };
+		static readonly string[] TextExt = { ".txt", ".json", ".csv", ".bytes" };
 		static readonly string[] ImageExt = { ".png", ".jpg", ".jpeg" };
 		static readonly Dictionary<(string, Type), Object> cache = new Dictionary<(string, Type), Object>();
 
@@ -100,40 +95,23 @@ namespace UnityEngine
 		}
 		public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Finish(); return op; }
 
-		public static T[] FindObjectsOfTypeAll<T>() where T : Object
-		{
-			var list = new List<T>();
-			foreach (Object o in Engine.FindAll(typeof(T), true)) list.Add((T)o);
-			return list.ToArray();
-		}
+		public static T[] FindObjectsOfTypeAll<T>() where T : Object { return new List<T>(Engine.FindAll<T>(true)).ToArray(); }
 
 		// ---- reading files ----
 		static string Norm(string path) { return (path ?? "").Replace('\\', '/').Trim('/'); }
 
+		// The game loads prefabs, texts, sprites, ScriptableObjects and other assets (a material) by their own type.
 		static Object LoadFresh(string path, Type type)
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
-			bool any = type == typeof(Object);
 			string f;
-			if (any || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+			if (type == typeof(GameObject)) return (f = ResolveFile(path, ".prefab")) != null ? Prefab(f, name) : null;
+			if (type == typeof(TextAsset)) return (f = ResolveFile(path, TextExt)) != null ? new TextAsset(File.ReadAllBytes(f)) { name = name } : null;
+			if (type == typeof(Sprite)) return (f = ResolveFile(path, ImageExt)) != null ? new Sprite { name = name, rect = ImageRect(f) } : null;
+			if (type.IsAbstract) return null;
+			if (typeof(ScriptableObject).IsAssignableFrom(type))
 			{
-				if ((f = ResolveFile(path, ".prefab")) != null)
-				{
-					GameObject g = Prefab(f, name);
-					return type == typeof(GameObject) || any ? g : (Object)g.GetComponent(type);
-				}
-				if (!any) return null;
-			}
-			if ((any || type == typeof(TextAsset)) && (f = ResolveFile(path, TextExt)) != null) return new TextAsset(File.ReadAllBytes(f)) { name = name };
-			if ((any || type == typeof(Sprite) || typeof(Texture).IsAssignableFrom(type)) && (f = ResolveFile(path, ImageExt)) != null)
-			{
-				var tex = new Texture2D(1, 1) { name = name };
-				ImageSize(f, tex);
-				if (type != typeof(Sprite)) return type.IsInstanceOfType(tex) ? tex : null;
-				return new Sprite { name = name, texture = tex, rect = new Rect(0, 0, tex.width, tex.height), pivot = new Vector2(tex.width / 2f, tex.height / 2f) };
-			}
-			if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract && (f = ResolveFile(path, ".asset")) != null)
-			{
+				if ((f = ResolveFile(path, ".asset")) == null) return null;
 				var so = (ScriptableObject)Activator.CreateInstance(type, true);
 				string json = File.ReadAllText(f);
 				if (json.Trim().Length > 0) JsonUtility.FromJsonOverwrite(json, so);
@@ -142,27 +120,22 @@ namespace UnityEngine
 				Engine.AwakeAsset(so);
 				return so;
 			}
-			if (!any && !type.IsAbstract && type != typeof(TextAsset) && type != typeof(Sprite) && !typeof(Texture).IsAssignableFrom(type)
-				&& !typeof(ScriptableObject).IsAssignableFrom(type) && ResolveFile(path, null) != null)
-			{
-				var o = (Object)Activator.CreateInstance(type, true);
-				o.name = name;
-				return o;
-			}
-			return null;
+			if (ResolveFile(path, null) == null) return null;
+			var o = (Object)Activator.CreateInstance(type, true);
+			o.name = name;
+			return o;
 		}
 
 		// PNG keeps its size at bytes 16..23; other images count as 1x1.
-		static void ImageSize(string file, Texture2D tex)
+		static Rect ImageRect(string file)
 		{
 			try
 			{
 				byte[] h = new byte[24];
-				using (FileStream s = File.OpenRead(file)) if (s.Read(h, 0, 24) < 24 || h[1] != 'P') return;
-				tex.width = (h[16] << 24) | (h[17] << 16) | (h[18] << 8) | h[19];
-				tex.height = (h[20] << 24) | (h[21] << 16) | (h[22] << 8) | h[23];
+				using (FileStream s = File.OpenRead(file)) if (s.Read(h, 0, 24) < 24 || h[1] != 'P') return new Rect(0, 0, 1, 1);
+				return new Rect(0, 0, (h[16] << 24) | (h[17] << 16) | (h[18] << 8) | h[19], (h[20] << 24) | (h[21] << 16) | (h[22] << 8) | h[23]);
 			}
-			catch (IOException) { }
+			catch (IOException) { return new Rect(0, 0, 1, 1); }
 		}
 
 		// A prefab file: empty is a blank placeholder; else {"name", "components": [type names or {"type", fields}], "children": [...]}.

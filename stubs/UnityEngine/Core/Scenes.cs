@@ -7,25 +7,25 @@ namespace UnityEngine
 {
 	internal sealed class SceneData
 	{
-		public string name; public int buildIndex; public int handle; public bool loaded;
+		public string name; public int handle; public bool loaded;
 	}
 
 	internal static class Scenes
 	{
-		sealed class Pending { public string name; public int index; public LoadSceneMode mode; public SceneData unload; public AsyncOperation op; }
+		sealed class Pending { public int index; public LoadSceneMode mode; public SceneData unload; public AsyncOperation op; }
 
 		static readonly List<(string name, SceneRoot[] roots)> defs = new List<(string, SceneRoot[])>();
 		internal static readonly List<SceneData> loaded = new List<SceneData>();
 		static readonly List<Pending> pending = new List<Pending>();
 		internal static SceneData active;
 		static int handles;
-		internal static SceneData DontDestroy = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1, handle = --handles, loaded = true };
+		internal static SceneData DontDestroy = new SceneData { name = "DontDestroyOnLoad", handle = --handles, loaded = true };
 
 		internal static SceneData ActiveData
 		{
 			get
 			{
-				if (active == null) { active = new SceneData { name = "", buildIndex = -1, handle = ++handles, loaded = true }; loaded.Add(active); }
+				if (active == null) { active = new SceneData { name = "", handle = ++handles, loaded = true }; loaded.Add(active); }
 				return active;
 			}
 		}
@@ -41,12 +41,12 @@ namespace UnityEngine
 			loaded.Clear(); pending.Clear(); active = null;
 		}
 
-		internal static AsyncOperation Load(string name, int index, LoadSceneMode mode)
+		internal static AsyncOperation Load(string name, LoadSceneMode mode)
 		{
-			if (name != null) index = defs.FindIndex(d => d.name == name);
-			if (index < 0 || index >= defs.Count)
+			int index = defs.FindIndex(d => d.name == name);
+			if (index < 0)
 			{
-				Debug.LogError("Scene '" + (name ?? index.ToString()) + "' couldn't be loaded because it has not been added to the build settings.");
+				Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings.");
 				return null;
 			}
 			var p = new Pending { index = index, mode = mode, op = new AsyncOperation() };
@@ -90,7 +90,7 @@ namespace UnityEngine
 		static void LoadNow(int index, LoadSceneMode mode)
 		{
 			if (mode == LoadSceneMode.Single) foreach (SceneData s in loaded.ToArray()) UnloadNow(s);
-			var sd = new SceneData { name = defs[index].name, buildIndex = index, handle = ++handles, loaded = true };
+			var sd = new SceneData { name = defs[index].name, handle = ++handles, loaded = true };
 			loaded.Add(sd);
 			if (mode == LoadSceneMode.Single || active == null) active = sd;
 			Engine.BeginBatch();
@@ -153,8 +153,8 @@ namespace UnityEngine.SceneManagement
 			return true;
 		}
 
-		public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { Scenes.Load(sceneName, -1, mode); }
-		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { return Scenes.Load(sceneName, -1, mode); }
+		public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { Scenes.Load(sceneName, mode); }
+		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { return Scenes.Load(sceneName, mode); }
 		public static AsyncOperation UnloadSceneAsync(Scene scene) { return Scenes.Unload(scene.d); }
 		public static AsyncOperation UnloadSceneAsync(string sceneName) { return Scenes.Unload(Scenes.loaded.Find(s => s.name == sceneName)); }
 	}

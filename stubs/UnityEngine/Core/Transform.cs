@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.Transform, RectTransform): the hierarchy, local/world placement and UI rects.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -127,7 +126,7 @@ namespace UnityEngine
 		internal virtual void CopyFrom(Transform o) { lp = o.lp; lr = o.lr; ls = o.ls; }
 	}
 
-	// Anchors and pivot stay at the centre (nothing the game runs moves them), so anchoredPosition is the local x/y.
+	// Anchors and pivot stay at the centre (nothing the game runs moves them).
 	public sealed class RectTransform : Transform
 	{
 		Vector2 size = new Vector2(100f, 100f);
@@ -135,11 +134,6 @@ namespace UnityEngine
 		internal RectTransform() { }
 		public Vector2 pivot { get { return new Vector2(0.5f, 0.5f); } }
 		public Vector2 sizeDelta { get { return size; } set { size = value; } }
-		public Vector2 anchoredPosition
-		{
-			get { Vector3 l = localPosition; return new Vector2(l.x, l.y); }
-			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
-		}
 		public Rect rect { get { return new Rect(-0.5f * size.x, -0.5f * size.y, size.x, size.y); } }
 
 		internal override void CopyFrom(Transform o)

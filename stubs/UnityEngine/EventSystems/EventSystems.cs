@@ -5,10 +5,11 @@ namespace UnityEngine.EventSystems
 {
 	public interface IEventSystemHandler { }
 	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+	// Only clicks are sent through the interface; the other handlers are called on the view itself.
+	public interface IPointerDownHandler : IEventSystemHandler { }
+	public interface IPointerUpHandler : IEventSystemHandler { }
+	public interface IPointerEnterHandler : IEventSystemHandler { }
+	public interface IPointerExitHandler : IEventSystemHandler { }
 
 	public abstract class UIBehaviour : MonoBehaviour
 	{

@@ -64,6 +64,6 @@ namespace UnityEngine
 	public class RenderTexture : Texture
 	{
 		public static RenderTexture active { get; set; }
-		public RenderTexture(int width, int height, int depth) { }
+		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
 	}
 }

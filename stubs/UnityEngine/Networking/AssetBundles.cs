@@ -77,20 +77,13 @@ namespace UnityEngine
 			names = order.ToArray();
 		}
 
+		// The game asks a bundle for its manifest or for prefabs; a prefab the file does not hold is a blank placeholder.
 		public T LoadAsset<T>(string name) where T : Object
 		{
-			Object asset;
-			if (typeof(T) == typeof(AssetBundleManifest))
-				asset = new AssetBundleManifest(listing, dependencies);
-			else if (typeof(T) == typeof(GameObject) && Resources.BundledPrefab(source, name) is GameObject prefab)
-				asset = prefab;
-			else
-				asset = Engine.BlankAsset(typeof(T), name);
-			if (asset != null)
-			{
-				asset.name = name;
-				loaded.Add(asset);
-			}
+			Object asset = typeof(T) == typeof(AssetBundleManifest) ? new AssetBundleManifest(listing, dependencies)
+				: Resources.BundledPrefab(source, name) ?? GameObject.Create(name, true, true, null);
+			asset.name = name;
+			loaded.Add(asset);
 			return asset as T;
 		}
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Networking.UnityWebRequest, DownloadHandler*, UnityWebRequestAssetBundle, UnityEngine.WWWForm, WWW): real requests through HttpClient on a background task; file:// URLs read at once; hosts under the reserved .example/.invalid/.test names never resolve and fail at once.
+// Stand-in for the Unity engine (UnityEngine.Networking.UnityWebRequest, DownloadHandler*, UnityWebRequestAssetBundle, UnityEngine.WWWForm, WWW): real requests through HttpClient on a background task, to loopback hosts only (no other host resolves: such a request fails at once); file:// URLs read at once.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -76,7 +76,6 @@ namespace UnityEngine.Networking
 	public class UnityWebRequest : IDisposable
 	{
 		private static readonly HttpClient client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
-		private static readonly string[] unresolvable = { ".example", ".invalid", ".test" };
 
 		private readonly string method;
 		private byte[] body;
@@ -118,7 +117,7 @@ namespace UnityEngine.Networking
 				Finish(0, null, "Malformed URL", null);
 			else if (uri.IsFile)
 				ReadFile(uri.LocalPath);
-			else if (Array.Exists(unresolvable, s => uri.Host.EndsWith(s, StringComparison.OrdinalIgnoreCase)))
+			else if (!uri.IsLoopback)
 				Finish(0, null, "Cannot resolve destination host", null);
 			else
 				Task.Run(() => Fetch(uri));

@@ -10,7 +10,7 @@ namespace UnityEngine.Purchasing
 	public enum AppStore { GooglePlay, AmazonAppStore, AppleAppStore }
 	public enum PurchaseProcessingResult { Complete }
 	public enum PurchaseFailureReason { PaymentDeclined }
-	public enum InitializationFailureReason { PurchasingUnavailable }
+	public enum InitializationFailureReason { }   // initialising never fails here; the game's listener only names the type
 
 	public interface IPurchasingModule { }
 	public interface IStoreExtension { }
@@ -26,7 +26,6 @@ namespace UnityEngine.Purchasing
 	public interface IStoreListener
 	{
 		void OnInitialized(IStoreController controller, IExtensionProvider extensions);
-		void OnInitializeFailed(InitializationFailureReason error);
 		PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
 		void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason);
 	}
@@ -84,12 +83,13 @@ namespace UnityEngine.Purchasing
 		public Product purchasedProduct { get; }
 	}
 
-	// Test-facing: the only way a purchase gets paid.
+	// Test-facing: the only way a purchase gets paid. EngineHost.Reset forgets approvals and receipts, so only a test's own call counts.
 	public static class TestStore
 	{
 		internal static int approved;
 		internal static readonly Dictionary<string, string> paidReceipts = new Dictionary<string, string>();   // receipt -> product id
 		public static void ApproveNextPurchase() { approved++; }
+		internal static void Reset() { approved = 0; paidReceipts.Clear(); }
 	}
 
 	public static class UnityPurchasing

@@ -12,8 +12,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0;
-		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+		internal readonly Type type;
+		public RequireComponent(Type requiredComponent) { type = requiredComponent; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]

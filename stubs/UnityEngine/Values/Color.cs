@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Color, Color32): colours as float and byte RGBA.
+// Stand-in for the Unity engine (UnityEngine.Color, Color32): colours as float RGBA.
 using System;
 
 namespace UnityEngine
@@ -7,7 +7,6 @@ namespace UnityEngine
 	{
 		public float r, g, b, a;
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 
 		public static Color white => new Color(1, 1, 1, 1);
 		public static Color red => new Color(1, 0, 0, 1);
@@ -18,7 +17,6 @@ namespace UnityEngine
 		public static bool operator ==(Color x, Color y) => Math.Abs(x.r - y.r) < 1e-5f && Math.Abs(x.g - y.g) < 1e-5f && Math.Abs(x.b - y.b) < 1e-5f && Math.Abs(x.a - y.a) < 1e-5f;
 		public static bool operator !=(Color x, Color y) => !(x == y);
 		public static implicit operator Color(Vector4 v) => new Color(v.x, v.y, v.z, v.w);
-		public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
 
 		public bool Equals(Color o) => r.Equals(o.r) && g.Equals(o.g) && b.Equals(o.b) && a.Equals(o.a);
 		public override bool Equals(object o) => o is Color c && Equals(c);
@@ -26,18 +24,6 @@ namespace UnityEngine
 		public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
 	}
 
-	public struct Color32 : IEquatable<Color32>
-	{
-		public byte r, g, b, a;
-		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-
-		static byte ToByte(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255f);
-		public static implicit operator Color32(Color c) => new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-		public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-
-		public bool Equals(Color32 o) => r == o.r && g == o.g && b == o.b && a == o.a;
-		public override bool Equals(object o) => o is Color32 c && Equals(c);
-		public override int GetHashCode() => HashCode.Combine(r, g, b, a);
-		public override string ToString() => $"RGBA({r}, {g}, {b}, {a})";
-	}
+	// Only named as the element type of a Spine buffer the game declares.
+	public struct Color32 { }
 }

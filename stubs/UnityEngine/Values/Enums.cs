@@ -17,5 +17,5 @@ namespace UnityEngine
 
 	public enum DeviceOrientation { Portrait = 1 }
 
-	public enum NetworkReachability { NotReachable = 0 }
+	public enum NetworkReachability { }
 }

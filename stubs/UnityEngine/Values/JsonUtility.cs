@@ -9,7 +9,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 
@@ -114,10 +113,8 @@ namespace UnityEngine
 		static object NewInstance(Type t)
 		{
 			if (t == typeof(string)) return "";
-			if (t.IsValueType) return Activator.CreateInstance(t);
 			if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
-			return t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-				? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
+			return Blank.New(t);
 		}
 
 		// Unity never leaves a serialized string, array, list or nested class null.
@@ -184,8 +181,6 @@ namespace UnityEngine
 				case bool b: w.WriteBooleanValue(b); break;
 				case float f: if (float.IsFinite(f)) w.WriteNumberValue(f); else w.WriteNumberValue(0); break;
 				case double d: if (double.IsFinite(d)) w.WriteNumberValue(d); else w.WriteNumberValue(0); break;
-				case ulong u: w.WriteNumberValue(u); break;
-				case char c: w.WriteNumberValue((int)c); break;
 				default: w.WriteNumberValue(Convert.ToInt64(v, CultureInfo.InvariantCulture)); break;
 			}
 		}
@@ -249,19 +244,16 @@ namespace UnityEngine
 				case JsonValueKind.False: d = 0; break;
 				case JsonValueKind.Number:
 					if (t == typeof(long) && v.TryGetInt64(out long l)) return l;
-					if (t == typeof(ulong) && v.TryGetUInt64(out ulong u)) return u;
 					d = v.GetDouble(); break;
 				case JsonValueKind.String:
 					string s = v.GetString();
 					if (t == typeof(bool)) return bool.TryParse(s, out bool b) ? b : s != "0" && s != "";
-					if (t == typeof(char)) return s.Length > 0 ? s[0] : '\0';
 					d = double.Parse(s, CultureInfo.InvariantCulture); break;
 				default: return Activator.CreateInstance(t);
 			}
 			if (t == typeof(bool)) return d != 0;
 			if (t == typeof(float)) return (float)d;
 			if (t == typeof(double)) return d;
-			if (t == typeof(char)) return (char)(ushort)d;
 			return Convert.ChangeType(Math.Truncate(d), t, CultureInfo.InvariantCulture);
 		}
 	}

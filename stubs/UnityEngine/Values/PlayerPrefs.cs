@@ -16,7 +16,7 @@ namespace UnityEngine
 		static string cachePath;
 
 		// Forgets the in-memory cache; the next access reads the file under the current persistentDataPath.
-		public static void ResetCache() { lock (gate) { cache = null; cachePath = null; } }
+		internal static void ResetCache() { lock (gate) { cache = null; cachePath = null; } }
 
 		public static int GetInt(string key) => GetInt(key, 0);
 		public static int GetInt(string key, int defaultValue) => Get(key, out object v) && v is int i ? i : defaultValue;

@@ -78,7 +78,6 @@ namespace UnityEngine
 				return new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s);
 			}
 		}
-		public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
 
 		static Quaternion FromToRotation(Vector3 from, Vector3 to)
 		{

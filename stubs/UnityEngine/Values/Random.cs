@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine.Random): Range on System.Random (int: max exclusive, float: max inclusive).
-using System;
-
 namespace UnityEngine
 {
 	public static class Random
