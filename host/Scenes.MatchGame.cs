@@ -47,7 +47,7 @@ public static partial class Scenes
 	static void OnMatchGameLoaded(Scene scene, LoadSceneMode mode)
 	{
 		if (scene.name != MatchGame) return;
-		GameObject.FindObjectOfType<MatchGameRoot>().transform.Find("Canvas").localScale = Vector3.one * 0.01f;
+		GameObject.FindObjectOfType<MatchGameRoot>().transform.Find("Canvas").localScale = Vector3.one * (2f * Camera.main.orthographicSize / Screen.height);
 
 		GridView grid = GameObject.FindObjectOfType<GridView>();
 		var sounds = new List<AudioSource>();

@@ -60,11 +60,11 @@ public class LevelEndTests
 		return Get<Grid>();
 	}
 
-	// The swap of the three yellows, as GridView asks for it, then frames until the level's end opens a
+	// The swap of the three yellows, dragged on GridView, then frames until the level's end opens a
 	// pop-up; true when the "You Win" banner showed meanwhile.
 	static bool SwapYellows(Grid grid)
 	{
-		Assert.True(Get<ElementSwapCommand>().Execute(new ElementSwapData(grid.getTopElement(new CellRC(1, 2)).Token, grid.getTopElement(new CellRC(2, 2)).Token)));
+		MatchBoard.Drag(grid, 1, 2, 2, 2);
 		Transform banner = GameObject.FindObjectOfType<GridView>().gYouWin.transform;
 		bool shown = false;
 		for (int i = 0; i < 300 && Get<Stack<PopupView>>().Count == 0; i++) { EngineHost.Frame(); shown |= banner.localPosition == Vector3.zero; }

@@ -67,22 +67,45 @@ public sealed class MatchBoard
 	public IElement this[int row, int column] { get { return Grid.getTopElement(new CellRC(row, column)); } }
 	public IElement At(int row, int column, ElementLayer layer) { return Grid.getElement(row, column, layer); }
 
-	// A swap as GridView asks for it; true when the board took it. Settles afterwards.
+	// A swap as a player drags it on GridView; true when the board took it (the two pieces left their cells).
 	public bool Swap(int r1, int c1, int r2, int c2)
 	{
-		bool ok = Get<ElementSwapCommand>().Execute(new ElementSwapData(this[r1, c1].Token, this[r2, c2].Token));
+		IElement a = this[r1, c1], n = this[r2, c2];
+		Drag(Grid, r1, c1, r2, c2);
 		Settle();
-		return ok;
+		return !(OnBoard(a.Token) && a.RC == new CellRC(r1, c1) && OnBoard(n.Token) && n.RC == new CellRC(r2, c2));
 	}
 
-	// A tap (press and release over one piece) as GridView reports it.
+	// A tap (press and release over one piece) through GridView's input; true when the piece was hit or went.
 	public bool Tap(int r, int c)
 	{
-		var touch = Get<ElementTouchCommand>();
 		IElement e = this[r, c];
-		bool ok = touch.BeginTouch(e.Token, e.RC) && touch.EndTouch(e.Token, e.RC);
+		string before = Describe(e);
+		Point(Grid, r, c);
+		Input.SetMouseButton(0, true); EngineHost.Frame();
+		Input.SetMouseButton(0, false); EngineHost.Frame();
 		Settle();
-		return ok;
+		return !OnBoard(e.Token) || Describe(e) != before;
+	}
+
+	// A drag from one piece onto another through GridView's input: press, move, release.
+	public static void Drag(Grid grid, int r1, int c1, int r2, int c2)
+	{
+		Point(grid, r1, c1); Input.SetMouseButton(0, true); EngineHost.Frame();
+		Point(grid, r2, c2); EngineHost.Frame();
+		Input.SetMouseButton(0, false); EngineHost.Frame();
+	}
+
+	// Puts the finger on the screen over the piece at (r, c), where the camera shows it (the inverse of
+	// Camera.ScreenToWorldPoint); the piece must lie on the screen.
+	static void Point(Grid grid, int r, int c)
+	{
+		Vector3 w = GameObject.FindObjectOfType<GridView>().GetElementView(grid.getTopElement(new CellRC(r, c)).Token).transform.position;
+		Camera cam = Camera.main;
+		Vector3 p = cam.transform.position;
+		float h = cam.orthographicSize, x = ((w.x - p.x) / (h * Screen.width / Screen.height) + 1f) / 2f * Screen.width, y = ((w.y - p.y) / h + 1f) / 2f * Screen.height;
+		Assert.True(x >= 0 && x <= Screen.width && y >= 0 && y <= Screen.height, "off the screen: " + x + ", " + y);
+		Input.SetMousePosition(new Vector3(x, y));
 	}
 
 	public bool OnBoard(Token t) { IElement e = Grid.getElement(t); return e != null && Grid.ContainsElement(e); }

@@ -127,8 +127,7 @@ public class MatchTests
 		var b = MatchBoard.Play(3);
 		var swap = FindSwap(b, true);
 		var before = Tokens(b);
-		Assert.True(b.Get<ElementSwapCommand>().Execute(new ElementSwapData(swap.a.Token, swap.b.Token)));
-		b.Settle();
+		Assert.True(b.Swap(swap.a.RC.row, swap.a.RC.column, swap.b.RC.row, swap.b.RC.column));
 		Assert.Equal(24, b.Player.Moves);
 		Assert.True(before.Count(t => !b.OnBoard(t)) >= 3);  // the match is cleared
 		Assert.Equal(77, b.Count(e => e.Layer == ElementLayer.TOP));        // and refilled
@@ -136,8 +135,7 @@ public class MatchTests
 
 		swap = FindSwap(b, false);
 		CellRC a = swap.a.RC, c = swap.b.RC;
-		Assert.False(b.Get<ElementSwapCommand>().Execute(new ElementSwapData(swap.a.Token, swap.b.Token)));
-		b.Settle();
+		Assert.False(b.Swap(a.row, a.column, c.row, c.column));
 		Assert.Equal(24, b.Player.Moves);
 		Assert.Equal((a, c), (swap.a.RC, swap.b.RC));
 	}
