@@ -1,5 +1,4 @@
 using System;
-using System.Threading;
 
 /// <summary>
 /// Names one element or goal. create() hands out a new id on every call; default(Token), invalid
@@ -15,7 +14,7 @@ public struct Token : IEquatable<Token>
 
     public static Token create()
     {
-        return new Token { id = Interlocked.Increment(ref lastId) };
+        return new Token { id = ++lastId };
     }
 
     public bool isValid()

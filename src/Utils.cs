@@ -15,7 +15,7 @@ public static class Utils
     /// </summary>
     public static string Md5Sum(string strToEncrypt)
     {
-        byte[] hash = MD5.HashData(Encoding.UTF8.GetBytes(strToEncrypt ?? string.Empty));
+        byte[] hash = MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(strToEncrypt ?? string.Empty));
         var sb = new StringBuilder(hash.Length * 2);
         foreach (byte b in hash)
         {

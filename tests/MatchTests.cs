@@ -126,10 +126,14 @@ public class MatchTests
 	{
 		var b = MatchBoard.Play(3);
 		var swap = FindSwap(b, true);
-		var before = Tokens(b);
+		var before = Tokens(b).ToDictionary(t => t, t => b.Grid.getElement(t).RC);
 		Assert.True(b.Swap(swap.a.RC.row, swap.a.RC.column, swap.b.RC.row, swap.b.RC.column));
 		Assert.Equal(24, b.Player.Moves);
-		Assert.True(before.Count(t => !b.OnBoard(t)) >= 3);  // the match is cleared
+		Assert.True(before.Keys.Count(t => !b.OnBoard(t)) >= 3);  // the match is cleared
+		// the pieces above it fell in their columns (the swapped ones aside)
+		var stayed = before.Where(p => b.OnBoard(p.Key) && p.Key != swap.a.Token && p.Key != swap.b.Token).Select(p => (was: p.Value, now: b.Grid.getElement(p.Key).RC)).ToList();
+		Assert.All(stayed, p => Assert.True(p.now.column == p.was.column && p.now.row >= p.was.row, p.was + " -> " + p.now));
+		Assert.Contains(stayed, p => p.now.row > p.was.row);
 		Assert.Equal(77, b.Count(e => e.Layer == ElementLayer.TOP));        // and refilled
 		Assert.False(b.Grid.hasInstantMatches());
 
@@ -138,23 +142,6 @@ public class MatchTests
 		Assert.False(b.Swap(a.row, a.column, c.row, c.column));
 		Assert.Equal(24, b.Player.Moves);
 		Assert.Equal((a, c), (swap.a.RC, swap.b.RC));
-	}
-
-	// Falling: the pieces above a cleared line move down and new ones come in at the top
-	// (new ones in colours 1-3, so they cannot match the others).
-	[Fact]
-	public void Match_ClearsFallsAndRefills()
-	{
-		var b = MatchBoard.Play(41, MatchBoard.Level(9, "", "1,2,3", new[] { ".4 .5 .4 .5 .4", ".5 .4 .5 .4 .5", ".4 .5 .6 .5 .4", ".6 .6 .4 .5 .6" }));
-		IElement swapped = b[3, 2], top = b[0, 1];
-		var before = Tokens(b);
-		Assert.True(b.Swap(2, 2, 3, 2));
-		Assert.Equal(8, b.Player.Moves);
-		Assert.Equal(new CellRC(1, 1), b.Grid.getElement(top.Token).RC);
-		Assert.Equal(new CellRC(3, 2), b.Grid.getElement(swapped.Token).RC);  // swapped up, fell back
-		Assert.Equal(3, Tokens(b).Count(t => !before.Contains(t)));            // three new ones
-		Assert.Equal(20, b.Count(e => e.Layer == ElementLayer.TOP));
-		Assert.False(b.Grid.hasInstantMatches());
 	}
 
 	// 4 in a row: a stripe across it; 5 in a row: a colour bomb; T: a square bomb; 2x2: a flyer.
@@ -213,7 +200,7 @@ public class MatchTests
 	internal static (IElement a, IElement b) FindSwap(MatchBoard board, bool matching)
 	{
 		Grid g = board.Grid;
-		for (int r = 0; r < g.RowCount; r++)
+		for (int r = g.RowCount - 1; r >= 0; r--)  // from the bottom up
 			for (int c = 0; c + 1 < g.ColumnCount; c++)
 			{
 				IElement a = board[r, c], n = board[r, c + 1];

@@ -54,8 +54,6 @@ namespace Facebook.Unity
 
 	public static class FB
 	{
-		static int requestCount;
-
 		public static bool IsInitialized { get; internal set; }
 		public static bool IsLoggedIn => AccessToken.CurrentAccessToken != null;
 
@@ -70,7 +68,7 @@ namespace Facebook.Unity
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
 		{
 			AccessToken.CurrentAccessToken = new AccessToken("local-token", FacebookStandIn.LocalUserId);
-			callback?.Invoke(Result.Ok(("user_id", FacebookStandIn.LocalUserId), ("access_token", "local-token")));
+			callback?.Invoke(Result.Ok());
 		}
 
 		// "me" answers the local user; its friends and app requests are empty lists; a picture has no texture; DELETE succeeds.
@@ -92,10 +90,9 @@ namespace Facebook.Unity
 				int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
 		{
 			if (!IsLoggedIn) { callback?.Invoke(Result.Fail("not logged in")); return; }
-			string id = "local-request-" + (++requestCount);
 			FacebookStandIn.SentAppRequests.Add(message);
 			Debug.Log("FB.AppRequest sent: " + title + ": " + message);
-			callback?.Invoke(Result.Ok(("request", id), ("to", string.Join(",", to ?? new string[0]))));
+			callback?.Invoke(Result.Ok());
 		}
 	}
 }

@@ -89,9 +89,8 @@ namespace Firebase.Database
 	{
 		static FirebaseDatabase instance;
 		internal static JsonObject root = new JsonObject();
-		internal static readonly object gate = new object();
 		public static FirebaseDatabase DefaultInstance => instance ??= new FirebaseDatabase();
-		internal static void ResetLocal() { lock (gate) root = new JsonObject(); }
+		internal static void ResetLocal() { root = new JsonObject(); }
 		public DatabaseReference RootReference => new DatabaseReference(new string[0]);
 	}
 
@@ -109,30 +108,24 @@ namespace Firebase.Database
 
 		public Task SetRawJsonValueAsync(string jsonValue)
 		{
-			lock (FirebaseDatabase.gate)
+			JsonNode value = jsonValue == null ? null : JsonNode.Parse(jsonValue);
+			if (path.Length == 0) { FirebaseDatabase.root = value as JsonObject ?? new JsonObject(); return Task.CompletedTask; }
+			JsonObject node = FirebaseDatabase.root;
+			for (int i = 0; i < path.Length - 1; i++)
 			{
-				JsonNode value = jsonValue == null ? null : JsonNode.Parse(jsonValue);
-				if (path.Length == 0) { FirebaseDatabase.root = value as JsonObject ?? new JsonObject(); return Task.CompletedTask; }
-				JsonObject node = FirebaseDatabase.root;
-				for (int i = 0; i < path.Length - 1; i++)
-				{
-					if (node[path[i]] is not JsonObject next) node[path[i]] = next = new JsonObject();
-					node = next;
-				}
-				if (value == null) node.Remove(path[path.Length - 1]);
-				else node[path[path.Length - 1]] = value;
+				if (node[path[i]] is not JsonObject next) node[path[i]] = next = new JsonObject();
+				node = next;
 			}
+			if (value == null) node.Remove(path[path.Length - 1]);
+			else node[path[path.Length - 1]] = value;
 			return Task.CompletedTask;
 		}
 
 		public Task<DataSnapshot> GetValueAsync()
 		{
-			lock (FirebaseDatabase.gate)
-			{
-				JsonNode node = FirebaseDatabase.root;
-				foreach (var key in path) node = (node as JsonObject)?[key];
-				return Task.FromResult(new DataSnapshot(node?.ToJsonString()));
-			}
+			JsonNode node = FirebaseDatabase.root;
+			foreach (var key in path) node = (node as JsonObject)?[key];
+			return Task.FromResult(new DataSnapshot(node?.ToJsonString()));
 		}
 	}
 

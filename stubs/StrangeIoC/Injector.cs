@@ -194,41 +194,38 @@ namespace strange.extensions.injector.impl
 
 		static Plan PlanFor(Type type)
 		{
-			lock (plans)
+			if (plans.TryGetValue(type, out var plan)) return plan;
+			plan = new Plan();
+			var hierarchy = new List<Type>();
+			for (var t = type; t != null && t != typeof(object); t = t.BaseType) hierarchy.Add(t);
+			var seenProps = new HashSet<MethodInfo>();
+			var seenMethods = new HashSet<MethodInfo>();
+			var methods = new List<(int depth, int priority, MethodInfo m)>();
+			// Most derived first, so an override's [Inject(name)] wins over its base declaration.
+			foreach (var t in hierarchy)
 			{
-				if (plans.TryGetValue(type, out var plan)) return plan;
-				plan = new Plan();
-				var hierarchy = new List<Type>();
-				for (var t = type; t != null && t != typeof(object); t = t.BaseType) hierarchy.Add(t);
-				var seenProps = new HashSet<MethodInfo>();
-				var seenMethods = new HashSet<MethodInfo>();
-				var methods = new List<(int depth, int priority, MethodInfo m)>();
-				// Most derived first, so an override's [Inject(name)] wins over its base declaration.
-				foreach (var t in hierarchy)
+				foreach (var p in t.GetProperties(Declared))
 				{
-					foreach (var p in t.GetProperties(Declared))
+					var set = p.GetSetMethod(true);
+					if (set == null || p.GetIndexParameters().Length > 0) continue;
+					if (!seenProps.Add(set.GetBaseDefinition())) continue;
+					if (Attribute.GetCustomAttribute(p, typeof(Inject), true) is Inject inj)
+						plan.props.Add((p, inj.name));
+				}
+				foreach (var m in t.GetMethods(Declared))
+				{
+					if (!seenMethods.Add(m.GetBaseDefinition())) continue;
+					if (Attribute.GetCustomAttribute(m, typeof(PostConstruct), true) is PostConstruct pc && m.GetParameters().Length == 0)
 					{
-						var set = p.GetSetMethod(true);
-						if (set == null || p.GetIndexParameters().Length > 0) continue;
-						if (!seenProps.Add(set.GetBaseDefinition())) continue;
-						if (Attribute.GetCustomAttribute(p, typeof(Inject), true) is Inject inj)
-							plan.props.Add((p, inj.name));
-					}
-					foreach (var m in t.GetMethods(Declared))
-					{
-						if (!seenMethods.Add(m.GetBaseDefinition())) continue;
-						if (Attribute.GetCustomAttribute(m, typeof(PostConstruct), true) is PostConstruct pc && m.GetParameters().Length == 0)
-						{
-							var baseDef = m.GetBaseDefinition();
-							methods.Add((hierarchy.IndexOf(baseDef.DeclaringType), pc.priority, m));
-						}
+						var baseDef = m.GetBaseDefinition();
+						methods.Add((hierarchy.IndexOf(baseDef.DeclaringType), pc.priority, m));
 					}
 				}
-				// Base classes' PostConstruct methods run first, then by priority.
-				plan.postConstructs.AddRange(methods.OrderByDescending(x => x.depth).ThenBy(x => x.priority).Select(x => x.m));
-				plans[type] = plan;
-				return plan;
 			}
+			// Base classes' PostConstruct methods run first, then by priority.
+			plan.postConstructs.AddRange(methods.OrderByDescending(x => x.depth).ThenBy(x => x.priority).Select(x => x.m));
+			plans[type] = plan;
+			return plan;
 		}
 
 		// Each object is injected once, even when it is bound again by value under other names.

@@ -14,8 +14,6 @@ namespace UnityEngine
 		public static Color yellow => new Color(1, 0.92156863f, 0.015686275f, 1);
 		public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1);
 
-		public static bool operator ==(Color x, Color y) => Math.Abs(x.r - y.r) < 1e-5f && Math.Abs(x.g - y.g) < 1e-5f && Math.Abs(x.b - y.b) < 1e-5f && Math.Abs(x.a - y.a) < 1e-5f;
-		public static bool operator !=(Color x, Color y) => !(x == y);
 		public static implicit operator Color(Vector4 v) => new Color(v.x, v.y, v.z, v.w);
 
 		public bool Equals(Color o) => r.Equals(o.r) && g.Equals(o.g) && b.Equals(o.b) && a.Equals(o.a);

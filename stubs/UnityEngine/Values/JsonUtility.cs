@@ -3,7 +3,6 @@
 // Unity value types by their fields. Strings, arrays, lists and nested classes are never null after a read.
 using System;
 using System.Collections;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -17,7 +16,7 @@ namespace UnityEngine
 	public static class JsonUtility
 	{
 		const int MaxDepth = 10;
-		static readonly ConcurrentDictionary<Type, FieldInfo[]> fieldCache = new ConcurrentDictionary<Type, FieldInfo[]>();
+		static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
 		static readonly JsonDocumentOptions readOptions = new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip };
 
 		public static string ToJson(object obj) => ToJson(obj, false);
@@ -70,8 +69,9 @@ namespace UnityEngine
 
 		static bool IsEngineObject(Type t) => typeof(Object).IsAssignableFrom(t);
 
-		static FieldInfo[] Fields(Type type) => fieldCache.GetOrAdd(type, t =>
+		static FieldInfo[] Fields(Type t)
 		{
+			if (fieldCache.TryGetValue(t, out FieldInfo[] cached)) return cached;
 			var chain = new List<Type>();
 			for (Type b = t; b != null && b != typeof(object) && b != typeof(ValueType); b = b.BaseType)
 			{
@@ -83,8 +83,8 @@ namespace UnityEngine
 				list.AddRange(b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
 					.Where(f => !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && IsSupported(f.FieldType))
 					.OrderBy(f => f.MetadataToken));
-			return list.ToArray();
-		});
+			return fieldCache[t] = list.ToArray();
+		}
 
 		static bool IsLeaf(Type t) => t.IsPrimitive || t.IsEnum || t == typeof(string);
 

@@ -11,12 +11,11 @@ namespace UnityEngine
 	public static class PlayerPrefs
 	{
 		const string FileName = "PlayerPrefs.json";
-		static readonly object gate = new object();
 		static Dictionary<string, object> cache;
 		static string cachePath;
 
 		// Forgets the in-memory cache; the next access reads the file under the current persistentDataPath.
-		internal static void ResetCache() { lock (gate) { cache = null; cachePath = null; } }
+		internal static void ResetCache() { cache = null; cachePath = null; }
 
 		public static int GetInt(string key) => GetInt(key, 0);
 		public static int GetInt(string key, int defaultValue) => Get(key, out object v) && v is int i ? i : defaultValue;
@@ -28,11 +27,11 @@ namespace UnityEngine
 
 		public static bool HasKey(string key) => Get(key, out _);
 
-		public static void DeleteKey(string key) { lock (gate) { if (Load().Remove(key ?? "")) Write(); } }
-		public static void DeleteAll() { lock (gate) { Load().Clear(); Write(); } }
+		public static void DeleteKey(string key) { if (Load().Remove(key ?? "")) Write(); }
+		public static void DeleteAll() { Load().Clear(); Write(); }
 
-		static bool Get(string key, out object value) { lock (gate) return Load().TryGetValue(key ?? "", out value); }
-		static void Set(string key, object value) { lock (gate) { Load()[key ?? ""] = value; Write(); } }
+		static bool Get(string key, out object value) => Load().TryGetValue(key ?? "", out value);
+		static void Set(string key, object value) { Load()[key ?? ""] = value; Write(); }
 
 		static string FilePath => Path.Combine(Application.persistentDataPath, FileName);
 
