@@ -5,9 +5,10 @@ public static partial class Scenes
 {
     // "room": HDRoomRoot (the ContextView; its other serialized parts are blank placeholders), the
     // camera and tagged canvas it finds, the singletons the room code reaches by their static
-    // instance (shrouds, bonus room, loading view), the button-click sound found by name, and the
-    // room context's views, all below the root so that they join its context. The background image
-    // comes first: a blank Image reference that has none of its own finds it, not a shroud's.
+    // instance (shrouds, bonus room, loading view), the music (before the button-click sound found by
+    // name, so that the root's music source is the music's), and the room context's views, all below
+    // the root so that they join its context. The background image comes first: a blank Image
+    // reference that has none of its own finds it, not a shroud's.
     static void DefineRoom()
     {
         EngineHost.DefineScene(HDRoomRoot.SCENE,
@@ -27,6 +28,7 @@ public static partial class Scenes
                     },
                     new SceneRoot("Audio", typeof(AudioManager)) {
                         children = new[] {
+                            new SceneRoot("Room BGM", typeof(AudioSource), typeof(AudioBGM)),
                             new SceneRoot("Button Clicked SFX", typeof(AudioSource), typeof(AudioSFX)),
                             new SceneRoot("Popup In SFX", typeof(AudioSource)),
                             new SceneRoot("Popup Out SFX", typeof(AudioSource)),

@@ -8,6 +8,7 @@ public static partial class Scenes
             new SceneRoot("Context View", typeof(SplashRoot)) {
                 children = new[] { new SceneRoot("SplashView", typeof(SplashView)) }
             },
-            new SceneRoot("AndroidBackButtonManager", typeof(AndroidBackButtonManagerSplash)));
+            new SceneRoot("AndroidBackButtonManager", typeof(AndroidBackButtonManagerSplash)),
+            new SceneRoot("BGM", typeof(AudioSource), typeof(AudioBGM)));
     }
 }

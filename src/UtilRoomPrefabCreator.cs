@@ -268,10 +268,10 @@ public class UtilRoomPrefabCreator : MonoBehaviour
                     // 7 is the length of "_shadow", which is taken off the end of the name.
                     str_backup = str_backup.Substring(0, str_backup.Length - 7);
                 } else {
-                    match = Regex.Match(str_backup, "p_");
+                    match = Regex.Match(str_backup, "^p_");
                     if (match.Success) {
                         bRequestPreviewImage = true;
-                        str_backup = str_backup.Substring(1);
+                        str_backup = str_backup.Substring(2);
                     }
                 }
                 

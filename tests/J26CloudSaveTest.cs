@@ -64,9 +64,7 @@ public class J26CloudSaveTest
         Assert.Equal(1234, player.Coins);
         Assert.Equal(2, Variant("1", stuff));
 
-        // Pause saves (once the app has come back to the foreground), and so does quit.
-        EngineHost.Pause(false);
-        EngineHost.RunFrames(5);
+        // The first pause saves, and so does quit.
         player.Coins = 99;
         EngineHost.Pause(true);
         EngineHost.RunFrames(5);

@@ -30,7 +30,7 @@ public class J30RoomLayoutToolTest
             }
             Assert.Equal(0, canvas.transform.childCount);
 
-            foreach (string n in new[] { "r11_startup_bg", "r11_v1_sofa", "r11_v1_sofa_shadow", "r11_v2_sofa", "r11_v1_lamp" })
+            foreach (string n in new[] { "r11_startup_bg", "r11_v1_sofa", "r11_v1_sofa_shadow", "r11_v2_sofa", "r11_v2_p_sofa", "r11_v1_lamp_stand" })
                 File.WriteAllBytes(Path.Combine(textures, n + ".png"), new byte[0]);
             tool.OnCreatePrefab();
 
@@ -47,7 +47,8 @@ public class J30RoomLayoutToolTest
             Assert.False(sofa.Find("Stuff-2/Shadow").gameObject.activeSelf);   // no sprite: hidden
             Assert.False(sofa.Find("Stuff-3/Image").gameObject.activeSelf);
             Assert.Equal(4, sofa.Find("Stuff-1").GetComponent<PolygonCollider2D>().points.Length);
-            Assert.NotNull(room.Find("lamp/Stuff-1/Image"));
+            Assert.Equal("r11_v2_p_sofa", sofa.GetComponent<HDRoomStuffView>().preview.variant2.name);   // the preview joins its item
+            Assert.NotNull(room.Find("lamp_stand/Stuff-1/Image"));
 
             Transform selectors = room.Find("(*) Selector Group");
             Assert.Equal(room.childCount - 1, selectors.GetSiblingIndex());

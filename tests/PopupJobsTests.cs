@@ -125,17 +125,30 @@ public class PopupJobsTests
     [Fact]
     public void J24_SettingsAndLanguage()
     {
-        TestEngine.Start();
+        string dir = TestEngine.Start();
         HDRoomRoot room = LoadRoom();
         room.OnSettingBtnClecked();
         HDSettingsView settings = Assert.IsType<HDSettingsView>(Top());
-        UnityEngine.UI.Toggle[] toggles = settings.GetComponentsInChildren<UnityEngine.UI.Toggle>(true);
-        foreach (var t in toggles) t.isOn = true;             // sound and music off
-        settings.OnSFXButtonToggled();
+        UnityEngine.UI.Toggle Toggle(string name) => settings.GetComponentsInChildren<UnityEngine.UI.Toggle>(true).Single(t => t.name == name);
+        Toggle("toggleBGM").isOn = true;                      // music off (a toggle that is on mutes)
         settings.OnBGMButtonToggled();
-        Assert.True(AudioSFX.muted && AudioBGM.muted);
-        Assert.Equal(0, PlayerPrefs.GetInt("AudioSFX", 1));
+        Toggle("toggleSFX").isOn = false;                     // sound stays on
+        settings.OnSFXButtonToggled();
         Assert.Equal(0, PlayerPrefs.GetInt("AudioBGM", 1));
+        Assert.Equal(1, PlayerPrefs.GetInt("AudioSFX", 1));
+
+        TestEngine.Start();                                   // a restart on the same saved prefs
+        EngineHost.PersistentDataPath = dir;
+        room = LoadRoom();
+        EngineHost.RunFrames(60);
+        AudioSource music = GameObject.FindObjectOfType<AudioBGM>().GetComponent<AudioSource>();
+        Assert.True(music.mute);                              // the room's music, faded in, is muted
+        Assert.Equal(0.8f, music.volume, 2);
+        Assert.False(AudioSFX.Find(SFX.Type.BUTTON_CLICKED).GetComponent<AudioSource>().mute);
+        room.OnSettingBtnClecked();
+        settings = Assert.IsType<HDSettingsView>(Top());
+        Assert.True(Toggle("toggleBGM").isOn);
+        Assert.False(Toggle("toggleSFX").isOn);
 
         settings.OnLanguagePress();
         SelectLangView lang = Assert.IsType<SelectLangView>(Top());

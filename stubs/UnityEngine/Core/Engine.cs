@@ -131,6 +131,7 @@ namespace UnityEngine
 				live.Add(mb);
 				Call(mb, l.Awake);
 				if (mb.destroyed || !mb.go.activeInHierarchy) return;
+				Call(mb, l.Pause, new object[] { false });   // as Unity: OnApplicationPause(false) just after Awake
 			}
 			if (mb.enabledField && !mb.enableCalled) { mb.enableCalled = true; Call(mb, l.OnEnable); }
 			if (mb.enabledField && !mb.started && !mb.startQueued) { mb.startQueued = true; startQueue.Add(mb); }
