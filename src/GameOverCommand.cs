@@ -32,6 +32,7 @@ public sealed class GameOverCommand : MatchGameCommand
 					view.SetPrice(HDConst.EXTRA_MOVES_IN_GAME_COST);
 					view.SetLevelObjective(HDGlobal.LevelConfig.Objective.ToLevelObjectiveData());
 					view.SetBeans(GetBeans());
+					view.SetOnCancel(view.OnClose);
 					view.Show();
 				}
 				break;
@@ -76,6 +77,7 @@ public sealed class GameOverCommand : MatchGameCommand
 			view.SetLevelReward(reward);
 			view.SetRemainingMoves(remainingMoves);
 			view.SetBeans(beans);
+			view.SetOnCancel(view.RollbackLevel);
 			view.Show();
 		}
 	}

@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class LevelEndTests
@@ -29,16 +30,17 @@ public class LevelEndTests
 
 	static void Lives(int n) { PlayerPrefs.SetInt("Life", n); PlayerPrefs.SetString("LifeLastIncreasedTime", DateTime.Now.ToBinary().ToString()); }
 
-	// The room with level 11 next; the level's file sits in a temp Resources folder beside the game's data.
+	// The room with level 11 next (or the one prefs set); the level's file sits in a temp Resources folder
+	// beside the game's data.
 	static void EnterRoom(string level, Action prefs = null)
 	{
 		string res = Path.Combine(TestEngine.Start(), "Resources"), game = Path.Combine(AppContext.BaseDirectory, "Resources");
 		Directory.CreateDirectory(Path.Combine(res, "Data", "Levels"));
 		foreach (string d in new[] { "Localization", "prefab", "Data/Rooms" }) Directory.CreateSymbolicLink(Path.Combine(res, d), Path.Combine(game, d));
-		File.WriteAllText(Path.Combine(res, "Data", "Levels", "11.json"), level);
 		EngineHost.ResourcesPath = res;
 		PlayerPrefs.SetInt("LastPlayedLevelNumber", 11);
 		prefs?.Invoke();
+		File.WriteAllText(Path.Combine(res, "Data", "Levels", PlayerPrefs.GetInt("LastPlayedLevelNumber") + ".json"), level);
 		SceneManager.LoadScene(HDRoomRoot.SCENE);
 		EngineHost.RunFrames(60);
 	}
@@ -74,9 +76,16 @@ public class LevelEndTests
 	[Fact]
 	public void J7_PlayALevelFromTheRoom()
 	{
+		// below level 10 the detail pop-up's three pre-level boosters are locked
+		Func<bool[]> unlocked = () => RoomTop.GetComponentsInChildren<BoosterButtonView>().Select(b => b.GetComponent<Toggle>().enabled).ToArray();
+		EnterRoom(Level(20, 3), () => PlayerPrefs.SetInt("LastPlayedLevelNumber", 9));
+		Room.OnLevelPlayClick();
+		Assert.Equal(new[] { false, false, false }, unlocked());
+
 		EnterRoom(Level(20, 3), () => { Lives(0); PlayerPrefs.SetInt("Gem", 25); PlayerPrefs.SetInt("BoosterPRE_LEVEL_EXTRA_MOVES", 1); });
 		Room.OnLevelPlayClick();
 		var detail = Assert.IsType<LevelDetailView>(RoomTop);
+		Assert.Equal(new[] { true, true, true }, unlocked());
 		Assert.NotEmpty(GameObject.FindObjectsOfType<HDRoomStuffView>());
 		ObjectiveAbstractView goals = ObjectiveAbstractView.current;
 		Assert.Same(detail.transform, goals.transform.parent);
@@ -105,12 +114,12 @@ public class LevelEndTests
 	{
 		Grid grid = Play(Level(5, 3), () => PlayerPrefs.SetInt("CoinAmount", 100));
 		Assert.True(SwapYellows(grid));
-		var completed = Assert.IsType<LevelCompletedView>(MatchTop);
+		Assert.IsType<LevelCompletedView>(MatchTop);
 		Assert.Equal(100 + 30 + 4 * 5, Player.Coins);   // the level's reward, 5 for each of the 4 moves left
 		Assert.Equal((12, 100, 1), (Player.LastPlayedLevelNumber, Player.GetScore(11), Player.GetStars(11)));
 		Assert.Equal(12, PlayerPrefs.GetInt("LastPlayedLevelNumber"));
 
-		completed.OnNext();
+		Input.PressKey(KeyCode.Escape);   // the back key goes on to the room, as Next does
 		EngineHost.RunFrames(90);
 		Assert.True(InRoom);
 		Assert.Equal(150, Player.Coins);
@@ -136,7 +145,9 @@ public class LevelEndTests
 		// failed with the last life: the replay needs one (the life shop); with one the level starts again
 		grid = Play(Level(1, 4), () => { Lives(1); PlayerPrefs.SetInt("Gem", 25); });
 		SwapYellows(grid);
-		((OutOfMovesView)MatchTop).OnClose();
+		Assert.IsType<OutOfMovesView>(MatchTop);
+		Input.PressKey(KeyCode.Escape);   // the back key closes the offer as its close button does
+		EngineHost.RunFrames(60);
 		var failed = Assert.IsType<LevelDetailMatchView>(MatchTop);
 		Assert.Equal(0, Player.Lives);
 		failed.OnPlay();
