@@ -55,6 +55,7 @@ public sealed class ElementObjectPool
 		// Turtle
 		{
 			addPool(ElementType.SINKER_TURTLE, "element-turtle-view");
+			addPool(ElementType.SINKER_SNAIL, "element-snail-view");
 		}
 
 		// Blockers
@@ -62,6 +63,7 @@ public sealed class ElementObjectPool
 			addPool(ElementType.BLOCKER_CHARGING_FLOWER, "element-charging-flower-view");
 			addPool(ElementType.BLOCKER_BUSH, "element-bush-view");
 			addPool(ElementType.BLOCKER_STONE, "element-stone-view");
+			addPool(ElementType.BLOCKER_STONE_HEAD, "element-stone-head-view");
 		}
 
 		// SurpriseBox
@@ -72,6 +74,7 @@ public sealed class ElementObjectPool
 		// Clam
 		{
 			addPool(ElementType.CLAM, "element-clam-view");
+			addPool(ElementType.CLAM_PEARL, "element-clam-pearl-view");
 		}
 
 		// Bee
@@ -119,6 +122,7 @@ public sealed class ElementObjectPool
 		// Kakapo
 		{
 			addPool(ElementType.KAKAPO, "element-kakapo-view");
+			addPool(ElementType.KAKAPO_FEATHER, "element-kakapo-feather-view");
 		}
 
         // Torch

@@ -12,8 +12,7 @@ public class MatchElementTests
 		return MatchBoard.Play(level, MatchBoard.Level(9, goals, ". . . . .", ". . " + code + " . .", ". . . . .", ".5 .6 .1 .6 .5", ". . .6 . ."), ready: ready);
 	}
 
-	// Each code makes its element ("top/substate" at its cell); each has its view but the four that
-	// the board view has no pool for (snail, stone head, clam pearl, kakapo feather).
+	// Each code makes its element ("top/substate" at its cell) and its view.
 	[Theory]
 	[InlineData(".3", "SIMPLEc3/-")]
 	[InlineData("^", "BOOSTER_STRIPE_VERTICAL/-")]
@@ -72,8 +71,7 @@ public class MatchElementTests
 		string cell = b.Cell(1, 2);
 		Assert.True(made.StartsWith("/") ? cell.EndsWith(made) : cell.StartsWith(made), code + " made " + cell);
 		IElement e = b.At(1, 2, made.StartsWith("/") ? ElementLayer.SUBSTATE : ElementLayer.TOP);
-		bool noView = e is ElementSinkerSnail || e is ElementBlockerStoneHead || e is ElementClamPearl || e is ElementKakapoFeather;
-		Assert.Equal(!noView, Object.FindObjectOfType<GridView>().GetElementView(e.Token) != null);
+		Assert.NotNull(Object.FindObjectOfType<GridView>().GetElementView(e.Token));
 		if (e.Size.width > 1) Assert.Same(e, b.At(1, 1, e.Layer));
 		if (e.Size.height > 1) Assert.Same(e, b.At(2, 2, e.Layer));
 	}
@@ -187,6 +185,31 @@ public class MatchElementTests
 		Assert.True(b.Swap(2, 3, 3, 3));
 		EngineHost.RunFrames(120);
 		Assert.Equal(1, HDGlobal.LevelConfig.Objective.getGoalRest(new GoalDescriptor(ElementType.SINKER_TURTLE)));
+	}
+
+	// Pearls, a snail, a stone head and a kakapo whose feathers also drop in, each shown, played to the
+	// win: the kakapo tapped before it has moved, three pearls matched, the snail taken at the bottom
+	// row, a matched feather sends the kakapo to the top, where it leaves; the stone head stays.
+	[Fact]
+	public void Element_SnailStoneHeadPearlsAndKakapoPlayedToTheWin()
+	{
+		var b = MatchBoard.Play(68, MatchBoard.Level(9, "ELEMENT_PEARL,3,ELEMENT_KAKAPO,1", ".1 .2 e e .3 .4 .5", ".3 .6 .1 .2 e K .1",
+			".5 KF6 .5 .3 .4 .1 .2", ".6 .5 s .6 .5 .2 .3", ".4 .1 .6 .1 .6 .3 u").Replace("\"dropDowns\":[]",
+			"\"dropDowns\":[{\"type\":\"ELEMENT_KAKAPO_FEATHER\",\"concurrents\":2,\"probability\":100}]"));
+		var view = Object.FindObjectOfType<GridView>();
+		IElement snail = b[3, 2], stoneHead = b[4, 6], feather = b[2, 1];
+		Assert.False(b.Tap(1, 5));
+		Assert.True(b.Swap(1, 4, 0, 4));
+		Assert.Equal(0, b.Count(e => e is ElementClamPearl));
+		Assert.Equal(2, b.Count(e => e is ElementKakapoFeather));   // one dropped in
+		Assert.All(b.Grid.ListElements().Where(e => b.OnBoard(e.Token)), e => Assert.NotNull(view.GetElementView(e.Token)));
+		Assert.True(b.Swap(3, 3, 4, 3));
+		Assert.False(((ElementSinkerSnail)snail).mechanic.Contains(snail));   // taken at the bottom row
+		Assert.True(b.Swap(3, 0, 3, 1));
+		EngineHost.RunFrames(600);
+		Assert.IsType<LevelCompletedView>(b.Get<System.Collections.Generic.Stack<PopupView>>().Peek());
+		Assert.False(b.OnBoard(feather.Token));
+		Assert.NotNull(view.GetElementView(stoneHead.Token));
 	}
 
 	// Grass under a matched piece spreads to the other cells of the match; a bubble goes with its piece.
