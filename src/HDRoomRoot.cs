@@ -290,6 +290,7 @@ public sealed partial class HDRoomRoot : ContextView, ObserverInterface {
 	override protected void OnDestroy() {
 		playerGems.Detach(this);
 		playerLife.Detach(this);
+		HDAssetBundlesMaster.OnError.RemoveListener(OnDownloadError);
 		base.OnDestroy();
 	}
 

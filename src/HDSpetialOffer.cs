@@ -37,10 +37,10 @@ public class HDSpetialOffer : MonoBehaviour
                 else if (TimerUtils.checkTimeDeltaIsGretterVal((DateTime)timer, 48))
                 {
                     TimerUtils.AddTimeToTimer(4320, "sp-one-expired");
+                    timer = TimerUtils.GetTimerExpired("sp-one-expired");
 
                     gameObject.SetActive(true);
 
-                    // Here the countdown uses the timer value read before the extension.
                     coroutineActive = StartCoroutine(CoroutineTicking((DateTime)timer));
 
                     ClickTag();

@@ -7,6 +7,7 @@ public sealed class LifePurchaseCommand
     [Inject] public PopupLifePurchaseCongratsCommand popupLifePurchaseCongratsCommand { get; set; }
     [Inject] public PopupDismissCommand popupDismissCommand { get; set; }
     [Inject] public StatsManager statsManager { get; set; }
+    [Inject] public DatabaseManager databaseManager { get; set; }
 
     public void Execute(int lifeAmount, int priceInGem)
     {
@@ -17,12 +18,14 @@ public sealed class LifePurchaseCommand
         }
         else
         {
-            // Lives are added before gems are deducted, and nothing here saves the change.
+            // Lives are added before gems are deducted.
             player.AddLife(lifeAmount, 0d);
             player.Gems -= priceInGem;
 
             popupDismissCommand.Execute();
             statsManager.logPurchaseLife(player.LevelNumber, lifeAmount, priceInGem);
+            popupLifePurchaseCongratsCommand.Open(lifeAmount);
+            databaseManager.SaveSelfData();
      
         }
        

@@ -84,6 +84,8 @@ public sealed class PopupCommand
 			case PopupType.HD_INFINITE_LIFE: return Create<HDInfiniteLifePopup>(type);
 			case PopupType.HD_BONUS_ROOM_COMING_SOON: return Create<HDBonusRoomComingSoonPopup>(type);
 			case PopupType.DOWNLOAD_WARNING: return Create<HDDownloadWarningPopup>(type);
+			case PopupType.UPDATE_POPUP: return Create<UpdatePopupView>(type);
+			case PopupType.HD_MAP_ROOM_COMING_SOON: return Create<HDMapRoomComingSoonPopup>(type);
 		}
 		Debug.LogWarning("PopupCommand: no view for pop-up " + type);
 		return null;

@@ -74,6 +74,12 @@ public class LevelEndTests
 	[Fact]
 	public void J7_PlayALevelFromTheRoom()
 	{
+		// past the last level: more rooms coming soon
+		EnterRoom(Level(20, 3), () => PlayerPrefs.SetInt("LastPlayedLevelNumber", 603));
+		Room.OnLevelPlayClick();
+		Assert.IsType<HDMapRoomComingSoonPopup>(RoomTop).OnCancel();
+		Assert.IsNotType<HDMapRoomComingSoonPopup>(RoomTop);
+
 		EnterRoom(Level(20, 3), () => { Lives(0); PlayerPrefs.SetInt("Gem", 25); PlayerPrefs.SetInt("BoosterPRE_LEVEL_EXTRA_MOVES", 1); });
 		Room.OnLevelPlayClick();
 		var detail = Assert.IsType<LevelDetailView>(RoomTop);
@@ -87,6 +93,7 @@ public class LevelEndTests
 		// no lives: the life shop (a refill bought there), then the level
 		detail.OnPlay();
 		Assert.IsType<LifeShopView>(RoomTop).OnItemSelected();
+		Assert.IsType<PurchaseCongratsView>(RoomTop).OnCancel();
 		Assert.Same(detail, RoomTop);
 		Assert.Null(Match);
 		detail.OnPlay();

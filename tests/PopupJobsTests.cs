@@ -50,7 +50,8 @@ public class PopupJobsTests
         Assert.IsType<LifeShopView>(Top()).OnItemSelected();  // one life for 10 gems
         Assert.Equal(5, player.Lives);
         Assert.Equal(2, player.Gems);
-        Assert.Null(Top());
+        Assert.IsType<PurchaseCongratsView>(Top()).OnCancel();
+        Assert.True(DateTime.UtcNow - DateTime.Parse(PlayerPrefs.GetString("DataLastSavedTime")) < TimeSpan.FromMinutes(5));
         EngineHost.RunFrames(70);
         Assert.Equal("", timer.text);
 

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -20,7 +21,6 @@ public class RoomTests
 	static HDRoomRoot Enter(int lastLevel = 5, int room = 1, Action prefs = null, int frames = 30)
 	{
 		TestEngine.Start();
-		HDAssetBundlesMaster.OnError = new HDAssetBundlesMaster.ErrorEvent();   // a static: listeners of earlier tests' rooms
 		PlayerPrefs.SetInt("LastPlayedLevelNumber", lastLevel);
 		PlayerPrefs.SetInt("PlayerRoom", room);
 		prefs?.Invoke();
@@ -45,6 +45,19 @@ public class RoomTests
 	static void TapMarker(string item) { Click(Item(item).transform.Find("Selector").GetComponent<Button>()); }
 	static void TapPrice() { ((IPointerClickHandler)One<HDStuffPriceLabel>()).OnPointerClick(null); }
 	static PopupView Top { get { return Root.popup.popups.FirstOrDefault(p => p != null); } }
+
+	// A tap at a point of the room (world units), through Input as HDRoomRoot.FixedUpdate reads it.
+	static void Tap(Vector3 at)
+	{
+		Camera cam = Camera.main;
+		float h = cam.orthographicSize, w = h * Screen.width / Screen.height;
+		at -= cam.transform.position;
+		Input.SetMousePosition(new Vector3((at.x / w + 1) * Screen.width / 2, (at.y / h + 1) * Screen.height / 2));
+		Input.SetMouseButton(0, true);
+		EngineHost.RunFrames(2);
+		Input.SetMouseButton(0, false);
+		EngineHost.RunFrames(2);
+	}
 
 	// Marker, price label, purchase; after the coins' flight the browser shows: pick a variant, OK.
 	static void Buy(string item, int variant)
@@ -91,6 +104,19 @@ public class RoomTests
 		Assert.Equal(2, Saved("1", "Sofa"));
 		Assert.False(One<HDStuffBrowser>().GetActive());
 
+		// restyling: a tap on the bought item's art opens its browser; OK keeps a variant, closing without OK reverts
+		Tap(Item("Sofa").transform.position);
+		Assert.True(One<HDStuffBrowser>().GetActive());
+		One<HDStuffBrowser>().OnFirstItemClick();
+		One<HDStuffBrowser>().OnOK();
+		Assert.Equal(0, Saved("1", "Sofa"));
+		Tap(Item("Sofa").transform.position);
+		One<HDStuffBrowser>().OnSecondItemClick();
+		Tap(new Vector3(-2.5f, -4.5f));
+		Assert.False(One<HDStuffBrowser>().GetActive());
+		Assert.Equal(0, ShownVariant(Item("Sofa")));
+		Assert.Equal(0, Saved("1", "Sofa"));
+
 		// too few coins: the level-play hint, nothing spent
 		Player.Coins = 100;
 		TapMarker("Flower Box");
@@ -100,12 +126,6 @@ public class RoomTests
 		Assert.Equal(100, Player.Coins);
 		Assert.False(Item("Flower Box").GetPurchased());
 		Assert.Equal(HDRoomRoot.NO_VARIANT, Saved("1", "Flower Box"));
-
-		// restyling a bought item: a new variant, OK keeps it; closing without OK reverts
-		Root.SetMode(Mode.STUFF_BROWSER, Item("Sofa"));
-		One<HDStuffBrowser>().OnFirstItemClick();
-		Root.SetMode(Mode.GENERAL);
-		Assert.Equal(2, ShownVariant(Item("Sofa")));
 
 		// beans in an active bonus room
 		Enter(prefs: () => {
@@ -175,7 +195,9 @@ public class RoomTests
 		Assert.Equal(4, Player.CurrentRoomNumber);
 		Assert.Null(Top);
 
-		// a bundle the server lacks: the download warning, the room stays as it was
+		// the scene loaded again (as after a level), then a bundle the server lacks: one download warning, the room stays as it was
+		SceneManager.LoadScene(HDRoomRoot.SCENE);
+		EngineHost.RunFrames(60);
 		string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		System.IO.Directory.CreateDirectory(dir);
 		foreach (string f in new[] { "Android", "Android.manifest" })
@@ -188,6 +210,7 @@ public class RoomTests
 		}
 		finally { EngineHost.BundlesPath = null; }
 		Assert.IsType<HDDownloadWarningPopup>(Top);
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<HDDownloadWarningPopup>());
 		Assert.Equal(4, Player.CurrentRoomNumber);
 		Assert.Contains("Mantle", Items());
 	}
@@ -274,12 +297,17 @@ public class RoomTests
 			EngineHost.RunFrames(60);
 			Assert.Null(Top);
 
-			// the level gift (level 25 passed): claimed once, then the box goes
+			// the level gift (level 25 passed): opened, then claimed once, then the box goes
 			var box = One<HDLevelGiftBox>().gameObject;
 			Assert.True(box.activeSelf);
 			int gems = Player.Gems;
 			Root.OnLevelGiftBox();
-			Assert.IsType<HDLevelGiftPopup>(Top).OnClaimReward();
+			var gift = Assert.IsType<HDLevelGiftPopup>(Top);
+			Assert.True(Part(gift, "QualifiedGift/BoxOpenButton").activeInHierarchy && !Part(gift, "RewardClaimButton").activeSelf);
+			gift.OnOpen();
+			EngineHost.RunFrames(200);
+			Assert.True(Part(gift, "RewardClaimButton").activeSelf);
+			gift.OnClaimReward();
 			EngineHost.RunFrames(60);
 			Assert.Equal(gems + 25, Player.Gems);
 			Assert.False(box.activeSelf);
@@ -298,9 +326,23 @@ public class RoomTests
 			FirebaseRemoteConfig.SetDefaults(new Dictionary<string, object> { { "gplay_version_build", 2 } });
 			Root.Restart();
 			EngineHost.RunFrames(10);
-			Assert.Contains("UPDATE_POPUP", log.Text);
+			Assert.IsType<UpdatePopupView>(Top).OnUpdate();
+			Assert.Contains("OpenURL: market://details", log.Text);
+			EngineHost.RunFrames(60);
 			Assert.Null(Top);   // no second infinite-life or offer popup while their timers run
 		}
+
+		// level 20, the offer ran out 50 h ago (infinite life too, whose label the offer's blank tag shares):
+		// renewed, its tag counts down from the new expiry; the gift (at 25) stays shut
+		Enter(lastLevel: 20, prefs: () => {
+			TimerUtils.SetTimerExpired(DateTime.Now.AddHours(-50), "sp-one-expired");
+			TimerUtils.SetTimerExpired(DateTime.Now.AddHours(-2), "infinite-life-expired");
+		});
+		var tag = typeof(HDSpetialOffer).GetField("InfiniteLifeTimer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(One<HDSpetialOffer>());
+		Assert.Matches("^7[12]h", ((TextMeshProUGUI)tag).text);
+		Root.OnLevelGiftBox();
+		var locked = Assert.IsType<HDLevelGiftPopup>(Top);
+		Assert.False(Part(locked, "QualifiedGift/BoxOpenButton").activeInHierarchy || Part(locked, "RewardClaimButton").activeInHierarchy);
 	}
 
 	[Fact]

@@ -105,12 +105,12 @@ namespace UnityEngine
 			if (t.IsGenericType) return Activator.CreateInstance(t);
 			if (typeof(Object).IsAssignableFrom(t))
 			{
-				if (t == typeof(GameObject)) return owner != null ? Child(owner, name) : null;
+				if (t == typeof(GameObject)) return owner != null ? Named(owner, name) ?? Child(owner, name) : null;
 				if (typeof(Transform).IsAssignableFrom(t)) return owner != null ? Child(owner, name).tr : null;
 				if (typeof(Component).IsAssignableFrom(t))
 				{
 					if (owner == null) return null;
-					Component found = Find(owner, t, name);
+					Component found = Named(owner, name)?.GetComponentRaw(t) ?? Find(owner, t, name);
 					if (found != null || t.IsAbstract) return found;
 					if (work.Count > 5000) { Debug.LogWarning("Blank placeholders: too many made for " + owner.name + "." + name); return null; }
 					Component made = Child(owner, name).AddComponent(t);
@@ -170,6 +170,13 @@ namespace UnityEngine
 			GameObject g = GameObject.Create(name, owner.go.isAsset, true, owner.go.tr);
 			madeFor.AddOrUpdate(g, name);
 			return g;
+		}
+
+		// The object below the owner named as the field: the part the prefab holds for it.
+		static GameObject Named(Component owner, string name)
+		{
+			foreach (GameObject g in owner.go.tr.Walk(true)) if ((object)g != owner.go && g.objName == name) return g;
+			return null;
 		}
 
 		static bool Takes(Component owner, Component c, Type t, string name)

@@ -138,7 +138,8 @@ namespace UnityEngine
 			catch (IOException) { return new Rect(0, 0, 1, 1); }
 		}
 
-		// A prefab file: empty is a blank placeholder; else {"name", "components": [type names or {"type", fields}], "children": [...]}.
+		// A prefab file: empty is a blank placeholder; else {"name", "position": [x, y], "active": false, "components": [type names or {"type", fields}], "children": [...]}
+		// (position and active optional).
 		static GameObject Prefab(string file, string name)
 		{
 			string text = File.ReadAllText(file).Trim();
@@ -174,6 +175,8 @@ namespace UnityEngine
 		{
 			string n = e.TryGetProperty("name", out JsonElement ne) ? ne.GetString() : fallback;
 			GameObject go = GameObject.Create(n, true, true, parent);
+			if (e.TryGetProperty("position", out JsonElement p)) go.tr.localPosition = new Vector3(p[0].GetSingle(), p[1].GetSingle(), 0f);
+			if (e.TryGetProperty("active", out JsonElement a)) go.selfActive = a.GetBoolean();
 			if (e.TryGetProperty("components", out JsonElement cs))
 				foreach (JsonElement c in cs.EnumerateArray())
 				{
