@@ -159,6 +159,7 @@ public class LevelEndTests
 		Assert.Equal(0, Player.Lives);
 		failed.OnPlay();
 		Assert.IsType<LifeShopView>(MatchTop).OnItemSelected();
+		Assert.IsType<PurchaseCongratsView>(MatchTop).OnCancel();
 		Assert.Equal(5, Player.Lives);
 		MatchGameContext first = Match;
 		failed.OnPlay();
