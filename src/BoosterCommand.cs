@@ -223,10 +223,9 @@ public class BoosterCommand : MatchGameCommand
 
         viewInterface.StripeEffect(epicenter, 45, null);
         viewInterface.StripeEffect(epicenter, 135, null);
-        // The effect colour is read from the top element at the centre, so that cell must still
-        // hold an element when this runs, since the result of getTopElement is used without a null
-        // check.
-        viewInterface.SquareBombEffect(epicenter, (ElementColor)grid.getTopElement(epicenter).toElementData().color);
+        // The effect colour comes from the booster element itself, as in HitSquare: both boosters
+        // have left the centre by now.
+        viewInterface.SquareBombEffect(epicenter, (ElementColor)(booster as IElement).toElementData().color);
     }
 
 

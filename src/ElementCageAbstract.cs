@@ -43,9 +43,8 @@ public abstract class ElementCageAbstract : ElementResistibleAbstract, IElementC
 			grid.RemoveElement(this); // supprime la cage du flow
 			// resume l'element cache
 			grid.setElement((IElement)protegee, holder);
-			// A cage reaching zero charge must hold a protegee; it is used here without a null
-			// check.
-			protegee.SetElementActive();
+			// An empty cage leaves its cell empty, to be refilled.
+			protegee?.SetElementActive();
 			viewInterface.DeleteCage(Token);
 			isOn = false;
 		}

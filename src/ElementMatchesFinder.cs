@@ -274,8 +274,8 @@ public sealed class ElementMatchesFinder : ElementVisitorInterface
         if(vCount == 0)
         {
             // Scan the columns within the horizontal run's span when there is one, otherwise every
-            // column. With a horizontal run, the shape is SQUARE or TEE_SHAPE depending on where the
-            // two runs start; without one it is VERTICAL.
+            // column. With a horizontal run, the shape is TEE_SHAPE when only one of the two runs has
+            // the other at one of its ends, else L_SHAPE; without one it is VERTICAL.
             vRC = new CellRC(0, rc.column);
             var columnCountTemp2 = (hLength > 0) ?
                 rc.column + hLength : columnElements.Length;
@@ -286,11 +286,11 @@ public sealed class ElementMatchesFinder : ElementVisitorInterface
                 {
                     grid.GetTopColumnElements(vRC, vCount, elementMatches);
                     elementMatches.Shape = (hLength != 0) ?
-                        (((vRC.column == rc.column || vRC.column + hLength - 1 == rc.column)
-                            || !(rc.row == vRC.row || rc.row + vCount - 1 == vRC.row))
-                            && ((rc.row == vRC.row || rc.row + vCount -1 == vRC.row)
-                                || !(vRC.column == rc.column || vRC.column + hLength -1 == rc.column))) ?
-                        MatchShape.SQUARE  :  MatchShape.TEE_SHAPE  : MatchShape.VERTICAL;
+                        (((vRC.column == rc.column || rc.column + hLength - 1 == vRC.column)
+                            || !(rc.row == vRC.row || vRC.row + vCount - 1 == rc.row))
+                            && ((rc.row == vRC.row || vRC.row + vCount -1 == rc.row)
+                                || !(vRC.column == rc.column || rc.column + hLength -1 == vRC.column))) ?
+                        MatchShape.L_SHAPE  :  MatchShape.TEE_SHAPE  : MatchShape.VERTICAL;
                     break;
                 }
                 vRC.column++;

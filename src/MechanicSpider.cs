@@ -126,9 +126,9 @@ using DG.Tweening;
    #region ElementVisitorInterface.
 
    /// <summary>
-   /// A higher charge resets the list and equal charges are appended. For charges 1, 3, 3 the list
-   /// ends with the two charge-3 planks. Since the maximum starts at 0, charge-0 planks still count
-   /// when nothing higher is seen.
+   /// A higher charge resets the list, equal charges are appended and lower ones left out. For
+   /// charges 1, 2, 1, 2 the list ends with the two charge-2 planks. Since the maximum starts at 0,
+   /// charge-0 planks still count when nothing higher is seen.
    /// </summary>
    void ElementVisitorInterface.VisitElement (IElement element)
    {
@@ -141,7 +141,8 @@ using DG.Tweening;
       Reset();
       maxChargePlank = charge;
      }
-     plankList.Add(plank);
+     if (charge == maxChargePlank)
+      plankList.Add(plank);
     }
    }
 

@@ -76,6 +76,8 @@ public class MatchBoosterTests
 		var b = Stones(47, x, y);
 		Assert.True(b.Swap(0, 4, 0, 3));
 		AssertHit(b, hit);
+		Assert.Equal(8, b.Player.Moves);
+		Assert.Equal(49, b.Count(e => e.Layer == ElementLayer.TOP));  // the two cells refilled
 	}
 
 	// A flyer hits the cells beside it and flies to a goal piece elsewhere.

@@ -127,24 +127,31 @@ public class MatchElementTests
 		Assert.Equal(after, After(code, true, out _));
 	}
 
-	// A cage, ice or a jelly chain that breaks leaves its piece on the board.
+	// A cage, ice or a jelly chain that breaks leaves its piece on the board; an empty one goes and its
+	// cell is refilled.
 	[Theory]
 	[InlineData("p.3", false)]
 	[InlineData("y.3", false)]
 	[InlineData("l.3", true)]
 	[InlineData("JP.3", true)]
+	[InlineData("p", false)]
+	[InlineData("l", true)]
+	[InlineData("JP", true)]
 	public void Element_CageFreesItsPiece(string code, bool rocket)
 	{
 		var b = MatchBoard.Play(62, MatchBoard.Level(9, "", ". . " + (rocket ? "^" : ".") + " . .", ". . . . .", ". . " + code + " . .", ".5 .6 .1 .6 .5", ". . .6 . ."));
 		IElement cage = b.At(2, 2, ElementLayer.TOP);
 		IElement piece = (cage as IElementCageable)?.getProtegee() ?? cage;
 		Assert.True(rocket ? b.Tap(0, 2) : b.Swap(4, 2, 3, 2));
-		if (!rocket)
+		if (!rocket && piece != cage)
 		{
 			Assert.True(b.OnBoard(piece.Token));
 			Assert.Equal("SIMPLEc3", MatchBoard.Describe(piece));
 		}
 		Assert.Equal(0, b.Count(e => e is IElementCageable || e.GetContainer() != null));
+		Assert.Equal(8, b.Player.Moves);
+		Assert.Equal(25, b.Count(e => e.Layer == ElementLayer.TOP));
+		Assert.True(b.Ready);
 	}
 
 	// Collected pieces count for their goal: a drum each time it is hit (it stays), a chest when hit
@@ -199,6 +206,16 @@ public class MatchElementTests
 		Assert.Equal(3, b.Count(e => e.Type == ElementType.SPREADING_GRASS));
 		Assert.All(new[] { 1, 2, 3 }, c => Assert.IsType<ElementSpreadingGrass>(b.At(3, c, ElementLayer.SUBSTATE)));
 		Assert.Equal(0, b.Count(e => e.GetContainer() != null || e.Type == ElementType.BUBBLE));
+	}
+
+	// After a turn a spider moves onto the free plank beside its own with the highest charge (here the
+	// charge-2 plank on its left, seen before the charge-1 one on its right, onto which it may not step).
+	[Fact]
+	public void Element_SpiderTakesTheHighestPlank()
+	{
+		var b = MatchBoard.Play(71, MatchBoard.Level(9, "", ". . .6 . .", ".5 .6 .1 .6 .5", ". . . . .", ". . . . .", ". PLN2 SPDPLN2 PLN1 ."));
+		Assert.True(b.Swap(0, 2, 1, 2));
+		Assert.True(((ElementSpiderPlank)b.At(4, 1, ElementLayer.TOP)).ContainsSpider());
 	}
 
 	// A hit surprise box turns into a booster or a cocos; an egg that falls onto a nest fills it; a

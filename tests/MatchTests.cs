@@ -157,18 +157,25 @@ public class MatchTests
 		Assert.False(b.Grid.hasInstantMatches());
 	}
 
-	// 4 in a row: a stripe across it; 5 in a row: a colour bomb; T: a square bomb; 2x2: a flyer.
+	// The blue piece at (r, c) moves into (3,2): 4 in a row makes a stripe across it; 5 in a row a colour
+	// bomb; an L (by its corner) or a T (by its stem) a square bomb; a 2x2 a flyer.
 	[Theory]
-	[InlineData(ElementType.BOOSTER_STRIPE_VERTICAL, 2, ". . .6 . .|.6 .6 .1 .6 .5|. . . . .")]
-	[InlineData(ElementType.BOOSTER_STRIPE_HORIZONTAL, 3, ". . .6 . .|. . .1 .6 .|. . .6 . .|. . .6 . .")]
-	[InlineData(ElementType.BOOSTER_SUPER_COLOR, 2, ". . .6 . .|.6 .6 .1 .6 .6|. . . . .")]
-	[InlineData(ElementType.BOOSTER_SQUARE, 2, ". . .6 . .|.4 .6 .1 .6 .4|. .4 .6 .4 .|. . .6 . .")]
-	[InlineData(ElementType.BOOSTER_FLYER, 2, ". .4 .6 .4 .|. .6 .1 .5 .|. .6 .6 .4 .")]
-	public void Match_ShapeMakesItsBooster(ElementType booster, int c2, string rows)
+	[InlineData(ElementType.BOOSTER_STRIPE_VERTICAL, 2, 2, ". . . . .|. . .6 . .|.6 .6 .1 .6 .5|. . . . .")]
+	[InlineData(ElementType.BOOSTER_STRIPE_HORIZONTAL, 3, 3, ". . . . .|. . .6 . .|. . .1 .6 .|. . .6 . .|. . .6 . .")]
+	[InlineData(ElementType.BOOSTER_SUPER_COLOR, 2, 2, ". . . . .|. . .6 . .|.6 .6 .1 .6 .6|. . . . .")]
+	[InlineData(ElementType.BOOSTER_SQUARE, 2, 2, ". . . . .|. . .6 . .|. . .1 .6 .6|. . .6 . .|. . .6 . .")]      // L, corner top left
+	[InlineData(ElementType.BOOSTER_SQUARE, 2, 2, ". . . . .|. . .6 . .|.6 .6 .1 . .|. . .6 . .|. . .6 . .")]      // L, corner top right
+	[InlineData(ElementType.BOOSTER_SQUARE, 4, 2, ". . .6 . .|. . .6 . .|. . .1 .6 .6|. . .6 . .")]                // L, corner bottom left
+	[InlineData(ElementType.BOOSTER_SQUARE, 4, 2, ". . .6 . .|. . .6 . .|.6 .6 .1 . .|. . .6 . .")]                // L, corner bottom right
+	[InlineData(ElementType.BOOSTER_SQUARE, 2, 2, ". . . . .|. . .6 . .|.4 .6 .1 .6 .4|. .4 .6 .4 .|. . .6 . .")]  // T, stem down
+	[InlineData(ElementType.BOOSTER_SQUARE, 4, 2, ". . .6 . .|. . .6 . .|. .6 .1 .6 .|. . .6 . .")]                // T, stem up
+	[InlineData(ElementType.BOOSTER_SQUARE, 3, 3, ". . . . .|. . .6 . .|.6 .6 .1 .6 .|. . .6 . .")]                // T, stem left
+	[InlineData(ElementType.BOOSTER_SQUARE, 3, 1, ". . . . .|. . .6 . .|. .6 .1 .6 .6|. . .6 . .")]                // T, stem right
+	[InlineData(ElementType.BOOSTER_FLYER, 2, 2, ". . . . .|. .4 .6 .4 .|. .6 .1 .5 .|. .6 .6 .4 .")]
+	public void Match_ShapeMakesItsBooster(ElementType booster, int r, int c, string rows)
 	{
-		// the blue piece at (2,2) goes down to (3,2), or the one at (3,3) left
-		var b = MatchBoard.Play(42, MatchBoard.Level(9, "", (". . . . .|. . . . .|" + rows).Split('|')));
-		Assert.True(c2 == 2 ? b.Swap(2, 2, 3, 2) : b.Swap(3, 3, 3, 2));
+		var b = MatchBoard.Play(42, MatchBoard.Level(9, "", (". . . . .|" + rows).Split('|')));
+		Assert.True(b.Swap(r, c, 3, 2));
 		Assert.Equal(1, b.Count(e => e.Type == booster));
 		Assert.Equal(0, b.Count(e => e.Type == ElementType.SIMPLE && ((IElementColorable)e).Color == ElementColor.BLUE));
 	}
