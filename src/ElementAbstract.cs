@@ -162,6 +162,9 @@ public abstract class ElementAbstract : IElement
         // reset.
         if (SetState(EState.CLEARING))
         {
+            // An element cleared while passive (by a mechanic) goes active first, as resist does, so
+            // that it leaves the grid when it goes passive again.
+            SetElementActive();
             if(Layer != ElementLayer.SUBSTATE)
             {
                 if(RC.IsValid())
@@ -249,8 +252,9 @@ public abstract class ElementAbstract : IElement
         if (sender is IBoostable &&
             sender != this)
         {
+            // A clear that the element refuses changes nothing: the hit ends.
             clear();
-            result = true;
+            result = InState(EState.CLEARING);
         }
         
         return result;

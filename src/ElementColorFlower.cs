@@ -61,13 +61,13 @@ public class ElementColorFlower : ElementResistibleAbstract {
     }
 
     protected override bool resist(IElement activator) {
-        bool result = true;
-        // Colorless activators and colors already removed leave it unchanged but still report a
-        // resist.
+        bool result = false;
+        // Colorless activators and colors already removed leave it unchanged, and the hit ends.
         if(activator is IElementColorable) {
             ElementColor color = ((IElementColorable)activator).Color;
             if(ColorPetals.Remove(color)) {
                 if(ColorPetals.Count > 0) {
+                    result = true;
                     SetElementActive();
                     ElementData data = toElementData();
                     // The option carries the removed color for the view's animation.

@@ -29,16 +29,17 @@ public class ElementEggNest : ElementChargeableAbstract {
     }
 
     protected override bool resist(IElement activator) {
-        bool result = true;
+        bool result = false;
         if(activator is ElementEgg) {
-            // Only an egg in the cell right above counts; other activators change nothing but
-            // still count as resisted.
+            // Only an egg in the cell right above counts; other activators change nothing and end
+            // the hit.
             if(RC.up == activator.RC) {
                 int charge = GetCharge();
                 if(charge < MAX_CHARGE) {
                     // Example: charge 2 becomes 3, which completes the nest and stops further eggs
                     // from counting.
                     SetCharge(++charge);
+                    result = true;
                     if(charge == MAX_CHARGE) {
                         if(CLEAR_COMPLETE) {
                             mechanic.MarkNestToRemove(this);

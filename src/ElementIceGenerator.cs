@@ -4,7 +4,7 @@ using UnityEngine;
 using strange.extensions.injector.api;
 
 /// <summary>
-/// The generator never loses charge; every hit just makes the mechanic retain ice.
+/// The generator never loses charge; every hit just makes the mechanic retain ice, and the hit ends.
 /// </summary>
 public sealed class ElementIceGenerator : ElementChargeableAbstract {
 
@@ -19,6 +19,6 @@ public sealed class ElementIceGenerator : ElementChargeableAbstract {
     protected override bool resist(IElement activator) {
         mechanic.RetainIce();
 
-        return true;
+        return false;
     }
 }

@@ -53,8 +53,8 @@ public abstract class ElementResistibleAbstract : ElementAbstract, IElementResis
 		bool success = true;
 
 		var charge = GetCharge();
-		// Each hit takes one charge. Only a hit at zero charge clears the element and returns
-		// false.
+		// Each hit takes one charge and returns true; a hit at zero charge clears the element and
+		// returns false. An override returns false, too, for a hit that changes nothing.
 		if (charge > 0)
 		{
 			var newCharge = charge - 1;
@@ -73,11 +73,10 @@ public abstract class ElementResistibleAbstract : ElementAbstract, IElementResis
 	{
 		bool isHit = false;
 		// Boosters always hit. Matches hit only when successful, and they pass the first matched
-		// element as the activator.
+		// element as the activator. A hit that neither took a charge nor cleared the element ends.
 		if (sender is IBoostable)
 		{
-			resist(sender as IElement);
-			isHit = true;
+			isHit = resist(sender as IElement) || InState(EState.CLEARING);
 		}
 		else if (sender is ElementMatches)
 		{
@@ -85,8 +84,7 @@ public abstract class ElementResistibleAbstract : ElementAbstract, IElementResis
 			if (matches.Success)
 			{
 				var originElement = matches[0];
-				resist(originElement);
-				isHit = true;
+				isHit = resist(originElement) || InState(EState.CLEARING);
 			}
 		}
 		return isHit;

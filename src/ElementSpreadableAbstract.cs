@@ -25,13 +25,14 @@ public abstract class ElementSpreadableAbstract : ElementChargeableAbstract
 
 	protected override bool resist(IElement activator)
 	{
-		// While retained, hits change nothing but are still reported as absorbed.
+		// While retained, hits change nothing and end.
+		bool result = false;
 		if (!Retain)
 		{
 			// base.resist runs only above zero charge, so this element is never cleared here. At
-			// zero it retains instead.
+			// zero it retains instead, and the hit ends: the spread waits for the mechanic's release.
 			if (GetCharge() > 0)
-				base.resist(activator);
+				result = base.resist(activator);
 
 			else if (GetCharge() == 0)
 			{
@@ -39,7 +40,7 @@ public abstract class ElementSpreadableAbstract : ElementChargeableAbstract
 				retain();
 			}
 		}
-		return true;
+		return result;
 	}
 
 	public void SetSpreadQuantity(int value)

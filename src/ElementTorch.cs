@@ -35,12 +35,12 @@ public sealed class ElementTorch : ElementChargeableAbstract
     }
 
     /// <summary>
-    /// A lit torch ignores the hit. An unlit one resists through the base, and then the mechanic is
-    /// told to retain.
+    /// A lit torch ignores the hit, which ends. An unlit one resists through the base, and then the
+    /// mechanic is told to retain.
     /// </summary>
     override protected bool resist(IElement activator = null)
     {
-        bool onResist = true;
+        bool onResist = false;
         if(GetCharge() > 0)
         {
             onResist = base.resist(activator);

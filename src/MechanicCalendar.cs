@@ -15,7 +15,8 @@ public sealed class MechanicCalendar : MechanicElementAbstract
     protected override void onRelease()
     {
         base.onRelease();
-        Elements.ForEach((IElement e) => e.clear(true));
+        // A calendar's clear can complete at once and take it out of Elements: a copy is walked.
+        new ElementList(Elements).ForEach((IElement e) => e.clear(true));
     }
 
     /// <summary>

@@ -64,12 +64,13 @@ public sealed class MechanicEggNest : MechanicSpawnableAbstract
                     retain();
 
                     Elements.RemoveAt(idx);
-                    element.clear(true);
-
+                    // The nest catches the egg while it still stands above it: a clear can take
+                    // the egg off the grid at once.
                     if (nest != null)
                     {
                         nest.CatchEgg(element);
                     }
+                    element.clear(true);
                     // No increment: RemoveAt moved the next egg into this index.
                     continue;
                 }

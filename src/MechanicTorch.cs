@@ -28,11 +28,11 @@ public sealed class MechanicTorch : MechanicElementAbstract
   base.onRelease();
 
   // Clearing is enabled only while every torch is burning. It stays enabled until the next release
-  // recomputes it.
+  // recomputes it. A torch's clear can complete at once and take it out of Elements: a copy is walked.
   torchClearingIsEnabled = CheckAllTorchesAreBurning();
   if (torchClearingIsEnabled)
   {
-   Elements.ForEach(e => {
+   new ElementList(Elements).ForEach(e => {
     e.clear(true);
    });
   }

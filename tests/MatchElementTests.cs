@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -98,7 +99,6 @@ public class MatchElementTests
 	[InlineData("FIFYJA", "FIREFLY_JAR#1")]
 	[InlineData("PLN2", "SPIDER_PLANK#1")]
 	[InlineData("CH1", "CHEST#0")]
-	[InlineData("FL", "TORCH#0")]
 	[InlineData("SPHBXS", "SAFEBOX#0")]
 	[InlineData("f", "COLOR_FLOWER#5")]
 	[InlineData("PAPLLB2", "PAPER_LANTERN_LAMP#0")]
@@ -117,9 +117,11 @@ public class MatchElementTests
 		Assert.Equal(after, After(code, false, out _));
 	}
 
-	// A rocket's hit breaks what matches cannot: steel plates, steel cages, jelly chains.
+	// A rocket's hit breaks what matches cannot: steel plates, steel cages, jelly chains. A clam without
+	// charge is recharged as it spreads its pearls once the turn ends.
 	[Theory]
 	[InlineData("SELPLA", "gone")]
+	[InlineData("m", "CLAM#1")]
 	[InlineData("b1", "BLOCKER_BUSH#0")]
 	[InlineData("u", "BLOCKER_STONE_HEAD#0")]
 	public void Element_HitByABooster(string code, string after)
@@ -148,7 +150,7 @@ public class MatchElementTests
 	}
 
 	// Collected pieces count for their goal: a drum each time it is hit (it stays), a chest when hit
-	// empty, a turtle when it reaches the bottom row.
+	// empty.
 	[Theory]
 	[InlineData("d", "ELEMENT_DJEMBE_DRUM,3", ElementType.BLOCKER_DJEMBE_DRUM, 2)]
 	[InlineData("CH", "ELEMENT_CHEST_GEM,3", ElementType.CHEST, 2)]
@@ -157,16 +159,6 @@ public class MatchElementTests
 		Assert.NotEqual("gone", After(code, false, out MatchBoard b, goals));
 		EngineHost.RunFrames(120);
 		Assert.Equal(rest, HDGlobal.LevelConfig.Objective.getGoalRest(new GoalDescriptor(type)));
-	}
-
-	// A calendar under pieces is torn off at the end of a turn (none of its cells under a bush or stone).
-	[Fact]
-	public void Element_CalendarGoesEachTurn()
-	{
-		var b = Board("CA22", goals: "ELEMENT_CALENDAR,2");
-		Assert.True(b.Swap(4, 2, 3, 2));
-		EngineHost.RunFrames(120);
-		Assert.Equal(1, HDGlobal.LevelConfig.Objective.getGoalRest(new GoalDescriptor(ElementType.CALENDAR)));
 	}
 
 	// Bees match only bees; matched, each leaves honey under it.
@@ -179,14 +171,51 @@ public class MatchElementTests
 		Assert.All(new[] { 1, 2, 3 }, c => Assert.IsType<ElementBeeHoney>(b.At(3, c, ElementLayer.SUBSTATE)));
 	}
 
-	// A turtle that reaches the bottom row counts for its goal (it falls there through the match).
-	[Fact]
-	public void Element_TurtleIsCollectedAtTheBottom()
+	// The level's end: frames until its pop-up opens (won or out of moves).
+	static PopupView LevelEnd(MatchBoard b)
 	{
-		var b = MatchBoard.Play(63, MatchBoard.Level(9, "ELEMENT_TURTLE,2", ". . . . .", ". . . . .", ". . t .6 .", ".5 .6 .6 .1 .5"));
+		var popups = b.Get<Stack<PopupView>>();
+		for (int i = 0; i < 600 && popups.Count == 0; i++) EngineHost.Frame();
+		return popups.FirstOrDefault();
+	}
+
+	// A booster's hit that changes nothing ends, and the turn goes on: the row stripe through the piece
+	// clears the two reds of the goal and the level is won. The piece: a turtle or an egg that its
+	// mechanic holds, a nest (only an egg fills it), an ice generator, a colour flower (a stripe has no
+	// colour), a stone head, a lit torch (the one at the bottom is not).
+	[Theory]
+	[InlineData("t")]
+	[InlineData("k")]
+	[InlineData("q1")]
+	[InlineData("z")]
+	[InlineData("f")]
+	[InlineData("u")]
+	[InlineData("FL1")]
+	public void Element_HitThatChangesNothingEnds(string code)
+	{
+		var b = MatchBoard.Play(68, MatchBoard.Level(5, "ELEMENT_01,2", "2,3,4,5", new[] { ". . . . .", ". . . . .", "> .1 " + code + " .1 .", ". . . . .", ". . . . FL" }));
+		Assert.True(b.Tap(2, 0));
+		Assert.IsType<LevelCompletedView>(LevelEnd(b));
+	}
+
+	// A piece that its mechanic clears while passive counts for its goal and leaves the grid, and the
+	// level is won as its goals say: two turtles that reach the bottom row one after the other, two eggs
+	// that a nest catches (full, it goes too), a lone torch lit by the match beside it, a calendar (under
+	// (2..3, 1..2), none of its cells under a bush or stone) at the end of the turn.
+	[Theory]
+	[InlineData("t", "t", "ELEMENT_TURTLE,2", "")]
+	[InlineData("k", "k", "ELEMENT_NEST,1", ". . q1 . .")]
+	[InlineData(".", "FL", "ELEMENT_TORCH,1", "")]
+	[InlineData(".", "CA22", "ELEMENT_CALENDAR,1", "")]
+	public void Element_ClearedByItsMechanicLeavesTheGrid(string at12, string at22, string goals, string below)
+	{
+		var rows = new List<string> { ". . . . .", ". . " + at12 + " . .", ". . " + at22 + " .6 .", ".5 .6 .6 .1 .5" };
+		if (below != "") rows.Add(below);
+		var b = MatchBoard.Play(69, MatchBoard.Level(2, goals, rows.ToArray()));
+		Token t = (b.At(2, 2, ElementLayer.SUBSTATE) ?? b[2, 2]).Token;
 		Assert.True(b.Swap(2, 3, 3, 3));
-		EngineHost.RunFrames(120);
-		Assert.Equal(1, HDGlobal.LevelConfig.Objective.getGoalRest(new GoalDescriptor(ElementType.SINKER_TURTLE)));
+		Assert.IsType<LevelCompletedView>(LevelEnd(b));
+		Assert.False(b.OnBoard(t));
 	}
 
 	// Grass under a matched piece spreads to the other cells of the match; a bubble goes with its piece.
