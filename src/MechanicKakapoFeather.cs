@@ -132,6 +132,14 @@ using strange.extensions.pool.api;
     candidates.Clear();
    }
 
+   // The climb is handed to the view at once, as the butterflies' moves are.
+   if (kakapo != null)
+   {
+    for (int i = 0; i < elementRouteMap.Count(); i++)
+     elementRouteMap.getElementRoute(i).element.SetElementActive();
+    viewInterface.onElementMoved(false);
+   }
+
    return kakapo;
   }
 

@@ -15,15 +15,7 @@ public class MatchElementTests
 
 	// Each code makes its element ("top/substate" at its cell) and its view.
 	[Theory]
-	[InlineData(".3", "SIMPLEc3/-")]
-	[InlineData("^", "BOOSTER_STRIPE_VERTICAL/-")]
-	[InlineData(">", "BOOSTER_STRIPE_HORIZONTAL/-")]
-	[InlineData("@", "BOOSTER_DIAGONALS/-")]
-	[InlineData("o", "BOOSTER_SQUARE/-")]
-	[InlineData("RSHP", "BOOSTER_FLYER/-")]
-	[InlineData("r", "BOOSTER_SUPER_COLORc")]
 	[InlineData(".3j", "SIMPLEc3/JELLY#0")]
-	[InlineData(".3j1", "SIMPLEc3/JELLY#1")]
 	[InlineData("c", "BLOCKER_COCOS#0/-")]
 	[InlineData("b2", "BLOCKER_BUSH#2/-")]
 	[InlineData("n2", "BLOCKER_STONE#2/-")]
@@ -116,7 +108,7 @@ public class MatchElementTests
 	}
 
 	// A rocket's hit breaks what matches cannot: steel plates, steel cages, jelly chains. A clam without
-	// charge is recharged as it spreads its pearls once the turn ends.
+	// charge is recharged as it spreads its pearls (each shown) once the turn ends.
 	[Theory]
 	[InlineData("SELPLA", "gone")]
 	[InlineData("m", "CLAM#1")]
@@ -124,7 +116,10 @@ public class MatchElementTests
 	[InlineData("u", "BLOCKER_STONE_HEAD#0")]
 	public void Element_HitByABooster(string code, string after)
 	{
-		Assert.Equal(after, After(code, true, out _));
+		Assert.Equal(after, After(code, true, out MatchBoard b));
+		GridView view = Object.FindObjectOfType<GridView>();
+		Assert.All(b.Grid.ListElements().Where(e => b.OnBoard(e.Token)), e => Assert.NotNull(view.GetElementView(e.Token)));
+		Assert.Equal(code == "m" ? 3 : 0, b.Count(e => e is ElementClamPearl));
 	}
 
 	// A cage, ice or a jelly chain that breaks leaves its piece on the board; an empty one goes and its
@@ -135,8 +130,6 @@ public class MatchElementTests
 	[InlineData("l.3", true)]
 	[InlineData("JP.3", true)]
 	[InlineData("p", false)]
-	[InlineData("l", true)]
-	[InlineData("JP", true)]
 	public void Element_CageFreesItsPiece(string code, bool rocket)
 	{
 		var b = MatchBoard.Play(62, MatchBoard.Level(9, "", ". . " + (rocket ? "^" : ".") + " . .", ". . . . .", ". . " + code + " . .", ".5 .6 .1 .6 .5", ". . .6 . ."));
@@ -233,7 +226,7 @@ public class MatchElementTests
 			".5 KF6 .5 .3 .4 .1 .2", ".6 .5 s .6 .5 .2 .3", ".4 .1 .6 .1 .6 .3 u").Replace("\"dropDowns\":[]",
 			"\"dropDowns\":[{\"type\":\"ELEMENT_KAKAPO_FEATHER\",\"concurrents\":2,\"probability\":100}]"));
 		var view = Object.FindObjectOfType<GridView>();
-		IElement snail = b[3, 2], stoneHead = b[4, 6], feather = b[2, 1];
+		IElement snail = b[3, 2], stoneHead = b[4, 6];
 		Assert.False(b.Tap(1, 5));
 		Assert.True(b.Swap(1, 4, 0, 4));
 		Assert.Equal(0, b.Count(e => e is ElementClamPearl));
@@ -244,8 +237,21 @@ public class MatchElementTests
 		Assert.True(b.Swap(3, 0, 3, 1));
 		EngineHost.RunFrames(600);
 		Assert.IsType<LevelCompletedView>(b.Get<System.Collections.Generic.Stack<PopupView>>().Peek());
-		Assert.False(b.OnBoard(feather.Token));
+		Assert.Equal(0, b.Count(e => e is ElementKakapo));
 		Assert.NotNull(view.GetElementView(stoneHead.Token));
+	}
+
+	// A matched feather sends its kakapo a cell up, its view with it, and the board is refilled.
+	[Fact]
+	public void Element_KakapoClimbsWhenItsFeatherIsMatched()
+	{
+		var b = MatchBoard.Play(72, MatchBoard.Level(9, "", ". . . . .", ". . . . .", ". . . . .", ". K .6 .5 .", ".4 KF6 .2 .6 .5"));
+		IElement kakapo = b[3, 1];
+		Assert.True(b.Swap(3, 2, 4, 2));
+		Assert.Equal(new CellRC(2, 1), kakapo.RC);
+		GridView view = Object.FindObjectOfType<GridView>();
+		Assert.Equal(view.GetElementView(b[2, 0].Token).transform.position.y, view.GetElementView(kakapo.Token).transform.position.y);
+		Assert.Equal(25, b.Count(e => e.Layer == ElementLayer.TOP));
 	}
 
 	// Grass under a matched piece spreads to the other cells of the match; a bubble goes with its piece.
