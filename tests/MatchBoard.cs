@@ -96,11 +96,16 @@ public sealed class MatchBoard
 		Input.SetMouseButton(0, false); EngineHost.Frame();
 	}
 
-	// Puts the finger on the screen over the piece at (r, c), where the camera shows it (the inverse of
-	// Camera.ScreenToWorldPoint); the piece must lie on the screen.
+	// Puts the finger on the screen over the piece at (r, c).
 	static void Point(Grid grid, int r, int c)
 	{
-		Vector3 w = GameObject.FindObjectOfType<GridView>().GetElementView(grid.getTopElement(new CellRC(r, c)).Token).transform.position;
+		PointAt(GameObject.FindObjectOfType<GridView>().GetElementView(grid.getTopElement(new CellRC(r, c)).Token).transform.position);
+	}
+
+	// Puts the finger on the screen where the camera shows a world point (the inverse of
+	// Camera.ScreenToWorldPoint); the point must lie on the screen.
+	public static void PointAt(Vector3 w)
+	{
 		Camera cam = Camera.main;
 		Vector3 p = cam.transform.position;
 		float h = cam.orthographicSize, x = ((w.x - p.x) / (h * Screen.width / Screen.height) + 1f) / 2f * Screen.width, y = ((w.y - p.y) / h + 1f) / 2f * Screen.height;

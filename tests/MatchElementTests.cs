@@ -235,8 +235,7 @@ public class MatchElementTests
 		Assert.True(b.Swap(3, 3, 4, 3));
 		Assert.False(((ElementSinkerSnail)snail).mechanic.Contains(snail));   // taken at the bottom row
 		Assert.True(b.Swap(3, 0, 3, 1));
-		EngineHost.RunFrames(600);
-		Assert.IsType<LevelCompletedView>(b.Get<System.Collections.Generic.Stack<PopupView>>().Peek());
+		Assert.IsType<LevelCompletedView>(LevelEnd(b));
 		Assert.Equal(0, b.Count(e => e is ElementKakapo));
 		Assert.NotNull(view.GetElementView(stoneHead.Token));
 	}
@@ -291,7 +290,7 @@ public class MatchElementTests
 
 		b = MatchBoard.Play(66, MatchBoard.Level(9, "", ". . . . .", ". . . . .", ". . . . .", ".5 .6 .1 .6 .5", "i3 . .6 . ."));
 		var changer = (ElementColorChanging)b[4, 0];
-		var colours = new System.Collections.Generic.HashSet<ElementColor> { changer.Color };
+		var colours = new HashSet<ElementColor> { changer.Color };
 		Assert.True(b.Swap(4, 2, 3, 2));
 		colours.Add(changer.Color);
 		Assert.Equal(2, colours.Count);

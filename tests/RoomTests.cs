@@ -49,10 +49,7 @@ public class RoomTests
 	// A tap at a point of the room (world units), through Input as HDRoomRoot.FixedUpdate reads it.
 	static void Tap(Vector3 at)
 	{
-		Camera cam = Camera.main;
-		float h = cam.orthographicSize, w = h * Screen.width / Screen.height;
-		at -= cam.transform.position;
-		Input.SetMousePosition(new Vector3((at.x / w + 1) * Screen.width / 2, (at.y / h + 1) * Screen.height / 2));
+		MatchBoard.PointAt(at);
 		Input.SetMouseButton(0, true);
 		EngineHost.RunFrames(2);
 		Input.SetMouseButton(0, false);
