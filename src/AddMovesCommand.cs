@@ -19,7 +19,8 @@ public sealed class AddMovesCommand : MatchGameCommand
 		player.Gems -= HDConst.EXTRA_MOVES_IN_GAME_COST;
 		statsManager.logPurchaseMoves(player.LevelNumber, HDConst.EXTRA_MOVES, HDConst.EXTRA_MOVES_IN_GAME_COST, ++player.extraMovesCount);
 
-		popupDismissCommand.Execute();
+		// The offer closes without its cancel callback (OnClose, the back key's: a life lost).
+		popupDismissCommand.Execute(true);
 
 		player.Moves += HDConst.EXTRA_MOVES;
 		viewInterface.onPlayerMovesChanged(player.Moves, false);

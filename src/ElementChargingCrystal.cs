@@ -53,11 +53,13 @@ public class ElementChargingCrystal : ElementChargeableAbstract, IElementColorab
 
     protected override bool resist(IElement activator = null) {
         bool result = true;
-        // While charge remains the base counts it down; at zero the crystal sets Retain and
-        // becomes the booster's activator.
+        // While charge remains the base counts it down; at zero the crystal finishes its own action
+        // (so the square's hit, which takes passive pieces, reaches it), sets Retain and becomes the
+        // booster's activator.
         if(GetCharge() > 0) {
             result = base.resist(activator);
         } else {
+            SetActionComplete();
             retain();
             boosterCommand.activate(boosterSquare as IBoostable, this);
             // False means this hit did not consume it; the square booster's own hit clears it.

@@ -62,11 +62,11 @@ public class LevelEndTests
 		return Get<Grid>();
 	}
 
-	// The swap of the three yellows, dragged on GridView, then frames until the level's end opens a
-	// pop-up; true when the "You Win" banner showed meanwhile.
-	static bool SwapYellows(Grid grid)
+	// A swap dragged on GridView (by default the three yellows'), then frames until the level's end
+	// opens a pop-up; true when the "You Win" banner showed meanwhile.
+	static bool SwapYellows(Grid grid, int r1 = 1, int c1 = 2, int r2 = 2, int c2 = 2)
 	{
-		MatchBoard.Drag(grid, 1, 2, 2, 2);
+		MatchBoard.Drag(grid, r1, c1, r2, c2);
 		Transform banner = GameObject.FindObjectOfType<GridView>().gYouWin.transform;
 		bool shown = false;
 		for (int i = 0; i < 300 && Get<Stack<PopupView>>().Count == 0; i++) { EngineHost.Frame(); shown |= banner.localPosition == Vector3.zero; }
@@ -135,9 +135,10 @@ public class LevelEndTests
 	[Fact]
 	public void J18_RunOutOfMoves()
 	{
-		// moves for gems: too few -> the gem shop; enough -> 5 more moves and the board plays on
-		Grid grid = Play(Level(1, 4), () => PlayerPrefs.SetInt("Gem", 20));
-		SwapYellows(grid);
+		// moves for gems: too few -> the gem shop; enough -> 5 more moves, no life taken, and the board
+		// plays on to the win (the last move was column 4's match of the other colour)
+		Grid grid = Play(Level(1, 3), () => { Lives(5); PlayerPrefs.SetInt("Gem", 20); });
+		SwapYellows(grid, 1, 3, 1, 4);
 		var offer = Assert.IsType<OutOfMovesView>(MatchTop);
 		offer.OnPlayOn();
 		Assert.IsType<GemShopView>(MatchTop);
@@ -145,9 +146,12 @@ public class LevelEndTests
 		Assert.Same(offer, MatchTop);
 		Player.Gems = 40;
 		offer.OnPlayOn();
+		EngineHost.RunFrames(120);
 		Assert.Null(MatchTop);
-		Assert.Equal((10, 5), (Player.Gems, Player.Moves));
+		Assert.Equal((10, 5, 5), (Player.Gems, Player.Moves, Player.Lives));
 		Assert.True(grid.IsEnabled());
+		Assert.True(SwapYellows(grid));
+		Assert.IsType<LevelCompletedView>(MatchTop);
 
 		// failed with the last life: the replay needs one (the life shop); with one the level starts again
 		grid = Play(Level(1, 4), () => { Lives(1); PlayerPrefs.SetInt("Gem", 25); });

@@ -122,6 +122,21 @@ public class MatchElementTests
 		Assert.Equal(code == "m" ? 3 : 0, b.Count(e => e is ElementClamPearl));
 	}
 
+	// A crystal at zero charge (a match of its colour took its charge) goes when a rocket hits it, and
+	// the board settles.
+	[Fact]
+	public void Element_ChargingCrystalAtZeroGoes()
+	{
+		var b = MatchBoard.Play(61, MatchBoard.Level(9, "", ". . ^ . .", ". . . . .", ". . O6 . .", ".5 .6 .1 .6 .5", ". . .6 . ."), ready: null);
+		IElement crystal = b.At(2, 2, ElementLayer.TOP);
+		Assert.True(b.Swap(4, 2, 3, 2));
+		Assert.Equal("CHARGING_CRYSTAL#0c6", MatchBoard.Describe(crystal));
+		CellRC rocket = b.Grid.ListElements().Single(e => b.OnBoard(e.Token) && e is IBoostable).RC;
+		Assert.True(b.Tap(rocket.row, rocket.column));
+		Assert.False(b.OnBoard(crystal.Token));
+		Assert.True(b.Ready);
+	}
+
 	// A cage, ice or a jelly chain that breaks leaves its piece on the board; an empty one goes and its
 	// cell is refilled.
 	[Theory]
