@@ -322,14 +322,16 @@ public sealed class HDBonusRoom : MonoBehaviour {
                     success = true;
                     CurrentRoomName = roomName;
                     SetExpired(roomName);
-                    this.StartCoroutine(TickingComingSoon(spanToNextRoom));
+                    // One ticker at a time: a later check restarts it from the new span.
+                    if (tickingComingSoonCoroutine != null) StopCoroutine(tickingComingSoonCoroutine);
+                    tickingComingSoonCoroutine = this.StartCoroutine(TickingComingSoon(spanToNextRoom));
                 }
             } else { // Зашли в комнату ровно в следующий день (или чуть больше)
-                SetComingTodayNotified(roomName, false);
                 // spanToNextRoom is zero or negative here, so Duration() gives how long ago
                 // activation happened. For example, with 2880 minutes and 1 hour elapsed, about 47
-                // hours remain.
+                // hours remain. The "coming today" flag, which TryActivateRoom reads, is cleared after.
                 success = TryActivateRoom(roomName, spanToNextRoom.Duration());
+                SetComingTodayNotified(roomName, false);
             }
         }
         if (!success) {
@@ -514,7 +516,7 @@ public sealed class HDBonusRoom : MonoBehaviour {
 
                 // NOTE : Это всё спастись от того, что часы назад перевели (время стало меньше)
                 if (expiredLeft < 0 || seconds <= expiredLeft) {
-                    SetExpiredLeft(roomName, seconds);
+                    SetExpiredLeft(roomName, expiredLeft = seconds);
                 }
 
                 if (seconds >= 0 && seconds <= expiredLeft) {

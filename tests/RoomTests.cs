@@ -238,6 +238,10 @@ public class RoomTests
 		Assert.True(shown("ComingSoonButton") && shown("Countdown") && !shown("EnterButton"));
 		Assert.IsType<HDBonusRoomComingSoonPopup>(Top);
 		Assert.True(HDBonusRoom.GetComingSoonNotified());
+		TimeSpan left = bonus.GetComingSoonSpan();
+		bonus.StartChecking();   // a second check (a level gift claimed): still one countdown, 1 s a second
+		EngineHost.RunFrames(600);
+		Assert.InRange((left - bonus.GetComingSoonSpan()).TotalSeconds, 9, 12);
 
 		// active since an hour: the room is open, coupons start from nothing
 		Schedule(DateTime.UtcNow.AddHours(-1));
@@ -267,6 +271,17 @@ public class RoomTests
 		Assert.Equal(RoomState.EXPIRED, HDRoomRoot.GetRoomState("br1"));
 		Assert.Equal(HDRoomRoot.NO_VARIANT, Saved("br1", "Hammock"));
 		Assert.False(shown("EnterButton") || shown("ExitButton") || shown("Countdown"));
+
+		// the cloud resume brings the room opened on another device, with a Hammock and beans: kept
+		var cloud = new HDFirebase.Room { state = RoomState.ACTIVE };
+		cloud.SetExpired(DateTime.Now.AddHours(47));
+		cloud.stuffList.Add(new HDFirebase.Room.Stuff { name = "Hammock", isMounted = true });
+		HDRoomRoot.SetPlayerStuff("br1", cloud);
+		Player.BeanAmount = 15;
+		Root.Restart();
+		EngineHost.RunFrames(10);
+		Assert.Equal(BonusRoomProgress.IN_ACTIVE, HDBonusRoom.Progress);
+		Assert.Equal((0, 15), (Saved("br1", "Hammock"), Player.BeanAmount));
 	}
 
 	[Fact]
