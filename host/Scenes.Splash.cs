@@ -9,6 +9,7 @@ public static partial class Scenes
                 children = new[] { new SceneRoot("SplashView", typeof(SplashView)) }
             },
             new SceneRoot("AndroidBackButtonManager", typeof(AndroidBackButtonManagerSplash)),
-            new SceneRoot("BGM", typeof(AudioSource), typeof(AudioBGM)));
+            new SceneRoot("BGM", typeof(AudioSource), typeof(AudioBGM)),
+            new SceneRoot("Button Clicked SFX", typeof(AudioSource), typeof(AudioSFX)));
     }
 }

@@ -55,6 +55,7 @@ public class HDSettingsView : PopupView {
         {
             versionTextComponent.SetText(Constants.BUILD_VERSION);
         }
+        InitDataCollectionData();
         // Toggles mirror the muted flags, matching GameMenuView.
         toggleBGM.isOn = AudioBGM.muted;
 		toggleSFX.isOn = AudioSFX.muted;

@@ -68,6 +68,7 @@ public class SplashView : View
     protected override void Start()
     {
         base.Start();
+        inidSoundButtons();
         CheckGDPR();
     }
 

@@ -127,10 +127,17 @@ public class PopupJobsTests
     public void J24_SettingsAndLanguage()
     {
         string dir = TestEngine.Start();
+        PlayerPrefs.SetInt("AudioBGM", 0);                    // saved off: the splash's toggles show them off (on)
+        PlayerPrefs.SetInt("AudioSFX", 0);
+        SceneManager.LoadScene("splash");
+        EngineHost.RunFrames(5);
+        SplashView splash = GameObject.FindObjectOfType<SplashView>();
+        Assert.True(splash.toggleBGM.isOn && splash.toggleSFX.isOn);
         HDRoomRoot room = LoadRoom();
         room.OnSettingBtnClecked();
         HDSettingsView settings = Assert.IsType<HDSettingsView>(Top());
         UnityEngine.UI.Toggle Toggle(string name) => settings.GetComponentsInChildren<UnityEngine.UI.Toggle>(true).Single(t => t.name == name);
+        Assert.False(settings.transform.Find("DataCollectionBtn").gameObject.activeSelf);
         Toggle("toggleBGM").isOn = true;                      // music off (a toggle that is on mutes)
         settings.OnBGMButtonToggled();
         Toggle("toggleSFX").isOn = false;                     // sound stays on

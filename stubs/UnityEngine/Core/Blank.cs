@@ -161,28 +161,34 @@ namespace UnityEngine
 			return o;
 		}
 
-		// The blank children made for a field, by field name: another field does not take them over.
-		static readonly ConditionalWeakTable<GameObject, string> madeFor = new ConditionalWeakTable<GameObject, string>();
+		// The blank children made for a field, by owner and field name: no other field takes them over.
+		static readonly ConditionalWeakTable<GameObject, Tuple<Component, string>> madeFor = new ConditionalWeakTable<GameObject, Tuple<Component, string>>();
 		static GameObject ownRoot;   // filling what a blank object was asked for: the missing prefab held only its own parts
 
 		static GameObject Child(Component owner, string name)
 		{
 			GameObject g = GameObject.Create(name, owner.go.isAsset, true, owner.go.tr);
-			madeFor.AddOrUpdate(g, name);
+			madeFor.AddOrUpdate(g, Tuple.Create(owner, name));
 			return g;
 		}
 
 		// The object below the owner named as the field: the part the prefab holds for it.
 		static GameObject Named(Component owner, string name)
 		{
-			foreach (GameObject g in owner.go.tr.Walk(true)) if ((object)g != owner.go && g.objName == name) return g;
+			foreach (GameObject g in owner.go.tr.Walk(true)) if ((object)g != owner.go && g.objName == name && Free(g, owner, name)) return g;
 			return null;
+		}
+
+		// Not a blank made for another component's field, or for another field.
+		static bool Free(GameObject g, Component owner, string name)
+		{
+			return !madeFor.TryGetValue(g, out var m) || (m.Item1 == (object)owner && m.Item2 == name);
 		}
 
 		static bool Takes(Component owner, Component c, Type t, string name)
 		{
 			return c != (object)owner && !c.destroyed && t.IsInstanceOfType(c)
-				&& (c.go == owner.go || !madeFor.TryGetValue(c.go, out string n) || n == name);
+				&& (c.go == owner.go || Free(c.go, owner, name));
 		}
 
 		// A component of type t on the owner's object or below it, else elsewhere in its scene or prefab.
