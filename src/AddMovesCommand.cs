@@ -19,7 +19,8 @@ public sealed class AddMovesCommand : MatchGameCommand
 		player.Gems -= HDConst.EXTRA_MOVES_IN_GAME_COST;
 		statsManager.logPurchaseMoves(player.LevelNumber, HDConst.EXTRA_MOVES, HDConst.EXTRA_MOVES_IN_GAME_COST, ++player.extraMovesCount);
 
-		// The offer closes without its cancel callback (OnClose, the back key's: a life lost).
+		// The offer, the only pop-up open here, is hidden without its stored cancel callback (OnClose,
+		// which takes a life).
 		popupDismissCommand.Execute(true);
 
 		player.Moves += HDConst.EXTRA_MOVES;

@@ -64,7 +64,7 @@ public class LevelEndTests
 
 	// A swap dragged on GridView (by default the three yellows'), then frames until the level's end
 	// opens a pop-up; true when the "You Win" banner showed meanwhile.
-	static bool SwapYellows(Grid grid, int r1 = 1, int c1 = 2, int r2 = 2, int c2 = 2)
+	static bool SwapToTheEnd(Grid grid, int r1 = 1, int c1 = 2, int r2 = 2, int c2 = 2)
 	{
 		MatchBoard.Drag(grid, r1, c1, r2, c2);
 		Transform banner = GameObject.FindObjectOfType<GridView>().gYouWin.transform;
@@ -120,7 +120,7 @@ public class LevelEndTests
 	public void J17_WinALevel()
 	{
 		Grid grid = Play(Level(5, 3), () => PlayerPrefs.SetInt("CoinAmount", 100));
-		Assert.True(SwapYellows(grid));
+		Assert.True(SwapToTheEnd(grid));
 		Assert.IsType<LevelCompletedView>(MatchTop);
 		Assert.Equal(100 + 30 + 4 * 5, Player.Coins);   // the level's reward, 5 for each of the 4 moves left
 		Assert.Equal((12, 100, 1), (Player.LastPlayedLevelNumber, Player.GetScore(11), Player.GetStars(11)));
@@ -138,7 +138,7 @@ public class LevelEndTests
 		// moves for gems: too few -> the gem shop; enough -> 5 more moves, no life taken, and the board
 		// plays on to the win (the last move was column 4's match of the other colour)
 		Grid grid = Play(Level(1, 3), () => { Lives(5); PlayerPrefs.SetInt("Gem", 20); });
-		SwapYellows(grid, 1, 3, 1, 4);
+		SwapToTheEnd(grid, 1, 3, 1, 4);
 		var offer = Assert.IsType<OutOfMovesView>(MatchTop);
 		offer.OnPlayOn();
 		Assert.IsType<GemShopView>(MatchTop);
@@ -150,12 +150,12 @@ public class LevelEndTests
 		Assert.Null(MatchTop);
 		Assert.Equal((10, 5, 5), (Player.Gems, Player.Moves, Player.Lives));
 		Assert.True(grid.IsEnabled());
-		Assert.True(SwapYellows(grid));
+		Assert.True(SwapToTheEnd(grid));
 		Assert.IsType<LevelCompletedView>(MatchTop);
 
 		// failed with the last life: the replay needs one (the life shop); with one the level starts again
 		grid = Play(Level(1, 4), () => { Lives(1); PlayerPrefs.SetInt("Gem", 25); });
-		SwapYellows(grid);
+		SwapToTheEnd(grid);
 		Assert.IsType<OutOfMovesView>(MatchTop);
 		Input.PressKey(KeyCode.Escape);   // the back key closes the offer as its close button does
 		EngineHost.RunFrames(60);
@@ -173,7 +173,7 @@ public class LevelEndTests
 		Assert.Equal(("match-game", 1), (SceneManager.GetActiveScene().name, Player.Moves));
 
 		// failed again, quit: back to the room
-		SwapYellows(grid);
+		SwapToTheEnd(grid);
 		((OutOfMovesView)MatchTop).OnClose();
 		((LevelDetailMatchView)MatchTop).OnCancel();
 		EngineHost.RunFrames(90);
