@@ -89,7 +89,7 @@ public class DatabaseManager {
     using (UnityWebRequest www = UnityWebRequest.Get(url)) {
       yield return www.Send();
 
-      if(www.isNetworkError) {
+      if(www.isNetworkError || www.isHttpError) {
         Debug.Log(www.error);
 
         if(failedCallback != null) {
@@ -152,7 +152,7 @@ public class DatabaseManager {
     using (UnityWebRequest www = UnityWebRequest.Get(url)) {
       yield return www.Send();
 
-      if(www.isNetworkError) {
+      if(www.isNetworkError || www.isHttpError) {
         Debug.Log(www.error);
       }
       else {
@@ -180,7 +180,7 @@ public class DatabaseManager {
 
       bool canSaveFirstLevel = false;
 
-      if(www.isNetworkError) {
+      if(www.isNetworkError || www.isHttpError) {
         Debug.Log(www.error);
 
         if(failedCallback != null) {
@@ -227,7 +227,7 @@ public class DatabaseManager {
     using (UnityWebRequest www = UnityWebRequest.Get(url)) {
       yield return www.Send();
 
-      if(www.isNetworkError) {
+      if(www.isNetworkError || www.isHttpError) {
         Debug.Log(www.error);
 
         if(failedCallback != null) {
