@@ -62,7 +62,7 @@ public sealed class ElementBubbleSpongeView : ElementViewAbstract
                 {
                     // Bubbles appear at 40% of the transition animation, before the base change
                     // handler runs.
-                    yield return new WaitUntil(() => track1.TrackTime > track1.Animation.duration * 0.4f);
+                    yield return new WaitUntil(() => track1.TrackTime > track1.Animation.Duration * 0.4f);
                     CreateBubble(bubbleHolder1);
                     onComplete?.Invoke();
                 }
