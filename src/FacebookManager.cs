@@ -173,6 +173,7 @@ public class FacebookManager {
         }
         object value;
         if(result.ResultDictionary.TryGetValue("data", out value)) {
+          facebookAppRequests.Clear();
           foreach(Dictionary< string, object > item in(List< object >)value) {
             Dictionary< string, object > value2 = (Dictionary< string, object >)item["from"];
             string value3 = (string)item["data"];
