@@ -58,8 +58,10 @@ public class GemMeterView : View, ObserverInterface {
             txtGemAmount.text = Mathf.Round(currentAmount).ToString();
         } while (Time.time - startedTime < totalTime);
 
-        this.amount = -1;
-        this.prevAmount = -1;
+        if (!animationPending) {
+            this.amount = -1;
+            this.prevAmount = -1;
+        }
     }
 
     public void ExecutePendingAnimationIfAny() {
