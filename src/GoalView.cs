@@ -73,9 +73,8 @@ public class GoalView : GoalAbstractView
     {
         SetAmount(goalData);
 
-        // The check mark appears only when fact equals plan exactly, so overshooting the plan
-        // shows no check mark here.
-        if (gCheckMark != null && goalData.fact == goalData.plan)
+        // The check mark appears once fact reaches or passes plan.
+        if (gCheckMark != null && goalData.fact >= goalData.plan)
         {
             // if gCheckMark is not active, activate it
             if (!gCheckMark.activeSelf)
