@@ -457,9 +457,9 @@ public sealed class HDAssetBundlesMaster : MonoBehaviour
                     // Persisting ties that AssetBundle assets to the memory containing the AssetBundle unless the assets are destroyed and the AssetBundle unloaded.
                     foreach (var b in bundles)
                     {
-                        // Unload(true) also destroys assets loaded from the bundles, including the
-                        // one just handed to load.
-                        b?.Unload(true);
+                        // Unload(false) releases the bundles but keeps assets already loaded from
+                        // them, including the one just handed to load.
+                        b?.Unload(false);
                     }
                 }
             }
