@@ -35,9 +35,9 @@ public sealed class HDBonusRoomComingSoonPopup : PopupView {
     private IEnumerator CoroutineTicking(TimeSpan expired) {
         for (int ss = (int)expired.TotalSeconds; ss > 0; --ss) {
             if (ss > 0 || ss == 0) { // Чтобы ТОЧНО ВСЕГДА ставить НУЛЕВОЕ время
-                // Minutes are rounded up, while seconds show ss-1 mod 60. For example, ss=61
-                // displays "00h 02m 00s".
-                int mm = (ss + 59) / 60; // Округляем)
+                // Minutes and seconds are both taken from ss-1. For example, ss=61
+                // displays "00h 01m 00s".
+                int mm = (ss - 1) / 60; // Округляем)
                 timer_hh?.SetText(string.Format("{0:D2}h", mm / 60));
                 timer_mm?.SetText(string.Format("{0:D2}m", mm % 60));
                 timer_ss?.SetText(string.Format("{0:D2}s", (ss - 1) % 60)); // Округляем)
