@@ -89,8 +89,8 @@ public sealed class HDBonusRoomListItemView : MonoBehaviour {
             ) {
                 var span = HDBonusRoom.Instance.GetComingSoonSpan();
                 int ss = (int)span.TotalSeconds;
-                int mm = ((int)ss + 59) / 60; // Округляем)
-                if (mm > 0) {
+                int mm = (ss - 1) / 60; // Округляем)
+                if (ss > 0) {
                     this.ComingSoonCountdownTimer.SetText(
                         mm > (24 * 60) ?
                             string.Format("{0:D2}d {1:D2}h {2:D2}s", mm / (24 * 60), (mm % (24 * 60)) / 60, (ss - 1) % 60) :
