@@ -28,8 +28,7 @@ public sealed class HDElementSafeBoxView : ElementViewAbstract
             if (custom != null && custom.Length == 2)
             {
                 var viewData = (ElementData) custom[0];
-                var goalData = (GoalData) custom[1];
-                if (goalData.token.isValid() && viewData.token.isValid())
+                if (custom[1] is GoalData goalData && goalData.token.isValid() && viewData.token.isValid())
                 {
                     var ring = gridView.GetElementInstance(viewData.type, LaunchPad);
                     if (ring)
