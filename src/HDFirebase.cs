@@ -35,6 +35,7 @@ public sealed class HDFirebase : MonoBehaviour
     string facebookUserId;
 
 	bool firebaseIsConnecting;
+	List<Action> pendingConnectActions = new List<Action>();
 	bool applicationIsRunning;
 
     public static void Initialize(Player thePlayer)
@@ -129,11 +130,16 @@ public sealed class HDFirebase : MonoBehaviour
 					var task = firebaseAuth.SignInWithCredentialAsync(credential);
 					ContinueTask(task, () =>
 					{
+						var pending = new List<Action>(pendingConnectActions);
+						pendingConnectActions.Clear();
+
 						if (task.IsCanceled == false && task.IsFaulted == false)
 						{
 							db = FirebaseDatabase.DefaultInstance.RootReference;
 							if (onSucceed != null)
 								onSucceed();
+							foreach (var pendingAction in pending)
+								pendingAction();
 						}
 
 						firebaseIsConnecting = false;
@@ -141,6 +147,10 @@ public sealed class HDFirebase : MonoBehaviour
 
                     facebookUserId = aToken.UserId;
                 }
+				else if (onSucceed != null)
+				{
+					pendingConnectActions.Add(onSucceed);
+				}
 			}
 			else 
 			{
