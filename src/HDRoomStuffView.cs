@@ -91,8 +91,11 @@ public sealed class HDRoomStuffView : MonoBehaviour
                 priceLabelPosition = stuffSelector.transform.position;
                 priceLabelPosition.y += 2.3f;
             }
-            // This line reads stuffSelector even when stuffSelector is null.
-            priceLabel.highlightPosition = stuffSelector.transform.position;
+            // The highlight position is taken from the selector only when one is assigned.
+            if (stuffSelector != null)
+            {
+                priceLabel.highlightPosition = stuffSelector.transform.position;
+            }
             priceLabel.transform.position = priceLabelPosition;
         }
     }
