@@ -85,11 +85,14 @@ public sealed class HDShroudView : MonoBehaviour {
 
 
     private IEnumerator CoroutineFade(bool fadeIn, TweenCallback onComplete) {
-        // Fade-out decrements first, so only the last closing popup fades the image away.
+        // Fade-out decrements first, so only the last closing popup fades the image away; fade-in
+        // increments first, so only the first opening popup animates.
         if (!fadeIn) {
 			references--;
+        } else {
+			references++;
         }
-        if (references == 0) { // prevent second opacity value being used during a fade, so nested shrouds don't effect each others opacity values
+        if (references == (fadeIn ? 1 : 0)) { // prevent second opacity value being used during a fade, so nested shrouds don't effect each others opacity values
             SetVisible(true);
 
             Action<float> fadeOpacity = delegate (float t) {
@@ -112,11 +115,6 @@ public sealed class HDShroudView : MonoBehaviour {
 			fadeOpacity(FADE_DURATION);
 
             SetVisible(fadeIn);
-        }
-        // Fade-in increments after the fade, so a second fade-in skips animating and just adds a
-        // reference.
-        if (fadeIn) {
-			references++;
         }
         onComplete?.Invoke();
 	}
