@@ -98,8 +98,8 @@ public sealed class HunterView : GoalAbstractView
         {
 			for (int i = 0; i < elementTokenList.Count; i++)
 			{
-				var cage = Instantiate(cagePrefab, gridView.transform);
 				var element = gridView.getElement(elementTokenList[i]);
+				var cage = element != null && element.transform != null ? Instantiate(cagePrefab, gridView.transform) : null;
 				if (cage != null && cage.transform != null && element != null && element.transform != null)
 				{
 					// Each cage starts from this fixed local spot and size, then flies to its
