@@ -162,7 +162,7 @@ public sealed class LevelSetupCommand : MatchGameCommand
         {
 			ElementList elementGroup = grid.findReplaceableElements();
 			// If no cells can be replaced, neither the stripe nor the colour-bomb coroutine runs,
-			// so their types stay in the set and the wait in routine never finishes.
+			// so their types are taken out of the set here to let the wait in routine finish.
 			if( elementGroup.Count > 0 )
 			{
 				if( prelevelStripes )
@@ -174,6 +174,11 @@ public sealed class LevelSetupCommand : MatchGameCommand
 				{
 					yield return StartCoroutine( applyPrelevelSuperColorBoosters( elementGroup ) );
 				}
+			}
+			else
+			{
+				player.RemoveFromPreLevelBoosterList( BoosterType.PRE_LEVEL_STRIPE_BOMBS );
+				player.RemoveFromPreLevelBoosterList( BoosterType.PRE_LEVEL_SUPER_COLORS );
 			}
 		}
 	}

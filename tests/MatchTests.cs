@@ -83,6 +83,15 @@ public class MatchTests
 		Assert.Empty(b.Player.GetPreLevelBoosterList());
 		b.Player.HasBoosterAsset(BoosterType.PRE_LEVEL_STRIPE_BOMBS, out int left);
 		Assert.Equal(1, left);
+
+		// no plain piece to turn into a booster: the level still starts, the booster kept
+		b = MatchBoard.Play(4, MatchBoard.Level(9, "ELEMENT_01,3", "^ ^ ^", "^ ^ ^", "^ ^ ^"), p =>
+		{
+			p.SetBoosterAsset(BoosterType.PRE_LEVEL_STRIPE_BOMBS, 1);
+			p.AddToPreLevelBoosterList(BoosterType.PRE_LEVEL_STRIPE_BOMBS);
+		});
+		Assert.Empty(b.Player.GetPreLevelBoosterList());
+		Assert.True(b.Player.HasBoosterAsset(BoosterType.PRE_LEVEL_STRIPE_BOMBS, out left) && left == 1);
 	}
 
 	[Fact]
