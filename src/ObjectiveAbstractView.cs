@@ -63,10 +63,10 @@ public abstract class ObjectiveAbstractView : strange.extensions.mediation.impl.
         if(objectivePlaceType == ObjectivePlaceType.NONPLACE)
             objectivePlaceType = objPlaceType;
 
-        // A view bound to another place type reports true without changing its active state or its
+        // A view bound to another place type reports false without changing its active state or its
         // goals.
         if(objectivePlaceType != objPlaceType)
-            return true;
+            return false;
 
         bool isActive = ObjectiveType == data.objectiveType;
 
