@@ -13,7 +13,7 @@ public class PlayerFriendMarker : MonoBehaviour
     private float startedTime;
     private void Start()
     {
-        SetOriginalPosition(transform.localPosition);
+        SetOriginalPosition(transform.position);
     }
 
     /// <summary>
