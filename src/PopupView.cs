@@ -338,6 +338,7 @@ public abstract class PopupView : View
         {
             popups.Pop();
         }
+        base.OnDestroy();
     }
 
     /// <summary>
