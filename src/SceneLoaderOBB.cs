@@ -12,6 +12,7 @@ public class SceneLoaderOBB : MonoBehaviour
     private string logtxt;
     private bool alreadyLogged = false;
     private bool downloadStarted = false;
+    private bool fetchStarted = false;
 
     private string nextScene = "SceneMenu"; // name of the main scene
     private bool splashIsLoading = false;
@@ -40,9 +41,11 @@ public class SceneLoaderOBB : MonoBehaviour
             string mainPath = GooglePlayDownloader.GetMainOBBPath(expPath);
             string patchPath = GooglePlayDownloader.GetPatchOBBPath(expPath);
 
-            // Runs every GUI event, so fetch and coroutine can start more than once;
-            // downloadStarted keeps the load to one.
+            // Runs every GUI event; fetchStarted keeps fetch and coroutine to one start,
+            // and downloadStarted keeps the load to one.
             if (mainPath == null) {
+                if (fetchStarted) return;
+                fetchStarted = true;
                 Debug.Log("dbb=> FetchOBB");
                 GooglePlayDownloader.FetchOBB();
 
