@@ -47,11 +47,11 @@ public class SpecialOfferOneView : PopupView
         while (ss > 0)
         {
             // The +1 rounds the remaining time up. With 59.4 s left, ss is 60 and the timer shows
-            // 00h 01m 59s. The loop also runs at ss 0 and ends once ss goes negative.
+            // 00h 00m 59s. The loop also runs at ss 0 and ends once ss goes negative.
             ss = ( int ) ( expired - DateTime.Now ).TotalSeconds + 1; // for ceil
             if (ss > 0 || ss == 0)
             {
-                int mm = ( ss + 59 ) / 60;
+                int mm = ( ss - 1 ) / 60;
                 timer_hh?.SetText(string.Format("{0:D2}h", (mm/60) ));
                 timer_mm?.SetText(string.Format("{0:D2}m", (mm%60) ));
                 timer_ss?.SetText(string.Format("{0:D2}s", (ss-1)%60 ));
