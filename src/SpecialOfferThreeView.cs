@@ -45,11 +45,11 @@ public class SpecialOfferThreeView : PopupView
         while (ss > 0)
         {
             // The +1 rounds the remaining time up. With 3661.5 s left, ss is 3662 and the timer
-            // shows 01h 02m 01s, with minutes also rounded up. The loop also runs at ss 0.
+            // shows 01h 01m 01s. The loop also runs at ss 0.
             ss = ( int ) ( expired - DateTime.Now ).TotalSeconds + 1; // for ceil
             if (ss > 0 || ss == 0)
             {
-                int mm = ( ss + 59 ) / 60;
+                int mm = ( ss - 1 ) / 60;
                 timer_hh?.SetText(string.Format("{0:D2}h", ( mm / 60 )));
                 timer_mm?.SetText(string.Format("{0:D2}m", ( mm % 60 )));
                 timer_ss?.SetText(string.Format("{0:D2}s", ( ss - 1 ) % 60));
