@@ -95,9 +95,9 @@ public class HDSpetialOffer : MonoBehaviour
             ss = (int)(expired - DateTime.Now).TotalSeconds + 1;
             if (ss > 0 || ss == 0)
             {
-                // Minutes are rounded up. For example, ss = 3661 gives mm = 62, shown as "01h 02m
-                // 00s".
-                int mm = (ss + 59) / 60;
+                // Minutes and seconds are both taken from ss-1. For example, ss = 3661 gives
+                // mm = 61, shown as "01h 01m 00s".
+                int mm = (ss - 1) / 60;
                 InfiniteLifeTimer?.SetText(string.Format("{0:D2}h {1:D2}m {2:D2}s", mm / 60, mm % 60, (ss - 1) % 60));
                 yield return new WaitForSeconds(1);
             }

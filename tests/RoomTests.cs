@@ -306,7 +306,7 @@ public class RoomTests
 			Assert.True(One<HDSpetialOffer>().gameObject.activeSelf);
 			Assert.InRange(TimerUtils.GetTimerExpiredTimeLeft("sp-one-expired"), 4319 * 60, 4320 * 60);
 			Assert.Equal("60:00", Text("InfiniteLifeTimer"));   // each countdown in its own label
-			Assert.StartsWith("72h 00m", Part(One<HDSpetialOffer>(), "InfiniteLifeTimer").GetComponent<TextMeshProUGUI>().text);
+			Assert.StartsWith("71h 59m", Part(One<HDSpetialOffer>(), "InfiniteLifeTimer").GetComponent<TextMeshProUGUI>().text);
 			foreach (var p in popups) p.OnCancel();
 			EngineHost.RunFrames(60);
 			Assert.Null(Top);
