@@ -42,7 +42,7 @@ public abstract class ElementCageAbstract : ElementResistibleAbstract, IElementC
 			clear(false); // supprime la grille
 			grid.RemoveElement(this); // supprime la cage du flow
 			// resume l'element cache
-			grid.setElement((IElement)protegee, holder);
+			grid.setElement(protegee, holder);
 			// An empty cage leaves its cell empty, to be refilled.
 			protegee?.SetElementActive();
 			viewInterface.DeleteCage(Token);

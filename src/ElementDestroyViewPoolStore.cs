@@ -92,7 +92,7 @@ class ElementDestroyViewInstanceProvider : strange.framework.api.IInstanceProvid
 
         if (prototype != null)
         {
-            instance = (GameObject) Object.Instantiate(prototype, parent);
+            instance = Object.Instantiate(prototype, parent);
         }
 
         return instance;

@@ -80,7 +80,7 @@ public sealed class ElementReplaceCommand : MatchGameCommand
 			if (replacement != null && replacement.source != null && replacement.source.IsActive() && replacement.destination != null)
 			{
 				// The cell is read before removal so the destination goes into the same cell.
-				var holder = (CellHolder)replacement.source.Holder;
+				var holder = replacement.source.Holder;
 				grid.RemoveElement(replacement.source);
 				grid.setElement(replacement.destination, holder);
 				replacement.destination.SetElementActive();

@@ -37,7 +37,7 @@ public sealed class ElementSpriteProvider {
         // plain sprite is loaded.
         for (var iType = 0; iType < typesCount; ++iType) {
             var elementType = (ElementType)iType;
-            IInjectionBinding binding = injectionBinder.GetBinding(typeof(IElement), elementType) as IInjectionBinding;
+            IInjectionBinding binding = injectionBinder.GetBinding(typeof(IElement), elementType);
             if (binding != null && binding.value is Type) {
                 Type elementType1 = binding.value as Type;
                 var elementTypeName = (string)elementTypes.GetValue(iType);

@@ -43,7 +43,7 @@ public class GemMeterView : View, ObserverInterface {
     public IEnumerator AnimateGemAmount(int amount, int prevAmount) {
         float totalTime = 2f;
         float startedTime = Time.time;
-        float currentAmount = (float)prevAmount;
+        float currentAmount = prevAmount;
         float delta = amount - (float) prevAmount;
 
         do {

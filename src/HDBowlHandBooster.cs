@@ -5,7 +5,7 @@ using strange.extensions.injector;
 /// </summary>
 public sealed class HDBowlHandBooster : HandBoosterAbstract
 {
-    [Inject((object)BoosterType.BOWL)]
+    [Inject(BoosterType.BOWL)]
     public override BoosterCommand booster { get; set; } 
 
     public HDBowlHandBooster() : base(BoosterType.BOWL) { }

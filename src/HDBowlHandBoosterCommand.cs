@@ -7,7 +7,7 @@ using strange.extensions.pool.impl;
 /// </summary>
 public sealed class HDBowlHandBoosterCommand : HDHandBoosterCommand
 {
-    [Inject((object)BoosterType.SUPER_COLOR)]
+    [Inject(BoosterType.SUPER_COLOR)]
     public BoosterCommand superColorBooster { get; set; }
     
     protected override IEnumerator OnExit()

@@ -5,7 +5,7 @@ using strange.extensions.injector;
 /// </summary>
 public sealed class HDBrushHandBooster : HandBoosterAbstract
 {
-    [Inject((object)BoosterType.BRUSH)]
+    [Inject(BoosterType.BRUSH)]
     public override BoosterCommand booster { get; set; }
 
     public HDBrushHandBooster() : base(BoosterType.BRUSH) { }

@@ -5,7 +5,7 @@ using strange.extensions.injector;
 /// </summary>
 public sealed class HDHummerHandBooster : HandBoosterAbstract
 {
-    [Inject((object)BoosterType.HUMMER)]
+    [Inject(BoosterType.HUMMER)]
     public override BoosterCommand booster { get; set; }
     
     public HDHummerHandBooster() : base(BoosterType.HUMMER) { }

@@ -56,7 +56,7 @@ public sealed class HDRoomStuffTutorial : HDRoomAndMapTutorial
     /// </summary>
     protected override int UpdatePlayerPrefsStep(int? value = null)
     {
-        var result = base.UpdatePlayerPrefsStep((int?)value);
+        var result = base.UpdatePlayerPrefsStep(value);
         if (value.HasValue)
         {
             result = value.Value;

@@ -7,7 +7,7 @@ using strange.extensions.pool.api;
 /// </summary>
 public sealed class MechanicIce : MechanicElementAbstract
 {
-    [Inject((object)ElementType.ICE_GENERATOR)]
+    [Inject(ElementType.ICE_GENERATOR)]
     public IPool iceGeneratorPool { get; set; }
 
     [Inject]

@@ -686,7 +686,7 @@ public class Player : ObserverInterface
 				double sl = (DateTime.Now - _lifeIncreased).TotalSeconds;
 				// For example, 4000 s elapsed gives 2 whole periods and leaves 400 s toward the
 				// next life.
-				int periodCount = (int)(sl / (double)LIFE_PERIOD_SECONDS);//How many complete life period
+				int periodCount = (int)(sl / LIFE_PERIOD_SECONDS);//How many complete life period
 				double aSecond = sl - (periodCount * LIFE_PERIOD_SECONDS);//Left seconds
 				if (aSecond < 0)
 					aSecond = 0;
@@ -726,7 +726,7 @@ public class Player : ObserverInterface
         if (this.Lives + liveInterval < 5)
         {
             double timeDelta = (DateTime.Now - _lifeIncreased).TotalSeconds;
-            liveInterval = (int)(timeDelta / (double)LIFE_PERIOD_SECONDS);
+            liveInterval = (int)(timeDelta / LIFE_PERIOD_SECONDS);
             aSecond = timeDelta - (liveInterval * LIFE_PERIOD_SECONDS);
             if (aSecond < 0)
                 aSecond = 0;
