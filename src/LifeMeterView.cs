@@ -52,7 +52,7 @@ public sealed class LifeMeterView : View, ObserverInterface {
 
 	private void UpdateLife(int lifeCount) {
     	// Reaching 5 lives stops the countdown unless unlimited mode is on.
-    	if (!unlimitedMode && lifeCount >= 5) {
+    	if (!unlimitedMode && lifeCount >= HDConst.LIFE_MAXIMUM) {
     		StopTicking();
     	}
 	}
@@ -73,7 +73,7 @@ public sealed class LifeMeterView : View, ObserverInterface {
 	private void StartTicking(int life, System.DateTime started) {
 	  // At 5 lives the running countdown is flagged to end on its next tick without stopping the
 	  // timer.
-	  if (life >= 5) {
+	  if (life >= HDConst.LIFE_MAXIMUM) {
           isTimerEnd = true;
           return;
       }  
@@ -82,13 +82,13 @@ public sealed class LifeMeterView : View, ObserverInterface {
 
 		StopTicking();
 
-        if (life >= 5) {
+        if (life >= HDConst.LIFE_MAXIMUM) {
             SetTimeText(""); // clear text explicitly if... player is already has 5 lives when call this
             return;
         } else {
             isTimerEnd = false;
             // One life every 1800 seconds, measured from the started time.
-            tickingCoroutine = contextView.StartCoroutine(CoroutineTicking(1800, started));
+            tickingCoroutine = contextView.StartCoroutine(CoroutineTicking(HDConst.LIFE_RESTORE_TIME, started));
         }        
 	}
 

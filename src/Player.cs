@@ -682,7 +682,7 @@ public class Player : ObserverInterface
 			_life = PlayerPrefs.GetInt (PLAYER_PREFS_LIFE);
 			_lifeIncreased = DateTime.FromBinary (Convert.ToInt64 (PlayerPrefs.GetString(PLAYER_PREFS_LIFE_INCREASED)));
 
-			if (_life < 5) {
+			if (_life < HDConst.LIFE_MAXIMUM) {
 				double sl = (DateTime.Now - _lifeIncreased).TotalSeconds;
 				// For example, 4000 s elapsed gives 2 whole periods and leaves 400 s toward the
 				// next life.
@@ -691,8 +691,8 @@ public class Player : ObserverInterface
 				if (aSecond < 0)
 					aSecond = 0;
 				_life = _life + periodCount;
-				Lives = Mathf.Min (_life, 5);
-				if (Lives < 5) {
+				Lives = Mathf.Min (_life, HDConst.LIFE_MAXIMUM);
+				if (Lives < HDConst.LIFE_MAXIMUM) {
 					// The first assignment updates _lifeIncreased, so the next line backdates from
 					// now by the leftover seconds.
 					LifeIncreased = DateTime.Now;
@@ -700,7 +700,7 @@ public class Player : ObserverInterface
 				}
 			}
 		} else {
-			Lives = 5;
+			Lives = HDConst.LIFE_MAXIMUM;
 		}
 		
 		if(tickTimer)
@@ -723,7 +723,7 @@ public class Player : ObserverInterface
 
         // Below the cap, the lives gained equal the whole periods elapsed, not 1. This can be 0 if
         // called early.
-        if (this.Lives + liveInterval < 5)
+        if (this.Lives + liveInterval < HDConst.LIFE_MAXIMUM)
         {
             double timeDelta = (DateTime.Now - _lifeIncreased).TotalSeconds;
             liveInterval = (int)(timeDelta / LIFE_PERIOD_SECONDS);
@@ -756,14 +756,14 @@ public class Player : ObserverInterface
         Lives = Lives + lifeAmount;
 
         // The count is capped at 5, whatever the purchase size.
-        if (Lives > 5)
+        if (Lives > HDConst.LIFE_MAXIMUM)
         {
-            Lives = 5;
+            Lives = HDConst.LIFE_MAXIMUM;
         }
 
         this.playerLife.SetCount(Lives);
 
-        if (Lives < 5)
+        if (Lives < HDConst.LIFE_MAXIMUM)
         {
             LifeIncreased = DateTime.Now;
             // Backdating keeps the partial progress already earned toward the next life.
