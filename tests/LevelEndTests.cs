@@ -1,4 +1,4 @@
-// Issue 10: a level played from the room (J7) and its ends: won (J17), out of moves (J18), quit (J19).
+// A level played from the room (J7) and its ends: won (J17), out of moves (J18), quit (J19).
 // Each starts in the room scene of the host's list with its own level 11 and acts through the handlers
 // that the room's and the pop-ups' buttons call.
 using System;

@@ -1,4 +1,4 @@
-// Jobs of issue 8: lives, gems, boosters, settings and language, back key; each from the room scene of
+// Pop-up jobs: lives, gems, boosters, settings and language, back key; each from the room scene of
 // the host's list, through the pop-ups the game opens and the handlers their buttons call.
 using System;
 using System.Collections.Generic;
