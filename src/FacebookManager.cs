@@ -133,9 +133,9 @@ public class FacebookManager {
           object value;
           if(result.ResultDictionary.TryGetValue("data", out value)) {
             foreach(Dictionary< string, object > item in(List< object >)value) {
-              object value2 = item["id"];
-              if(value2 != null) {
-                string facebookID = (string)value2;
+              object id = item["id"];
+              if(id != null) {
+                string facebookID = (string)id;
                 string facebookID_md5 = Utils.Md5Sum(facebookID);
                 string facebookName = (string)item["first_name"];
                 AddFacebookFriend(new FacebookFriend(facebookID_md5, facebookName));
@@ -175,22 +175,22 @@ public class FacebookManager {
         if(result.ResultDictionary.TryGetValue("data", out value)) {
           facebookAppRequests.Clear();
           foreach(Dictionary< string, object > item in(List< object >)value) {
-            Dictionary< string, object > value2 = (Dictionary< string, object >)item["from"];
-            string value3 = (string)item["data"];
-            string value4 = (string)item["id"];
-            if(value2 != null && value3 != null && value4 != null) {
-              string value5 = (string)value2["id"];
-              if(value5 != null) {
+            Dictionary< string, object > sender = (Dictionary< string, object >)item["from"];
+            string requestData = (string)item["data"];
+            string requestId = (string)item["id"];
+            if(sender != null && requestData != null && requestId != null) {
+              string senderId = (string)sender["id"];
+              if(senderId != null) {
                 ActionType actionType = ActionType.NONE;
-                if(value3 == "askforlife") {
+                if(requestData == "askforlife") {
                   actionType = ActionType.ASK_FOR_LIFE;
                 }
-                else if(value3 == "sendlife") {
+                else if(requestData == "sendlife") {
                   actionType = ActionType.SEND_LIFE;
                 }
 
                 if(actionType != ActionType.NONE) {
-                  facebookAppRequests.Add(new FacebookAppRequest(value4, value5, actionType));
+                  facebookAppRequests.Add(new FacebookAppRequest(requestId, senderId, actionType));
                 }
               }
             }
