@@ -55,7 +55,7 @@ public class FacebookFriend
 	}
 
 	/// <summary>
-	/// Reads triples of "level;endType;score;". For example, "3;1;500;4;2;800" gives levels 3 and
+	/// Reads triples of "level;score;stars;". For example, "3;500;1;4;800;2" gives levels 3 and
 	/// 4. An empty field stops the parse, and a trailing partial triple is ignored.
 	/// </summary>
 	public void AddScoresFromServerData (string rawText)
@@ -69,14 +69,14 @@ public class FacebookFriend
 			// int.Parse throws on text that is not a number. Add throws if the same level appears
 			// twice, either in one string or across calls.
 			int levelNumber = int.Parse (parts [i]);
-			int endType = int.Parse (parts [i + 1]);
-			int score = int.Parse (parts [i + 2]);
-			scoreMap.Add (levelNumber, new KeyValuePair<int, int> (endType, score));
+			int score = int.Parse (parts [i + 1]);
+			int stars = int.Parse (parts [i + 2]);
+			scoreMap.Add (levelNumber, new KeyValuePair<int, int> (score, stars));
 		}
 	}
 
 	/// <summary>
-	/// Returns the Key of the stored pair, which is the end type, not the score. An unknown level
+	/// Returns the Key of the stored pair, which is the score. An unknown level
 	/// returns 0.
 	/// </summary>
 	public int GetScore (int levelNumber)
