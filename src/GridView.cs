@@ -255,8 +255,8 @@ public sealed class GridView : View
     {
         var size = rectSize.HasValue ? rectSize.Value : ElementSize.One;
         // Multi-cell elements are centred on their span. Columns shift left and rows shift down by
-        // half the extra size, so a 2x2 element at (0,0) lands on the centre of cells (0..1,
-        // 0..1).
+        // half the extra size, as Grid maps the span leftwards from the holder: a 2x2 element at
+        // (0,0) lands on the centre of rows 0..1, columns -1..0.
         Vector2 offsetPosition = new Vector2((column - (size.width - 1) / 2.0f) * HDConst.GRID_CELL_SIZE.x,
 									(row + (size.height - 1) / 2.0f) * HDConst.GRID_CELL_SIZE.y);
         // Grid space has row 0 at the top. Y is flipped around gridMiddle, and cellMiddle moves
