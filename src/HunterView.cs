@@ -100,7 +100,7 @@ public sealed class HunterView : GoalAbstractView
 			{
 				var element = gridView.getElement(elementTokenList[i]);
 				var cage = element != null && element.transform != null ? Instantiate(cagePrefab, gridView.transform) : null;
-				if (cage != null && cage.transform != null && element != null && element.transform != null)
+				if (cage != null && cage.transform != null)
 				{
 					// Each cage starts from this fixed local spot and size, then flies to its
 					// element while shrinking to unit scale.
