@@ -231,7 +231,8 @@ public sealed class ElementMatchesFinder : ElementVisitorInterface
                 hLength = 0;
             }
         }
-        // Otherwise take the first run of three found in any other row, from row 0 upward.
+        // Otherwise take the first run of three in any other row, from row 0 upward, that spans
+        // the pattern's column.
         if(!elementMatches.Any()) // Trouve un element dans la ligne
         {
             rc = new CellRC(0, 0);
@@ -241,7 +242,7 @@ public sealed class ElementMatchesFinder : ElementVisitorInterface
                 if (rc.row != pattern.RC.row)
                 {
                     hLength = FindMatch3(rowElements[rc.row], out rc.column);
-                    if (hLength > 0)
+                    if (hLength > 0 && rc.column <= pattern.RC.column && pattern.RC.column < rc.column + hLength)
                     {
                         grid.GetTopRowElements(rc, hLength, elementMatches);
                         elementMatches.Shape = MatchShape.HORIZONTAL;

@@ -176,6 +176,19 @@ public class MatchTests
 		Assert.Equal(0, b.Count(e => e.Type == ElementType.SIMPLE && ((IElementColorable)e).Color == ElementColor.BLUE));
 	}
 
+	// A piece in a line of three finds that line though its blue region also holds a run of three in
+	// another row that does not cross the line's column (as falling pieces can leave them).
+	[Fact]
+	public void Match_LineBesideARunInAnotherRow()
+	{
+		var b = MatchBoard.Play(42, MatchBoard.Level(9, "", ". . . . . .", ". . .6 . . .", ". . .6 . . .", ". .6 .1 .6 . .", ". . . .6 .6 .1", ". . . . . .6"));
+		b.Grid.swapElement(b[3, 1], b[3, 2]);
+		b.Grid.swapElement(b[4, 5], b[5, 5]);
+		ElementMatches line = b.Get<ElementMatchesFinder>().Find(b[1, 2]);
+		Assert.Equal(MatchShape.VERTICAL, line.Shape);
+		Assert.Equal(new[] { b[1, 2], b[2, 2], b[3, 2] }, line.OrderBy(e => e.RC.row));
+	}
+
 	// New pieces come in red, orange, purple or green only: the yellow ones are the level's.
 	[Fact]
 	public void J14_Goals()
