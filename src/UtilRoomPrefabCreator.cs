@@ -83,9 +83,10 @@ public class UtilRoomPrefabCreator : MonoBehaviour
         CreateChild();
         
         // Variants with no sprite leave empty Images; these are hidden and stop taking raycasts.
+        // A selector's empty Image stays: it takes the taps for its Button.
         Image [] arrImages = rootObject.GetComponentsInChildren<Image>();
         foreach(var img in arrImages ) {
-            if (img.sprite == null ) {
+            if (img.sprite == null && img.GetComponent<HDRoomStuffSelectorView>() == null) {
                 img.raycastTarget = false;
                 img.gameObject.SetActive(false);
             }

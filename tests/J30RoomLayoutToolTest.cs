@@ -54,6 +54,7 @@ public class J30RoomLayoutToolTest
             Assert.Equal(room.childCount - 1, selectors.GetSiblingIndex());
             Assert.Equal(2, selectors.childCount);
             Assert.NotNull(selectors.Find("Selector sofa").GetComponent<HDRoomStuffSelectorView>());
+            Assert.True(selectors.Find("Selector sofa").GetComponent<Image>().raycastTarget);   // its empty Image takes the taps
             Assert.True(Directory.Exists(Path.Combine(dir, "Assets", "Resources", "prefab", "room")));
         }
         finally { Environment.CurrentDirectory = cwd; }
