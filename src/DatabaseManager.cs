@@ -40,7 +40,7 @@ public class DatabaseManager {
     fbid_md5 = Utils.Md5Sum(FacebookManager.fbid);
 
     form.AddField("FBID", fbid_md5);
-    UnityWebRequest.Post("http://" + DatabaseManager.SERVER_NAME + "/"+ handle + "/", form).Send();
+    UnityWebRequest.Post("https://" + DatabaseManager.SERVER_NAME + "/"+ handle + "/", form).Send();
   }
 
   public void SaveSelfData() {
@@ -84,7 +84,7 @@ public class DatabaseManager {
 
     fbid_md5 = Utils.Md5Sum(FacebookManager.fbid);
 
-    string url = "http://" + DatabaseManager.SERVER_NAME + "/LoadSelfData/?FBID=" + fbid_md5;
+    string url = "https://" + DatabaseManager.SERVER_NAME + "/LoadSelfData/?FBID=" + fbid_md5;
 
     using (UnityWebRequest www = UnityWebRequest.Get(url)) {
       yield return www.Send();
@@ -147,7 +147,7 @@ public class DatabaseManager {
 
     string fbid_md5 = Utils.Md5Sum(fbid);
 
-    string url = "http://" + DatabaseManager.SERVER_NAME + "/LoadLevelScore/?FBID=" + fbid_md5;
+    string url = "https://" + DatabaseManager.SERVER_NAME + "/LoadLevelScore/?FBID=" + fbid_md5;
 
     using (UnityWebRequest www = UnityWebRequest.Get(url)) {
       yield return www.Send();
@@ -173,7 +173,7 @@ public class DatabaseManager {
 
     fbid_md5 = Utils.Md5Sum(FacebookManager.fbid);
 
-    string url = "http://" + DatabaseManager.SERVER_NAME + "/LoadLevelScore/?FBID=" + fbid_md5;
+    string url = "https://" + DatabaseManager.SERVER_NAME + "/LoadLevelScore/?FBID=" + fbid_md5;
 
     using (UnityWebRequest www = UnityWebRequest.Get(url)) {
       yield return www.Send();
@@ -222,7 +222,7 @@ public class DatabaseManager {
   }
 
   public IEnumerator LoadServerCommands(TweenCallback callback = null, TweenCallback failedCallback = null) {
-    string url = "http://" + DatabaseManager.SERVER_NAME + "/LoadServerCommands/?UID=" + statsManager.getUserId();
+    string url = "https://" + DatabaseManager.SERVER_NAME + "/LoadServerCommands/?UID=" + statsManager.getUserId();
 
     using (UnityWebRequest www = UnityWebRequest.Get(url)) {
       yield return www.Send();
@@ -261,6 +261,6 @@ public class DatabaseManager {
     WWWForm form = new WWWForm();
 
     form.AddField("ID", commandId);
-    UnityWebRequest.Post("http://" + DatabaseManager.SERVER_NAME + "/DeleteServerCommand/", form).Send();
+    UnityWebRequest.Post("https://" + DatabaseManager.SERVER_NAME + "/DeleteServerCommand/", form).Send();
   }
 }

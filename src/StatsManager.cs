@@ -398,7 +398,7 @@ public class StatsManager
 		form.AddField( "Version", verStr ); 
 		form.AddField( "Country", ctrStr ); 
 
-		string log_url = "http://" + SERVER_NAME + @"/" + handle + @"/";
+		string log_url = "https://" + SERVER_NAME + @"/" + handle + @"/";
 
 		// Fire-and-forget: the request is not awaited, and its result and errors are ignored.
 		UnityWebRequest.Post (log_url, form).Send();
