@@ -100,10 +100,10 @@ public sealed class ElementFireflyJarView : ElementViewAbstract
                 StartCoroutine(FlyToObjectAfterBeingCollected(firefly, goalView, goalData, BezierType.FIREFLY, 2F,
                     delegate {
                         Destroy(firefly);
-                        // Clearing the goal after the first flight means later openings throw
-                        // nothing until a new goal arrives.
-                        goalView = null;
                     }));
+                // Each goal is thrown to once: later openings throw nothing until a new goal
+                // arrives, which may come while this firefly is still flying.
+                goalView = null;
             }
         }
     }
