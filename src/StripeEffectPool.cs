@@ -78,10 +78,11 @@ public sealed class StripeEffectPool : QueuePool<GameObject> {
 
         public void Clean()
         {
-            Resources.UnloadAsset(prototype);
-
             prototype = null;
             parent = null;
+
+            // A prefab GameObject can't go through UnloadAsset; once unreferenced it goes here.
+            Resources.UnloadUnusedAssets();
         }
     }
 }
