@@ -207,8 +207,11 @@ public class FacebookManager {
   public void AcceptRequestsAndSends(List< string > fbids) {
     SendLife(fbids);
 
-    for(int i = 0; i < fbids.Count; i ++) {
-      DeleteAppRequest(fbids[i]);
+    // The answered life requests are deleted by their own ids, not the senders'.
+    for(int i = 0; i < facebookAppRequests.Count; i ++) {
+      if(facebookAppRequests[i].GetActionType() == ActionType.ASK_FOR_LIFE && fbids.Contains(facebookAppRequests[i].GetFacebookID())) {
+        DeleteAppRequest(facebookAppRequests[i].GetRequestID());
+      }
     }
   }
 
