@@ -248,6 +248,8 @@ public sealed class ElementMatchesFinder : ElementVisitorInterface
                         elementMatches.Shape = MatchShape.HORIZONTAL;
                         break;
                     }
+                    // A run left aside is not the horizontal run that the column scan below reads.
+                    rc.column = hLength = 0;
                 }
                 rc.row++;
             }
